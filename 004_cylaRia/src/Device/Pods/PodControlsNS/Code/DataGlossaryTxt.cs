@@ -1,0 +1,28 @@
+using InterfaceFactoryNS;
+
+namespace cylaRia.Device.Pods.PodControlsNS.Code
+{
+  /// <summary>
+  /// Managed by data gainMenu
+  /// </summary>
+  internal class DataGlossaryTxt : BaseInput
+  {
+    private readonly string _mGlossaryTxt;
+    public DataGlossaryTxt(IPodControlsI podControlsI, IsoPodRomImporter data, int length) :
+      base(podControlsI, PodConstants.PodChunkType.KPDataGlossaryTxt, length)
+    {
+      // Only when text is present is it added to the importer's glossary while reading.
+      byte kNumberOfCharacters = data.GetByte();
+      char[] data1 = data.GetNChar(kNumberOfCharacters);
+      if (data1 != null)
+      {
+        _mGlossaryTxt = new string(data1);
+        data.AppendGlossary(_mGlossaryTxt);
+      }
+    }
+
+  }//End class DataGlossaryTxt
+
+
+
+}

@@ -1,0 +1,12 @@
+namespace cylaRia.Sampling
+{
+    /// <summary>
+    /// No fields or methods; constructing one has no effect.
+    /// </summary>
+    class DataManager
+    {
+        public DataManager()
+        {
+        }
+    }
+}
