@@ -599,6 +599,7 @@ namespace C4DProfilerV2
         private ToolStripMenuItem saveAsToolStripMenuItem;
         private ToolStripMenuItem welcomeCenterToolStripMenuItem;
         private ToolStripSeparator toolStripSeparator8;
+        private RecentFilesMenuItem RecentsToolStripMenuItem;
 
         /// <summary>
         /// Clean up any resources being used.
@@ -630,6 +631,7 @@ namespace C4DProfilerV2
             System.Windows.Forms.DataVisualization.Charting.Title additionalTitle = new System.Windows.Forms.DataVisualization.Charting.Title();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(C4DProfilerV2));
             this.chart1 = new System.Windows.Forms.DataVisualization.Charting.Chart();
+            this.RecentsToolStripMenuItem = new RecentFilesMenuItem(this.FileOpenC4D);
             this.StepDecadeComboBox = new System.Windows.Forms.ComboBox();
             this.VoltageComboBox = new System.Windows.Forms.ComboBox();
             this.HG_ONCheckBox = new System.Windows.Forms.CheckBox();
@@ -1322,6 +1324,7 @@ namespace C4DProfilerV2
             this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.newToolStripMenuItem,
             this.openToolStripMenuItem,
+            this.RecentsToolStripMenuItem,
             this.toolStripSeparator4,
             this.saveToolStripMenuItem,
             this.saveAsToolStripMenuItem,

@@ -100,6 +100,11 @@ namespace C4DProfilerV2
             SolmeZa.DebugLogging.DebugWriteLine(IssueLevelE.Info, "FindAllDevices going");
         }
 
+        /// <summary>
+        /// True when Quit was chosen in the device selector, so the form was not set up.
+        /// </summary>
+        public bool QuitChosen { get { return mDeviceManager == null; } }
+
         private enum DeviceState { ComPort, USBPort, AnalysisMode, Quit };
         /// <summary>
         /// Picks the device to use. A single device is taken without showing the dialog.
@@ -175,7 +180,7 @@ namespace C4DProfilerV2
             NotificationCenterV2.GetNc().RegisterEvent(new EventMessageV2(
                                            InterfaceFactoryNS.ClassId.PowerLabPortal,
                                            InterfaceFactoryNS.ClassId.ECorderPortalMB,
-                                           InterfaceFactoryNS.EdaqThreadsV2.PrimaryWindowsThread,
+                                           InterfaceFactoryNS.RalvivoThreadsV2.PrimaryWindowsThread,
                                            InterfaceFactoryNS.MessageId.RefreshOpenMenuItems,
                                            InterfaceFactoryNS.PayLoadType.String,
                                            string.Format("Initializing e-corder"),
@@ -191,7 +196,7 @@ namespace C4DProfilerV2
             NotificationCenterV2.GetNc().RegisterEvent(new EventMessageV2(
                                                                        InterfaceFactoryNS.ClassId.PowerLabPortal,
                                                                        InterfaceFactoryNS.ClassId.ECorderPortalMB,
-                                                                       InterfaceFactoryNS.EdaqThreadsV2.PrimaryWindowsThread,
+                                                                       InterfaceFactoryNS.RalvivoThreadsV2.PrimaryWindowsThread,
                                                                        InterfaceFactoryNS.MessageId.RefreshOpenMenuItems,
                                                                        InterfaceFactoryNS.PayLoadType.String,
                                                                        string.Format("Initializing e-corder"),
@@ -203,7 +208,7 @@ namespace C4DProfilerV2
             NotificationCenterV2.GetNc().RegisterEvent(    new EventMessageV2(
                                             InterfaceFactoryNS.ClassId.PowerLabPortal,
                                             InterfaceFactoryNS.ClassId.ECorderPortalMB,
-                                            InterfaceFactoryNS.EdaqThreadsV2.PrimaryWindowsThread,
+                                            InterfaceFactoryNS.RalvivoThreadsV2.PrimaryWindowsThread,
                                             InterfaceFactoryNS.MessageId.PowerLabSetupChanged,
                                             PayLoadType.None, null,
                                                           PayLoadType.None, null));
@@ -253,7 +258,7 @@ namespace C4DProfilerV2
             
 
             // On Quit the constructor returns before mDeviceManager, the controller and the Shown
-            // handler are set up, and they stay null.
+            // handler are set up, and they stay null; Program.Main then does not run the form.
             if (deviceSelectState == DeviceState.Quit)
             {
                 return;
@@ -294,7 +299,7 @@ namespace C4DProfilerV2
                     NotificationCenterV2.GetNc().RegisterEvent(new EventMessageV2(
                                                                         InterfaceFactoryNS.ClassId.PowerLabPortal,
                                                                         InterfaceFactoryNS.ClassId.ECorderPortalMB,
-                                                                        InterfaceFactoryNS.EdaqThreadsV2.PrimaryWindowsThread,
+                                                                        InterfaceFactoryNS.RalvivoThreadsV2.PrimaryWindowsThread,
                                                                         InterfaceFactoryNS.MessageId.PowerLabSetupChanged,
                                                                         InterfaceFactoryNS.PayLoadType.None, null,
                                                                                       InterfaceFactoryNS.PayLoadType.None, null));
@@ -456,7 +461,7 @@ namespace C4DProfilerV2
             NotificationCenterV2.GetNc().RegisterEvent(new EventMessageV2(
                                             InterfaceFactoryNS.ClassId.PowerLabPortal,
                                             InterfaceFactoryNS.ClassId.ECorderPortalMB,
-                                            InterfaceFactoryNS.EdaqThreadsV2.PrimaryWindowsThread,
+                                            InterfaceFactoryNS.RalvivoThreadsV2.PrimaryWindowsThread,
                                             InterfaceFactoryNS.MessageId.RefreshOpenMenuItems,
                                             InterfaceFactoryNS.PayLoadType.String,
                                             string.Format("Initializing e-corder"),
@@ -1457,7 +1462,7 @@ namespace C4DProfilerV2
         private void CallBackWhenDone()
         {
             NotificationCenterV2.GetNc().RegisterEvent(new EventMessageV2(InterfaceFactoryNS.ClassId.PowerLabPortal, InterfaceFactoryNS.ClassId.ECorderPortalMB,
-                                InterfaceFactoryNS.EdaqThreadsV2.PrimaryWindowsThread, InterfaceFactoryNS.MessageId.StoppedScan, InterfaceFactoryNS.PayLoadType.None, null, InterfaceFactoryNS.PayLoadType.None, null));
+                                InterfaceFactoryNS.RalvivoThreadsV2.PrimaryWindowsThread, InterfaceFactoryNS.MessageId.StoppedScan, InterfaceFactoryNS.PayLoadType.None, null, InterfaceFactoryNS.PayLoadType.None, null));
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace C4DProfilerV2
 
         public uint NumberOfOffsetSteps(int channel)
         {
-            int n = mDevice.NumberOfOffsetSteps(channel);
+            int n = (int)mDevice.NumberOfOffsetSteps(channel);
             // A negative count from the device wraps to a very large uint here rather than
             // failing.
             return (uint)n;

@@ -21,7 +21,7 @@ namespace C4DProfilerV2
         {
             // Raises SaveFileNow to the user window; C4DZero also listens for this message to know
             // a sample is ready.
-            NotificationCenterV2.GetNc().RegisterEvent(new EventMessageV2(ClassId.SignalController, ClassId.UserWindow, EdaqThreadsV2.none,
+            NotificationCenterV2.GetNc().RegisterEvent(new EventMessageV2(ClassId.SignalController, ClassId.UserWindow, RalvivoThreadsV2.none,
                        MessageId.SaveFileNow, PayLoadType.NoData, null, PayLoadType.NoData, null));
         }
 

@@ -31,6 +31,8 @@ namespace C4DProfilerV2
             Application.SetCompatibleTextRenderingDefault(false);
             AppDomain.CurrentDomain.UnhandledException += ExceptionDisplayer;
             _mainFrm = new C4DProfilerV2(args.Length == 0 ? string.Empty : args[0]);
+            if (_mainFrm.QuitChosen)
+                return;
             Application.Run(_mainFrm);
         }
 

@@ -45,7 +45,7 @@ namespace C4DProfilerV2
             // channels 0 to 7.
             settingsList = new object[8];
             // Need to update the settings.
-            var tmpD = new InterfaceFactoryNS.HardWare.HardWareDevicePortInfo(dev.MId, dev.MFriendlyName, "eDAQ", string.Empty, HardWareDevicePortInfo.HardWareE.DriverDevice);
+            var tmpD = new InterfaceFactoryNS.HardWare.HardWareDevicePortInfo(dev.MId, dev.MFriendlyName, "eDAQ", string.Empty, HardWareDevicePortInfo.HardWareE.USBDeviceE);
             mUSBDriver.SelectDevice(tmpD);
         }
 
@@ -468,7 +468,7 @@ namespace C4DProfilerV2
             var r = new List<C4DSharedStruct>();
             foreach (var i in tmp)
             {
-                r.Add(new C4DSharedStruct(i.mSerialNumber, i.mEDaqName, true, i.USBDeivceAddress()));
+                r.Add(new C4DSharedStruct(i.mSerialNumber, i.mRalviVoName, true, i.USBDeivceAddress()));
             }
             return r;
         }
