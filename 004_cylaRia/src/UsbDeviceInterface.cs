@@ -24,7 +24,7 @@ using InterfaceFactoryNS.QuickSetSettings;
 using cylaRia.Device.FrontEnds.C4D;
 using cylaRia.HardWare;
 using cylaRia.Services.OutPutServices;
-using InterfaceFactoryNS.QuickSetSettings.GUID_ID;
+using static InterfaceFactoryNS.QuickSetSettings.GUID_ID;
 using cylaRia.Device.Pods.PodControlsNS.Code;
 using cylaRia.Device.FrontEnds.Potentiostat;
 

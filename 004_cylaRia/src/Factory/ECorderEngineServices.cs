@@ -13,7 +13,7 @@ namespace cylaRia.Factory
     using InterfaceFactoryNS.CommonTypes;
     using InterfaceFactoryNS.HardWare;
     using InterfaceFactoryNS.QuickSetSettings;
-    using InterfaceFactoryNS.QuickSetSettings.GUID_ID;
+    using static InterfaceFactoryNS.QuickSetSettings.GUID_ID;
     using InterfaceFactoryNS.Settings;
     using System;
     using System.Collections.Generic;

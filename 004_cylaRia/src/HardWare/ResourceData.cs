@@ -367,7 +367,7 @@ namespace cylaRia.HardWare
 
       byte[] messageData = new byte[(int)data.DataSize];
       Marshal.Copy(data.DataPtr, messageData, 0, (int)data.DataSize);
-      MessageBuffer message = new MessageBuffer(messageData, (uint) data.DataSize  - 2*4);
+      MessageBuffer message = new MessageBuffer(messageData, (int)data.DataSize  - 2*4);
       Check(message);
     }
 

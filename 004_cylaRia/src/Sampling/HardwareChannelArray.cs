@@ -185,9 +185,9 @@ namespace cylaRia.Sampling
             if (index < 0 || index >= Count())
             {
                 DebugAssertError.Assert0();
-                // An out-of-range index returns a k_NotSet channel after the debug assertion
+                // An out-of-range index returns a not-set channel after the debug assertion
                 // rather than throwing.
-                return new HardwareClientChannelIndex(HardwareClientChannelIndex.HareWareChannelsE.k_NotSet);
+                return new HardwareClientChannelIndex(HardwareClientChannelIndex.HareWareChannelsE.HardWareChannelNotSetE);
             }
 
             return HardWareEntry[index].ChannelList;

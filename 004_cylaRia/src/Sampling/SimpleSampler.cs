@@ -12,7 +12,6 @@ using cylaRia.Services.InputServices;
 using cylaRia.Services.OutPutServices;
 using cylaRia.Factory;
 using cylaRia.Device;
-using cylaRia.Exceptions;
 using cylaRia.Services;
 
 
@@ -385,7 +384,7 @@ namespace cylaRia.Sampling
             // Fetches each channel's object, but the result is not used.
             for (int i = 0; i < chaList.Length; i++)
             {
-                ObjectInstanceId chanObject = inSampler.GetAnalogChannelObject(chaList[i]);
+                var chanObject = inSampler.GetAnalogChannelObject(chaList[i]);
             }
 
             statusOk.Ok = statusOk.Ok && msgB != null && msgB.NoErrors;
@@ -612,7 +611,7 @@ namespace cylaRia.Sampling
 
                 _mRecordingSettings.Stimulator_Recording4HowManySamples = 0;
 
-                if (Trigger_Settings.Helper_TriggerMode == Trigger_Settings.TriggerMode_RangeType.HardwareTriggered)
+                if (Trigger_Settings.Helper_TriggerMode == Trigger_Settings.TriggerMode_RangeType.ExternalTrigger)
                 {
                     DigitalInputStatus digitalInputStatus = ECorderEngineServices.EngineFactory().DigitalInPut_GetCurrentConfiguration();
                     // The falling-edge case puts the trigger bit into edge, and the rising-edge
@@ -622,7 +621,7 @@ namespace cylaRia.Sampling
 
                     short edge = 0;
 
-                    if (Trigger_Settings.Helper_TriggerSlope == Trigger_Settings.TriggerSlope.OnFallingEdge)
+                    if (Trigger_Settings.Helper_TriggerSlope == Trigger_Settings.TriggerSlope.SlopDown)
                     {
                         edge = mask;
                     }

@@ -34,7 +34,7 @@ namespace cylaRia.Services
             // null.
             MessageH nextMessage = null;
             // The action is created at a higher level
-            MessageAction nextAction = messageDataBlock.ActionMessage;
+            ActionType nextAction = messageDataBlock.ActionMessage;
 
             // For this class - do nothing and have some assertions to help debugging      
             DebugAssertError.Assert0();
@@ -46,7 +46,7 @@ namespace cylaRia.Services
             // Replies are not decoded for this class. The action is read, but the method always
             // returns null after the assertion.
             MessageDataBlock retValue = null;
-            MessageAction action = message.GetAction();
+            ActionType action = message.GetAction();
 
             // For this class - do nothing and have some assertions to help debugging            
             DebugAssertError.Assert0();

@@ -24,7 +24,7 @@ namespace cylaRia.Services.EChem
 		protected override MessageH  CreateMessage(MessageDataBlock messageDataBlock)
 		{
 			MessageH msg = null;
-			MessageAction subjectId = messageDataBlock.ActionMessage;
+			ActionType subjectId = messageDataBlock.ActionMessage;
 
 			// no event, no channel, do not send a message
 			DebugAssertError.Assert0("Assert0()");

@@ -22,6 +22,7 @@ namespace cylaRia.Services.InputServices
     using DataPairs = USB.DataPairs;
     using USB = cylaRia.USB;
     using MyGuid = InterfaceFactoryNS.QuickSetSettings.GUID_ID.MyGuid;
+    using DataReceivedEventArgs = InterfaceFactoryNS.DataReceivedEventArgs;
 
     public class SamplerIn : ServicesBase
     {
@@ -96,7 +97,7 @@ namespace cylaRia.Services.InputServices
                 case ActionType.SGetSamplerInfo:
                     if (messageDataBlock != null && messageDataBlock.MessageDetails != null)
                     {
-                        Debug.Assert(ServiceId == ObjectClassId.CInSampler);
+                        Debug.Assert(MClassId == ObjectClassId.CInSampler);
                         messageH = new MessageH(ServiceId, messageDataBlock, SenderMessage);
                     }
                     break;
@@ -157,7 +158,7 @@ namespace cylaRia.Services.InputServices
                         // Stream messages identify the channel by sender id minus 10, so sender 10
                         // maps to analog channel 0. ProcessDataStream applies the same offset
                         // again.
-                        int chanRaw = message.GetSender() - 10;
+                        int chanRaw = (int)message.GetSender() - 10;
                         HardwareClientChannelIndex index = new HardwareClientChannelIndex(chanRaw);
                         ChannelInServices chanInfo = GetAnalogChannelInServices(index);
                         ProcessDataStream(message, chanInfo);
@@ -385,7 +386,7 @@ namespace cylaRia.Services.InputServices
 
         public static void ProcessDataStream(MessageBuffer message, ChannelInServices chanInfo)
         {
-            HardwareClientChannelIndex hwChan = new HardwareClientChannelIndex(message.GetSender() - 10);
+            HardwareClientChannelIndex hwChan = new HardwareClientChannelIndex((int)message.GetSender() - 10);
 
 
             if (hwChan.IsDigital)

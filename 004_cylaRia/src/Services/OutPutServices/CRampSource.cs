@@ -8,6 +8,7 @@ using cylaRia.Services.OutPutServices;
 using cylaRia.USB;
 using SolmeZa;
 using InterfaceFactoryNS;
+using InterfaceFactoryNS.QuickSetSettings;
 
 #endregion
 
@@ -104,13 +105,13 @@ namespace cylaRia.Services.OutPutServices
         /// <summary>
         /// The sample rate given here is passed on as the sampling frequency for all sample counts.
         /// </summary>
-        public override bool PrepareToSample(QuickSetSettings.OutPut_StimularSettings settings, int sampleRate, GainValue outputGain)
+        public override bool PrepareToSample(OutPut_StimularSettings settings, int sampleRate, GainValue outputGain)
         {
             SendMessgaes(settings, sampleRate, outputGain);
             return true;
         }
 
-        private void SendMessgaes(QuickSetSettings.OutPut_StimularSettings data, double samplingRate, GainValue outputGain)
+        private void SendMessgaes(OutPut_StimularSettings data, double samplingRate, GainValue outputGain)
         {
             bool notify = true;
             bool writeAGlance = true;

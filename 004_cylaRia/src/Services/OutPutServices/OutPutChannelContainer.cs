@@ -1,5 +1,4 @@
 using SolmeZa;
-using cylaRia.Extensions;
 using cylaRia.Factory;
 using cylaRia.USB;
 

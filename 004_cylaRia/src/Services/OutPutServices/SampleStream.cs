@@ -1,6 +1,5 @@
 using System.Net;
 using System.Runtime.InteropServices;
-using cylaRia.Device.DAC;
 using InterfaceFactoryNS.CommonTypes;
 using InterfaceFactoryNS.HardWare;
 using InterfaceFactoryNS.QuickSetSettings;

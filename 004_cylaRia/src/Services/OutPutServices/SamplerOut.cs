@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Edaq.HardWare.Interface;
 using SolmeZa;
-using EdaqInterfaceCommon.CommonTypes;
 using InterfaceFactoryNS.CommonTypes;
 using InterfaceFactoryNS.HardWare;
 using InterfaceFactoryNS.QuickSetSettings;
@@ -11,7 +9,6 @@ using cylaRia.Factory;
 using cylaRia.USB;
 using cylaRia.Device;
 using cylaRia.Services.InputServices;
-using cylaRia.Services.OutPutServices.Source;
 #pragma warning disable 1591
 
 namespace cylaRia.Services.OutPutServices
@@ -375,19 +372,19 @@ namespace cylaRia.Services.OutPutServices
             cylaRia.USB.ObjectInstanceId outputInstance = cylaRia.USB.ObjectInstanceId.KNoObject;
             switch (OutPut_StimularSettings.Helper_Stimulator_StimulatorMode)
             {
-                case OutPut_StimularSettings.StimulatorModeE.Mode_Pulse:
+                case OutPut_StimularSettings.StimulatorModeE.Pulse:
                     outputInstance = GetAnalogOutPutChannelContainer(0).GetObjectForChannel(cylaRia.USB.ObjectClassId.CPulseSource, cylaRia.USB.ObjectInstanceId.KNoObject);
                     break;
-                case OutPut_StimularSettings.StimulatorModeE.Mode_Ramp:
+                case OutPut_StimularSettings.StimulatorModeE.Ramp:
                     outputInstance = GetAnalogOutPutChannelContainer(0).GetObjectForChannel(cylaRia.USB.ObjectClassId.CRampSource, cylaRia.USB.ObjectInstanceId.KNoObject);
                     break;
-                case OutPut_StimularSettings.StimulatorModeE.Mode_Sin:
+                case OutPut_StimularSettings.StimulatorModeE.Sine:
                     outputInstance = GetAnalogOutPutChannelContainer(0).GetObjectForChannel(cylaRia.USB.ObjectClassId.CSineSource, cylaRia.USB.ObjectInstanceId.KNoObject);
                     break;
-                case OutPut_StimularSettings.StimulatorModeE.Mode_Triang:
+                case OutPut_StimularSettings.StimulatorModeE.Triangle:
                     outputInstance = GetAnalogOutPutChannelContainer(0).GetObjectForChannel(cylaRia.USB.ObjectClassId.CTriangSource, cylaRia.USB.ObjectInstanceId.KNoObject);
                     break;
-                case OutPut_StimularSettings.StimulatorModeE.Mode_PulseRamp:
+                case OutPut_StimularSettings.StimulatorModeE.Up_Down_PulseRamp:
                     outputInstance = GetAnalogOutPutChannelContainer(0).GetObjectForChannel(cylaRia.USB.ObjectClassId.CPulseRampSource, cylaRia.USB.ObjectInstanceId.KNoObject);
                     break;
                 default:
@@ -516,13 +513,13 @@ namespace cylaRia.Services.OutPutServices
 
         public void UpdateFrontEnd()
         {
-            var LineOut =  StimOutputChannel.KStimOutput1;
+            var LineOut =  OutPut_StimularSettings.StimOutputChannel.KStimOutput1;
             GetAnalogOutPutChannelContainer((int)LineOut).AnalogChannel().PrepareToSample();
         }
 
         public bool Analog_OutPut_Update_VoltageAndGain(bool realTime)
         {
-            var LineOut =  StimOutputChannel.KStimOutput1;
+            var LineOut =  OutPut_StimularSettings.StimOutputChannel.KStimOutput1;
 
             GainValue gainValue = StimularSettings.GetStimulatorGainValue();
 
@@ -655,7 +652,7 @@ namespace cylaRia.Services.OutPutServices
             // the periods. For example, 5 ms at 1000 samples per second with 3 stims in Ramp mode
             // gives 15 + 300 = 315. With a frequency of 0, the first term becomes infinite before
             // the int cast.
-            int   waveFormRecord = (int)(timeBetween * 0.001 * samplingRate * ((mode==OutPut_StimularSettings.StimulatorModeE.Mode_Ramp)?stims:1) + 
+            int   waveFormRecord = (int)(timeBetween * 0.001 * samplingRate * ((mode==OutPut_StimularSettings.StimulatorModeE.Ramp)?stims:1) + 
                 (betweenRedord * stims));
 
             DebugLogging.DebugWriteLine(EventE.HardWareNotification, IssueLevelE.Information,

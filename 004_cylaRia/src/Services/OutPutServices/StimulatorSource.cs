@@ -2,7 +2,6 @@ using InterfaceFactoryNS.CommonTypes;
 using InterfaceFactoryNS.HardWare;
 using InterfaceFactoryNS.QuickSetSettings;
 using cylaRia.USB;
-using cylaRia.Device.DAC;
 using cylaRia.Factory;
 using HardWareSettings;
 using System;
