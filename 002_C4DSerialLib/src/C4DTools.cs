@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using SolmeZa;
-using InterfaceFactory;
+using InterfaceFactoryNS;
 
 
 //////   //////   //////   //////   //////   //////   //////   //////   //////   //////  //////

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using C4DInterface;
 using SolmeZa;
-using InterfaceFactory;
+using InterfaceFactoryNS;
 using System.Threading;
 
 

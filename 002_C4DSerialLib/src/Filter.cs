@@ -14,6 +14,7 @@ namespace C4DSerialLib
             f1,
             f10,
             fOFF,
+            Value0 = f1, Value1 = f10, Value2 = fOFF
         };
 
         private readonly FilterE mFilter;

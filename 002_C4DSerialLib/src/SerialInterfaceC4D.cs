@@ -46,7 +46,7 @@ namespace C4DSerialLib
 
         public C4DSharedStruct GetDevice
         {
-            get { return MIc4DSharedStruct; }
+            get { return mDevice; }
         }
 
         public HeadType DeviceMode { get; private set; }
