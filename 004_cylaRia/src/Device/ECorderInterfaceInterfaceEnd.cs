@@ -1,11 +1,8 @@
 using System.Windows;
 
-using CylaRia.Engine.Device.DeviceService;
-using cylaRia.Device.Frontends;
 using cylaRia.Device.Pods;
 using cylaRia.Device.Pods.PodControlsNS;
 using cylaRia.Factory;
-using cylaRia.Services.ServicesData;
 
 using InterfaceFactoryNS.HardWare;
 using InterfaceFactoryNS.CommonTypes;

@@ -1,13 +1,9 @@
 using System.Windows;
 
-using cylaRia.Device.Frontends;
 using cylaRia.Factory;
-using CylaRia.Engine.Device.DeviceService;
-using cylaRia.Services.ServicesData;
 using cylaRia.Services.OutPutServices;
 using cylaRia.Device.Pods;
 using cylaRia.Device.Pods.PodControlsNS;
-using cylaRia.Device.PodIO;
 using InterfaceFactoryNS;
 using InterfaceFactoryNS.QuickSetSettings;
 

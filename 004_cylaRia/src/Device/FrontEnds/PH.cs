@@ -1,8 +1,5 @@
 using System.Drawing.Drawing2D;
-using cylaRia.Device.DeviceCommands;
 using cylaRia.Device.FrontEnds.I2C;
-using cylaRia.Device.FrontEnds.SpiChannel;
-using cylaRia.Device.FrontEnds.SystemManager;
 using cylaRia.USB;
 using SolmeZa;
 using InterfaceFactoryNS.CommonTypes;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using cylaRia.Device.DeviceCommands;
 using cylaRia.Device.FrontEnds.I2C;
 using cylaRia.Device.Pods.PodControlsNS;
 using cylaRia.Device.Pods.PodControlsNS.Code;
-using cylaRia.ECorderType;
 using cylaRia.Factory;
 using InterfaceFactoryNS.HardWare;
 
@@ -22,7 +20,7 @@ namespace cylaRia.Device.Pods
 
     //-------------------------
 
-    public PodHardware (ECorderEngineServices engine, DeviceNumberType deviceNumber, int index)
+    public PodHardware (ECorderEngineServices engine, DeviceNumberType deviceNumber)
       : base(engine)
     {
       _mDeviceNumber = deviceNumber;

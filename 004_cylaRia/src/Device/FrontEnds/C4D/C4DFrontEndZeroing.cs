@@ -82,7 +82,7 @@ namespace cylaRia.Device.FrontEnds.C4D
             double newOffset=0.0;
             found = false;
             RunZeroUsb(ref newOffset, ref found);
-            _updateStatusDCallBack(found ? Delegates_Status.Delegate_Process_Finished : Delegates_Status.Delegate_Process_Failed, 0);
+            _updateStatusDCallBack(found ? Delegates.Status.Delegate_Process_Finished : Delegates.Status.Delegate_Process_Failed, 0);
             // The offset is whole DAC counts, so the cast loses nothing; 0 is returned when no
             // zero is found.
             return ((UInt64)newOffset);
@@ -134,7 +134,7 @@ namespace cylaRia.Device.FrontEnds.C4D
             GainValue newGain = (GainValue)GainValueE.MaxGain;
             mSettings.SetGainValue(_mChannel, newGain);
             mSettings.C4D_SetExcitationFrequencyValue(_mChannel, 1.0f);
-            GetC4DSettings().SetParameters(QuickSetSettings.QuickSetHardWareKey.C4DBandwidth, 5, 0);
+            GetC4DSettings().SetParameters(InterfaceFactoryNS.QuickSetSettings.QuickSetHardWareKey.C4DBandwidth, 5, 0);
 
             // With faster zeroing, we were getting too close to the Nyquist rate with the default filter setting
             // so we're lowering the filter here

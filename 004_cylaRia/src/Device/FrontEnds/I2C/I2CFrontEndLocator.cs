@@ -79,7 +79,7 @@ namespace cylaRia.Device.FrontEnds.I2C
       var podState = podCheck.PodChanged(currentPod);
       switch (podState)
       {
-        case PodState.KNoPod:
+        case PodState.NotChecked:
           return false; // still no pod, its not an error if one wasn't here before
 
         case PodState.NoChange:

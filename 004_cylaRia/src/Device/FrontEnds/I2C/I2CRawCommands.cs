@@ -97,7 +97,7 @@ namespace cylaRia.Device.FrontEnds.I2C
           // The data begins at offset 6, after the kind byte, one spare byte, the 16-bit address
           // and the 16-bit count.
           if (iicInfo.Data != null)
-            Marshal.Copy(iicInfo.Data, 0, (IntPtr) ((IntPtr) rval.PtrToUnmanagedMemory).ToInt32() + 6, (int) iicInfo.NBytes);
+            Marshal.Copy(iicInfo.Data, 0, IntPtr.Add(rval.PtrToUnmanagedMemory, 6), (int) iicInfo.NBytes);
           break;
 
       }
@@ -231,8 +231,8 @@ namespace cylaRia.Device.FrontEnds.I2C
       var iicInfo = new IicMessage(IicOpType.IicSelect, device);
 
       UnmanagedMemory dataBlock = I2C_CreateMessageBlock(iicInfo);
-      // Slot numbers must be below the highest slot the engine reported; out of range stops in the
-      // debugger but is still sent.
+      // Slot numbers must be below the slot count; out of range stops in the debugger but is still
+      // sent.
       if ((int) device < 0 || (int) device >= LastI2CSlotId)
       {
         System.Diagnostics.Debugger.Break();

@@ -19,6 +19,8 @@ namespace cylaRia.Device.FrontEnds.I2C
     private const uint Fe24Lc024DataAddr = 0;
     private const uint Fe24Lc32ChipAddr = 0xA0;
     private const uint Fe24Lc32DataAddr = 0;
+    // An EEPROM block reply starts with three 16-bit words: address high, address low and length.
+    private const int EeDataHeaderSize = 6;
 
     public I2CCommands(ECorderEngineServices engine) : base(engine)
     {
@@ -27,8 +29,8 @@ namespace cylaRia.Device.FrontEnds.I2C
         ActionType.SGetLastIicSlot,
         (DataPairs) null);
 
-      // The slot count comes from the engine when it answers, otherwise 13 is used.
-      LastI2CSlotId = (msg != null && msg.NoErrors) ? msg.GetDataPairs().GetElementOneInt32() : 13;
+      // The slot count is one more than the last slot id the engine answers, otherwise 13 is used.
+      LastI2CSlotId = (msg != null && msg.NoErrors) ? msg.GetDataPairs().GetElementOneInt32() + 1 : 13;
     }
 
     public int TotalNumberOfPossibleDevices()
@@ -71,7 +73,7 @@ namespace cylaRia.Device.FrontEnds.I2C
 
       SetDeviceState(device, setHigh);
 
-      var mFoundAt = HardwareClientChannelIndex.HWChannelNotConnected.Value;
+      int mFoundAt = HardwareClientChannelIndex.HWChannelNotConnected.Value;
       // Server channel numbers start at 1, while the returned index starts at 0.
       for (var idx = 0; idx < numAnalogIn; idx++)
       {
@@ -113,11 +115,11 @@ namespace cylaRia.Device.FrontEnds.I2C
       var receiveMessage = MECorderEngineServices.CreateAndSendMessageV2Local(ObjectClassId.ClContainer,
                                                            ActionType.SReadEe,
         new DataPairs(iicInfo.GetDataBlock(), null, null, null, null, null));
-      // Copies at most the smaller of the reply and the buffer; returns true even on a short
-      // reply.
+      // Skips the reply's address and length words, then copies at most the smaller of the data
+      // and the buffer; returns true even on a short reply.
       if (receiveMessage.Errors()) return false;
 
-      Array.Copy(receiveMessage.GetDataPairs().GetByteArray(), data, Math.Min(receiveMessage.GetDataPairs().GetByteArray().Length, data.Length));
+      Array.Copy(receiveMessage.GetDataPairs().GetByteArray(), EeDataHeaderSize, data, 0, Math.Min(receiveMessage.GetDataPairs().GetByteArray().Length - EeDataHeaderSize, data.Length));
       return true;
     }
 
@@ -136,8 +138,9 @@ namespace cylaRia.Device.FrontEnds.I2C
         return false;
 
       var bytesRead = receiveMessage.GetDataPairs().GetByteArray();
-      // The copy starts at offset and is limited to the space left after it.
-      Array.Copy(bytesRead, 0, data, offset, Math.Min(bytesRead.Length, data.Length - offset));
+      // The copy skips the reply's address and length words, starts at offset and is limited to
+      // the space left after it.
+      Array.Copy(bytesRead, EeDataHeaderSize, data, offset, Math.Min(bytesRead.Length - EeDataHeaderSize, data.Length - offset));
       return true;
     }
 

@@ -1,4 +1,3 @@
-using InterfaceFactoryNS.Hardware;
 
 namespace cylaRia.Device.FrontEnds.Potentiostat
 {
@@ -146,6 +145,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
     /// </summary>
     public enum ChipStates
     {
+        Undef = 0xFF, // no front-end gain code: the gain is left as it is
        KResetOverloadBit = 0x20,
         kGainBits = 0x0f,
 

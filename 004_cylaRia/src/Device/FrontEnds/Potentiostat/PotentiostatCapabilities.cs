@@ -320,8 +320,8 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
       get
       {
         PotentiostatSetting setting = PotentiostatSetting.Settings(HwChan);
-        var mode = (PotentiostatMode)setting.GetParameters(PotentiostatKey.PotOp_Mode).GetENUM();
-        if (mode.IsGalv() || mode.IsHighZ())
+        var mode = (PotentiostatMode)setting.GetParameters(QuickSetHardWareKey.Mode).GetENUM();
+        if (PotentiostatSetting.IsGalv(mode) || PotentiostatSetting.IsHighZ(mode))
         {
           return DriverCapabilities.DeviceMode.IN_GALVO;
         }
@@ -348,7 +348,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
         // because once SetDeviceMode runs the two values are equal and the reset would never fire.
         if (PotDeviceMode != deviceMode && setting != null)
         {
-          setting.SetGain(KZStatDefaultGain, GainSelector.SELECT_ADC);
+          setting.SetGain(KZStatDefaultGain, GainSelector.HardwareGainE);
         }
 
         // Last() is the smallest range, passed as the minimum gain, and First() is the largest,
@@ -360,7 +360,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
       {
         if (PotDeviceMode != deviceMode && setting != null)
         {
-          setting.SetGain(KPot2DefaultCurrentGain, GainSelector.SELECT_ADC);
+          setting.SetGain(KPot2DefaultCurrentGain, GainSelector.HardwareGainE);
         }
         // For the standard current list the limits are index 31 ("20 nA") and index 11 ("100 mA").
         // With HG_Gain set, the maximum becomes index 8 ("1 A").

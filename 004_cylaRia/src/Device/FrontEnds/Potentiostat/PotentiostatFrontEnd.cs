@@ -42,7 +42,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
         public PotentiostatSetting Settings()
         {
-            PotentiostatSetting qso =ObjectFactoryBank.GetInstance(QuickSetSettings.GUID_ID.Guid_PotentiostatEndKeySettings, (int)this.HardwareChannelNumber.Value) as PotentiostatSetting;
+            PotentiostatSetting qso =ObjectFactoryBank.GetInstance(GUID_ID.Guid_PotentiostatEndKeySettings, (int)this.HardwareChannelNumber.Value) as PotentiostatSetting;
             DebugAssertError.Assert(qso != null, "Assert()");
             return qso;
         }

@@ -5,7 +5,6 @@ using cylaRia.Device.FrontEnds.I2C;
 using InterfaceFactoryNS;
 using InterfaceFactoryNS.HardWare;
 using InterfaceFactoryNS.QuickSetSettings;
-using InterfaceFactoryNS.UsbLib;
 using CommonTypes = InterfaceFactoryNS.CommonTypes;
 using Delegates = InterfaceFactoryNS.Delegates;
 
@@ -1029,7 +1028,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
         /// are saved after SetupSampling and restored only when calibration completes; a cancel
         /// returns before that restore.
         /// </summary>
-        public void Calibrator(ECorderInterface device, Delegates.UpdateStatusD callBack)
+        public void Calibrator(ECorderInterface device, UpdateStatusD callBack)
         {
             callBack(Delegates.Status.kProcessing, 0);
             Pot2CalibratorState state = Pot2CalibratorState.CalStart;

@@ -261,8 +261,8 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
       get
       {
         PotentiostatSetting setting = PotentiostatSetting.Settings(HwChan);
-        var mode = (PotentiostatMode)setting.GetParameters(PotentiostatKey.PotOp_Mode).GetENUM();
-        if (mode.IsGalv() || mode.IsHighZ())
+        var mode = (PotentiostatMode)setting.GetParameters(QuickSetHardWareKey.Mode).GetENUM();
+        if (PotentiostatSetting.IsGalv(mode) || PotentiostatSetting.IsHighZ(mode))
         {
           return DriverCapabilities.DeviceMode.IN_POT;
         }

@@ -1,8 +1,7 @@
 using cylaRia.Device.FrontEnds.Potentiostat;
 using SolmeZa;
 using HardWareSettings;
-using HardWareSettings.DriverCapabilities;
-using HardWareSettings.Interfaces;
+using static HardWareSettings.DriverCapabilities;
 using InterfaceFactoryNS;
 using InterfaceFactoryNS.CommonTypes;
 using InterfaceFactoryNS.HardWare;
@@ -63,7 +62,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 		/// </summary>
 		static PotentiostatSetting()
 		{
-			Factory.Register(new PotentiostatSetting(-99, 0));
+			InterfaceFactoryNS.Factory.Register(new PotentiostatSetting(-99, 0));
 			DebugAssertError.LogEvent(EventE.FactoryCatalogLoadSettings, IssueLevelE.Info, "PotentiostatSetting installed into Factory");
 		}
 
@@ -135,10 +134,10 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 		private IHardwareUnits GetUnitsForChannel()
 		{
 			// The units mode is worked out here but not passed to the returned units object.
-			DeviceMode unitsMode = DeviceMode.Gainstat;
+			DeviceMode unitsMode = DeviceMode.IN_POT;
 			var mode = (PotentiostatMode) GetParameters(QuickSetHardWareKey.Mode).GetENUM();
 			if (IsGalv(mode) || IsHighZ(mode))
-				unitsMode = DeviceMode.Galvanostat;
+				unitsMode = DeviceMode.IN_GALVO;
 
 			GetUIGain();
 

@@ -7,5 +7,6 @@ namespace cylaRia.Device.Pods.PodControlsNS
     {
         Header,
         FullBody,
+        HeaderOnly, // header read, title left unset
     }
 }

@@ -66,12 +66,12 @@ namespace cylaRia.Device.Pods.PodControlsNS
 
     public void SetUIGain(int index)
     {
-      mSettings.SetGainValue(_mChan, new GainValue((GainValueE) index), HardWareSettings.GainSelector.UI);
+      mSettings.SetGainValue(_mChan, new GainValue((GainValueE) index), HardWareSettings.GainSelector.UIGain);
     }
 
     public void SetEcorderGain(int index)
     {
-      mSettings.SetGainValue(_mChan, new GainValue((GainValueE) index), HardWareSettings.GainSelector.ECorder);
+      mSettings.SetGainValue(_mChan, new GainValue((GainValueE) index), HardWareSettings.GainSelector.HardwareGainE);
     }
 
     public void SetInvert(bool invertOn)

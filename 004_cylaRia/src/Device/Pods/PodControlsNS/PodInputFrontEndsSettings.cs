@@ -63,7 +63,7 @@ namespace cylaRia.Device.Pods.PodControlsNS
       switch (quickSetCode.Command)
       {
         case QuickSetHardWareKey.RzGain:
-          if (mode == QuickSetModeE.Get) {
+          if (mode == QuickSetModeE.ReadE) {
             if(!ignoringFailure)
               DebugAssertError.Assert0("Assert0()");
             quickSetCode = null;
@@ -85,7 +85,7 @@ namespace cylaRia.Device.Pods.PodControlsNS
           }
           break;
         case QuickSetHardWareKey.PodGainMultiplier:
-          if (mode == QuickSetModeE.Get) {
+          if (mode == QuickSetModeE.ReadE) {
             DriverCapabilities frontend =
               Factory.ECorderEngineServices.EngineFactory().GetDriverCapabilities(new HardwareClientChannelIndex(mObjectValue));
             PodCapabilities pc = frontend as PodCapabilities;

@@ -46,7 +46,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
     {
       if (save)
       {
-        qCode = new IsoPodQuickSetCode(MPodChunkType, _mCheckBoxState, QuickSetSettings.QuickFlags.None);
+        qCode = new IsoPodQuickSetCode(MPodChunkType, _mCheckBoxState, InterfaceFactoryNS.QuickSetSettings.QuickFlags.kQuickNotSetOptionFlag);
       }
       else
       {

@@ -131,7 +131,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code {
         /// </summary>
         public override IsoPodQuickSetCode QuickSet(IsoPodQuickSetCode qCode, bool save) {
             if (save) {
-                qCode = new IsoPodQuickSetCode(MPodChunkType, _checkBoxStates, QuickFlags.None);
+                qCode = new IsoPodQuickSetCode(MPodChunkType, _checkBoxStates, QuickFlags.kQuickNotSetOptionFlag);
             } else {
                 _checkBoxStates = qCode.GetInt32();
             }

@@ -62,7 +62,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
       {
         // Saves only the index; on restore the gain is not re-sent here, only by the next init or
         // action.
-        qCode = new IsoPodQuickSetCode(MPodChunkType, CurrentSelection, QuickSetSettings.QuickFlags.None);
+        qCode = new IsoPodQuickSetCode(MPodChunkType, CurrentSelection, InterfaceFactoryNS.QuickSetSettings.QuickFlags.kQuickNotSetOptionFlag);
       }
       else
       {

@@ -1,7 +1,5 @@
 using cylaRia.Device.Pods.PodControlsNS.UICode;
-using cylaRia.Devices;
 using SolmeZa;
-using HardWareSettings.HardWarePOneNS;
 
 namespace cylaRia.Device.Pods.PodControlsNS.Code
 {

@@ -26,7 +26,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
         QuickFlags _mFlag;
 
         public IsoPodQuickSetCode(  PodConstants.PodChunkType type, 
-                                    object value,  QuickFlags flag = InterfaceFactoryNS.QuickSetSettings.QuickFlags.NoFlag) 
+                                    object value,  QuickFlags flag = InterfaceFactoryNS.QuickSetSettings.QuickFlags.kQuickNotSetOptionFlag) 
         {
             _mType = type;
             _mValue = value;
@@ -41,7 +41,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
         {
             _mType = PodConstants.PodChunkType.KEndOfList;
             _mValue = null;
-            _mFlag = QuickFlags.NoFlag;
+            _mFlag = QuickFlags.kQuickNotSetOptionFlag;
             
         }
 

@@ -30,7 +30,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code {
 
         public override IsoPodQuickSetCode QuickSet(IsoPodQuickSetCode qCode, bool save) {
             if (save) {
-                qCode = new IsoPodQuickSetCode(MPodChunkType, CurrentFilterIndex, QuickFlags.None);
+                qCode = new IsoPodQuickSetCode(MPodChunkType, CurrentFilterIndex, QuickFlags.kQuickNotSetOptionFlag);
             } else {
                 // A restored index is not range-checked here. SendFilterCammand rejects it later
                 // if it falls outside Filters.

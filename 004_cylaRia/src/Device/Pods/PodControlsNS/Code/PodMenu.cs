@@ -36,7 +36,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
     {
       if (save)
       {
-        qCode = new IsoPodQuickSetCode(MPodChunkType, _mSelection, QuickSetSettings.QuickFlags.None);
+        qCode = new IsoPodQuickSetCode(MPodChunkType, _mSelection, InterfaceFactoryNS.QuickSetSettings.QuickFlags.kQuickNotSetOptionFlag);
       }
       else
       {

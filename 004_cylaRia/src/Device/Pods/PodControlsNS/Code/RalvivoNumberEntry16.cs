@@ -56,7 +56,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
     {
       if (save)
       {
-        qCode = new IsoPodQuickSetCode(MPodChunkType, _mCurrentValue, QuickSetSettings.QuickFlags.None);
+        qCode = new IsoPodQuickSetCode(MPodChunkType, _mCurrentValue, InterfaceFactoryNS.QuickSetSettings.QuickFlags.kQuickNotSetOptionFlag);
       }
       else
       {

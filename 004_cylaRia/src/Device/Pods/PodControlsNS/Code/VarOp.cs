@@ -1,4 +1,3 @@
-using cylaRia.Device.VirtualChannels;
 using SolmeZa;
 
 namespace cylaRia.Device.Pods.PodControlsNS.Code

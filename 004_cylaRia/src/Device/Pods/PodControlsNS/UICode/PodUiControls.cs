@@ -43,7 +43,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.UICode
             Name = name;
         }
 
-        public ControlSettingInfo(string lable, EventMethod eventC, bool ecorderRestartNeeded)
+        public ControlSettingInfo(string lable, EventMethod eventC, bool ecorderRestartNeeded = false)
             : this(lable)
         {
             Event = eventC;
