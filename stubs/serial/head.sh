@@ -2,7 +2,8 @@
 # Starts and stops the C4D serial head stand-in (c4dhead.c) behind a pseudo-terminal linked as
 # /dev/ttyUSB<n>, made by socat; builds it and the pty shim (ptyshim.c) with gcc when needed.
 #   head.sh start [n] [version [channels]]   head on /dev/ttyUSB<n> (default 0, version 21, 1 channel)
-#   head.sh start [n] silent                 a port on which no head answers
+#   head.sh start [n] exec <command...>      another device program behind the port instead;
+#                                            "exec sleep infinity" gives a port where nothing answers
 #   head.sh stop [n]
 #   head.sh shim                             builds the shim and prints its path, for LD_PRELOAD
 # Programs that open the port under Mono need LD_PRELOAD=$(stubs/serial/head.sh shim).
@@ -19,7 +20,7 @@ case "${1:-}" in
   start)
     "$0" stop "$n"
     head="$bin/c4dhead ${3:-21} ${4:-1}"
-    [ "${3:-}" = silent ] && head="sleep infinity"
+    [ "${3:-}" = exec ] && head="${*:4}"
     socat PTY,link=/dev/ttyUSB$n,raw,echo=0,ignoreeof EXEC:"$head" \
       </dev/null >"$bin/head$n.log" 2>&1 &
     echo $! > "$pidfile"
@@ -31,5 +32,5 @@ case "${1:-}" in
       rm -f "$pidfile"
       for _ in $(seq 50); do [ -e /dev/ttyUSB$n ] || break; sleep 0.1; done
     fi ;;
-  *) sed -n '2,8p' "$0"; exit 2 ;;
+  *) sed -n '2,9p' "$0"; exit 2 ;;
 esac
