@@ -1,3 +1,4 @@
+using cylaRia.Device.eCorder;
 using cylaRia.Device.FrontEnds;
 using cylaRia.Device.Pods.PodControlsNS;
 using cylaRia.Factory;
@@ -11,14 +12,14 @@ using SolmeZa;
 namespace cylaRia.Services.InputServices
 {
     /// <summary>
-    /// The unit's differential amplifier of one analog input. It asks the unit which input it is,
-    /// keeps the front end attached to that input with its capabilities, and sends the input's
-    /// range, coupling, zero offset and low-pass filter to the unit.
+    /// The unit's differential amplifier of one analog input. It keeps the front end attached to
+    /// that input with its capabilities and settings, and sends the input's range, coupling, zero
+    /// offset and low-pass filter to the unit.
     /// </summary>
     public class CDiffAmp : CInput
     {
         private readonly ChannelInServices _mChannelServices;
-        private HardwareClientChannelIndex _mChannel = HardwareClientChannelIndex.HWChannelNotConnected;
+        private readonly HardwareClientChannelIndex _mChannel;
         private DriverCapabilities _mDriverCapabilities;
 
         public CDiffAmp(ChannelInServices channelServices)
@@ -26,6 +27,7 @@ namespace cylaRia.Services.InputServices
         {
             MObjectName = "cDiffAmp";
             _mChannelServices = channelServices;
+            _mChannel = new HardwareClientChannelIndex(channelServices.Index);
         }
 
         /// <summary>
@@ -50,18 +52,12 @@ namespace cylaRia.Services.InputServices
         }
 
         /// <summary>
-        /// Runs once the unit has named this object: asks for its input number (SGetChannel, from
-        /// 1) and gives the input its plain recorder settings until a front end is attached.
+        /// Runs once the unit has named this object: the input of this channel gets the plain
+        /// recorder capabilities and settings until a front end is attached.
         /// </summary>
         public override void SetUpInput()
         {
-            MessageDataBlock reply = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(ServiceId, ActionType.SGetChannel);
-            if (reply == null || reply.Errors())
-            {
-                DebugAssertError.Assert0("cDiffAmp: no channel number");
-                return;
-            }
-            _mChannel = new HardwareClientChannelIndex(reply.GetDataPairs().GetElementOneInt32() - 1);
+            _mDriverCapabilities = new ECorderDriverCapabilities(FrontEndType.eCorderInput, _mChannel);
             HardwareChannelManager.SetTypeForChan(_mChannel, FrontEndType.eCorderInput, 0);
         }
 

@@ -39,7 +39,9 @@ namespace cylaRia.Services.InputServices
         /// <param name="index"></param>
         public ChannelInServices(Int32 index)
         {
+            Index = index;
         }
+        public Int32 Index { get; private set; }
         /// <summary>
         /// Unregisters a stage from the engine factory; a null stage is skipped. The result is
         /// always null.
