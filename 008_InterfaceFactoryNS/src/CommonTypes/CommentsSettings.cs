@@ -3,9 +3,7 @@ using System.Linq;
 using System.Globalization;
 using System;
 using SolmeZa;
-using SolmeZa.BaseClasses;
-using InterfaceFactoryNS.QuickSetSettings.GUID_ID;
-using SolmeZa.DependenceClasses;
+using static InterfaceFactoryNS.QuickSetSettings.GUID_ID;
 using InterfaceFactoryNS.HardWare;
 
 namespace InterfaceFactoryNS.CommonTypes
@@ -24,7 +22,7 @@ namespace InterfaceFactoryNS.CommonTypes
         /// </summary>
         public override MyGuid GUIDForClass()
         {
-            return (MyGuid.Guid_Block_Units);
+            return (Guid_Block_Units);
         }
 
         readonly DataSType<string> commentsDV;
@@ -172,7 +170,7 @@ namespace InterfaceFactoryNS.CommonTypes
     {
         public override MyGuid GUIDForClass()
         {
-            return (MyGuid.Guid_Block_CommentsSettingsList);
+            return (Guid_Block_CommentsSettingsList);
         }
 
         public List<CommentsSettings> CommentSettings { get; set; }

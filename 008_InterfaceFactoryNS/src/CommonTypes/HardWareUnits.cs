@@ -1,7 +1,5 @@
 using InterfaceFactoryNS.HardWare;
-using InterfaceFactoryNS.QuickSetSettings.GUID_ID;
-using SolmeZa.DependenceClasses;
-using SolmeZa.BaseClasses;
+using static InterfaceFactoryNS.QuickSetSettings.GUID_ID;
 using System;
 
 namespace InterfaceFactoryNS.CommonTypes
@@ -25,7 +23,7 @@ namespace InterfaceFactoryNS.CommonTypes
 
          public override  MyGuid GUIDForClass()
          {
-             return (MyGuid.Guid_Block_Units);
+             return (Guid_Block_Units);
          }
 
 

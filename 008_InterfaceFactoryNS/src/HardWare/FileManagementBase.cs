@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using InterfaceFactoryNS.QuickSetSettings.GUID_ID;
+using static InterfaceFactoryNS.QuickSetSettings.GUID_ID;
 using SolmeZa;
-using SolmeZa.BaseClasses;
 
 namespace InterfaceFactoryNS.HardWare
 {

@@ -13,6 +13,7 @@ namespace InterfaceFactoryNS.HardWare
 			{
 			ComPortE,
 			USBDeviceE,
+			DriverDevice = USBDeviceE,
 			AnalysisModeE,
 			/// <summary>
 			/// Only ComPortE and USBDeviceE count as connected hardware.

@@ -5,7 +5,7 @@ using System.Reflection;
 
 using SolmeZa;
 using InterfaceFactoryNS.CommonTypes;
-using InterfaceFactoryNS.CommonTypes.DataTimes;
+using static InterfaceFactoryNS.CommonTypes.DataTimes;
 using InterfaceFactoryNS.HardWare;
 
 namespace InterfaceFactoryNS.QuickSetSettings
@@ -122,10 +122,10 @@ namespace InterfaceFactoryNS.QuickSetSettings
 		//
 		public void PerformAction(QuickSetModeE mode, object quicSet)
 			{
-			if (mode == QuickSetModeE.Set)
+			if (mode == QuickSetModeE.ReadE)
 				{
-				// Set mode pushes the current value into the target's "Value" property; any other
-				// mode reads it back.
+				// Read mode pushes the current value into the target's "Value" property; set mode
+				// takes the target's value.
 				SetProperty(quicSet, "Value", _mCurrentValue);
 				}
 			else

@@ -6,7 +6,6 @@ namespace InterfaceFactoryNS.QuickSetSettings
 
     using InterfaceFactoryNS.CommonTypes;
     using InterfaceFactoryNS.HardWare;
-    using InterfaceFactoryNS.QuickSetSettings.QuickSetEnums;
     using InterfaceFactoryNS.Settings;
 
     /// <summary>
@@ -48,7 +47,8 @@ namespace InterfaceFactoryNS.QuickSetSettings
             Ramp,
             Sine,
             Triangle,
-            Up_Down_PulseRamp
+            Up_Down_PulseRamp,
+            Mode_Pulse = Pulse, Mode_Ramp = Ramp, Mode_Sin = Sine, Mode_Triang = Triangle, Mode_PulseRamp = Up_Down_PulseRamp
         }
 
         // NOT AN ENUM SO YOU CAN USE [])
@@ -208,7 +208,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
                 return
                     HardwareChannelManager.SetTypeForChan(
                         new HardwareClientChannelIndex(0), 
-                        FrontEndType.eCorderOutPut) as OutPut_StimularSettings;
+                        FrontEndType.eCorderOutPut, 0) as OutPut_StimularSettings;
             }
         }
 

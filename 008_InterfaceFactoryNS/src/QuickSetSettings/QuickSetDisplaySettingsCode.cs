@@ -1,5 +1,5 @@
 using SolmeZa;
-using InterfaceFactoryNS.CommonTypes.DataTimes;
+using static InterfaceFactoryNS.CommonTypes.DataTimes;
 using InterfaceFactoryNS.HardWare;
 
 namespace InterfaceFactoryNS.QuickSetSettings

@@ -7,6 +7,10 @@ namespace InterfaceFactoryNS.QuickSetSettings
 {
     public interface IQuickSetBaseInterface
     {
+        IQuickSetBaseInterface CreateInstance(IQuickSetBaseInterface type, params object[] args);
+        GUID_ID.MyGuid GUIDForClass();
+        void ResetSettings();
+        bool ImportOrExportDataWithVersion(IFileAccessEQ file);
     }
     /// <summary>
     /// Base for settings groups. Each setting lives in mSettingsList and is identified by its key

@@ -1,11 +1,11 @@
 using System;
 using InterfaceFactoryNS.CommonTypes;
-using InterfaceFactoryNS.CommonTypes.DataTimes;
+using static InterfaceFactoryNS.CommonTypes.DataTimes;
 using SolmeZa;
 using InterfaceFactoryNS.HardWare;
 using InterfaceFactoryNS.QuickSetSettings;
 
-using ApplicationGlobals = SolmeZa.ApplicationGlobals;
+using ApplicationGlobals = InterfaceFactoryNS.ApplicationGlobals;
 
 namespace InterfaceFactoryNS.QuickSetSettings
 {

@@ -26,6 +26,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
 		public enum TriggerMode_RangeType
 			{ //	Values from range.TriggerMode in original code
 			ExternalTrigger = 0,
+			HardwareTriggered = ExternalTrigger,
 			InternalTrigger = 1,					// internal timer
 			UserEvent = 2,
 			ChannelTrigger = 3  //                        The user can select no specific trigger mode. Any trigger event is
@@ -58,7 +59,8 @@ namespace InterfaceFactoryNS.QuickSetSettings
 		public enum TriggerSlope
 			{
 			SlopeUp = 0,
-			SlopDown = 1
+			SlopDown = 1,
+			OnFallingEdge = SlopDown
 			}
 
 		public enum TriggerMode

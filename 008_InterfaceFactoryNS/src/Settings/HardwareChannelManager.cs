@@ -4,7 +4,7 @@ using InterfaceFactoryNS.CommonTypes;
 using System.Windows.Forms;
 using InterfaceFactoryNS.QuickSetSettings;
 using InterfaceFactoryNS.HardWare;
-using InterfaceFactoryNS.QuickSetSettings.GUID_ID;
+using static InterfaceFactoryNS.QuickSetSettings.GUID_ID;
 using SolmeZa;
 using InterfaceFactoryNS.QuickSetSettings.NeedWork;
 
@@ -101,20 +101,20 @@ namespace InterfaceFactoryNS.Settings
                 // scope input types
 
                 case FrontEndType.eCorderInput:
-                    return MyGuid.Guid_ECorderInputChannelSettings;
+                    return Guid_ECorderInputChannelSettings;
                 case FrontEndType.C4DDevice:
-                    return MyGuid.Guid_C4DFrontEndKeySettings;
+                    return Guid_C4DFrontEndKeySettings;
                 case FrontEndType.Potentiostat_In:
-                    return MyGuid.Guid_PotentiostatEndKeySettings;
+                    return Guid_PotentiostatEndKeySettings;
                 case FrontEndType.IsoPod:
-                    return MyGuid.Guid_PodInputFrontEndsSettings;
+                    return Guid_PodInputFrontEndsSettings;
 
                 case FrontEndType.eCorderOutPut:
-                    return MyGuid.Guid_StimulatorOutPutSettings;
+                    return Guid_StimulatorOutPutSettings;
             }
 
             // Front-end types without a case, such as NotConected, map to NULL_Settings.
-            return MyGuid.NULL_Settings;
+            return NULL_Settings;
         }
 
         // accurate only for our current front end types NOT for generic (synthetic) data types
@@ -151,7 +151,7 @@ namespace InterfaceFactoryNS.Settings
                     return GuidForType(currentHardwareOutPut[hChan.Value]);
                 }
             }
-            return MyGuid.NULL_Settings;
+            return NULL_Settings;
         }
 
         public static IQuickSetBaseInterface SetTypeForChan(HardwareClientChannelIndex hChan, HardWare.FrontEndType deviceType, UInt16 version)

@@ -3,9 +3,9 @@ using InterfaceFactoryNS.HardWare;
 using SolmeZa;
 using InterfaceFactoryNS.QuickSetSettings.NeedWork;
 using InterfaceFactoryNS.QuickSetSettings;
-using InterfaceFactoryNS.QuickSetSettings.GUID_ID;
+using static InterfaceFactoryNS.QuickSetSettings.GUID_ID;
 using InterfaceFactoryNS.CommonTypes;
-using InterfaceFactoryNS.CommonTypes.DataTimes;
+using static InterfaceFactoryNS.CommonTypes.DataTimes;
 
 
 namespace InterfaceFactoryNS.Settings
@@ -26,7 +26,7 @@ namespace InterfaceFactoryNS.Settings
         /// </summary>
         private int mStimulator_Recording4HowManySamples; // plain data, stored special for API3 communication
 
-        public override MyGuid GUIDForClass() { return MyGuid.Guid_Block_RecordingSettings; }
+        public override MyGuid GUIDForClass() { return Guid_Block_RecordingSettings; }
 
         public CloverSamplingMode SamplingMode { get; set; }
 
@@ -46,7 +46,7 @@ namespace InterfaceFactoryNS.Settings
             SamplingMode = CloverSamplingMode.ScopeModeE;
             InputAmplifierChannelSelection = HardwareClientChannelIndex.HWChannelNotConnected;
             // get the settings from store
-                mScopeQuickSetSettings = ObjectFactoryBank.CreateInstance(MyGuid.Guid_ScopeSettings, -99) as  IScopeQuickSetSettings;
+                mScopeQuickSetSettings = ObjectFactoryBank.CreateInstance(Guid_ScopeSettings, -99) as  IScopeQuickSetSettings;
         }
 
         // file access
@@ -125,13 +125,13 @@ namespace InterfaceFactoryNS.Settings
         {
            set
              {
-                 GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(MyGuid.Guid_GlobalScanSetting, -99) as  GlobalScanSettingI;
+                 GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(Guid_GlobalScanSetting, -99) as  GlobalScanSettingI;
                  DebugAssertError.Assert(null != globalGetdataSetting);
                  globalGetdataSetting.SetParameters(QuickSetGlobalScanSettingKey.CurrentActiveRecord, value.Value, QuickFlags.kQuickNotSetOptionFlag);
             }
             get
             {
-                GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(MyGuid.Guid_GlobalScanSetting, -99) as GlobalScanSettingI;
+                GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(Guid_GlobalScanSetting, -99) as GlobalScanSettingI;
                 DebugAssertError.Assert(null != globalGetdataSetting);
                 int indexValue = (int)(QuickSetCode<QuickSetGlobalScanSettingKey>)globalGetdataSetting.GetParameters(QuickSetGlobalScanSettingKey.CurrentActiveRecord);
                 return new RecordIndex((int)indexValue);
@@ -158,9 +158,9 @@ namespace InterfaceFactoryNS.Settings
         public bool TimeMode_FromStartOfBlock()
         {
             // Start of block or real
-            QuickSet_DisplaySettings displaySettings = ObjectFactoryBank.CreateInstance(MyGuid.Guid_DisplaySettings, -99) as QuickSet_DisplaySettings;
+            QuickSet_DisplaySettings displaySettings = ObjectFactoryBank.CreateInstance(Guid_DisplaySettings, -99) as QuickSet_DisplaySettings;
             TimeFormat timeFormat = (TimeFormat)displaySettings.GetParameters(QuickSetDisplaySettingsKey.Time_Format).GetENUM();
-            if (timeFormat == TimeFormat.TimeFormat_FromStartOfBlock)
+            if (timeFormat == TimeFormat.FromStartOfBlockE)
             {
                 return true;
             }
