@@ -29,6 +29,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
 			HardwareTriggered = ExternalTrigger,
 			InternalTrigger = 1,					// internal timer
 			UserEvent = 2,
+			TriggerModeDigital_KModeE = 4, // digital-trigger sampling
 			ChannelTrigger = 3  //                        The user can select no specific trigger mode. Any trigger event is
 			};						//                        possible and the scope will react dependent on the trigger mode selected.
 
