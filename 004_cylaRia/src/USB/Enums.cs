@@ -86,7 +86,15 @@ namespace cylaRia.USB
         ParamOutSamplerInfo = 0x1fe,
         ParamGainList = 0x1ff,
         ParamBitSrcDesc = 0x200,
-        ParamDgFilterInfo = 0x201
+        ParamDgFilterInfo = 0x201,
+        /// <summary>
+        /// Blocks sent as they are: a raw I2C operation, an EEPROM read spec, a Xilinx segment;
+        /// and a box name, a Pascal string of up to 15 characters.
+        /// </summary>
+        VarData = 0x202,
+        ParamEEReadSpec = 0x203,
+        ParamMoreData = 0x204,
+        ParamAString15 = 0x205
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using DataBlockNS;
 using SolmeZa;
 using HardWareSettings;
 using InterfaceFactoryNS.CommonTypes;
@@ -117,9 +116,10 @@ namespace cylaRia.USB
                         break;
                     case DataSignature.ParamSerialNumber9:
                     case DataSignature.ParamSerialNumber31:
-                        // The serial number is written as a fixed block of 10 or 32 bytes, picked
-                        // by the signature.
-                        int totalLength = ((type == DataSignature.ParamSerialNumber9) ? 10 : 32);
+                    case DataSignature.ParamAString15:
+                        // The serial number is written as a fixed block of 10 or 32 bytes, and the
+                        // box name as one of 16, picked by the signature.
+                        int totalLength = ((type == DataSignature.ParamSerialNumber9) ? 10 : (type == DataSignature.ParamAString15) ? 16 : 32);
                         string serialNmber = input1 as string;
                         DebugAssertError.Assert(serialNmber != null, "Assert()");
                         byte[] serialBytes = MessageBuffer.GetAPascalStr(serialNmber);
@@ -150,6 +150,13 @@ namespace cylaRia.USB
                     case DataSignature.Params_2XlChannelList2Short:
                     case DataSignature.ParamsTwoArrayInt16AndArrayLong32:
                         SetDataBlock(type, input1, input2, input3, input4, input5, input6);
+                        break;
+                    case DataSignature.VarData:
+                    case DataSignature.ParamEEReadSpec:
+                    case DataSignature.ParamMoreData:
+                        // I2C operations, EEPROM read specs and Xilinx segments come ready-made as
+                        // one block.
+                        SetDataBlock(DataSignature.ParamsOneUnmanagedMemoryBlock, input1);
                         break;
                     case DataSignature.ParamNoParams:
                         break;

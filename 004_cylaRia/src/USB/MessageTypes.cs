@@ -10,6 +10,7 @@ namespace cylaRia.USB
         /// Not set - used to identify uninitialized variables
         /// </summary>
         NotSet = -1,
+        Unset = NotSet,
 
         /// <summary>
         /// No errors occurred in the previous transaction
@@ -162,6 +163,7 @@ namespace cylaRia.USB
         SGetCreator = 0xfa6,
         SGetLastErr = 0xfa7,
         SGetSystemId = 0xfae,
+        SWhoAreYou = SGetSystemId,
         SGetDescriptorValue = 0xfaf,
         SGetUsecs = 0xfb1,
         SGetMyId = 4040,
@@ -251,6 +253,7 @@ namespace cylaRia.USB
         SImage = 9900,
         SExecute = 9901,
         SCImage = 9902,
+        SImage2 = 9903,
         SNewOemRsrc = 9910,
         SUpdateOemRsrcs = 9911,
         SSWords = 10601,
