@@ -74,7 +74,7 @@ public class C4DSerialTests : IDisposable
         dev.SetAmplitude(0, 50, "");
         dev.SetFrequency(0, 300, "");
         dev.SetHeadgain(0, true, "");
-        Assert.Equal(Tuple.Create(50.0, 300.0, true), Tuple.Create(dev.GetAmplitude(0, ""), dev.GetFrequency(0, ""), dev.GetHeadgain(0, "")));
+        Assert.Equal(Tuple.Create(50.0, 300.0, true), Tuple.Create(mSerial.GetAmplitude(0, ""), mSerial.GetFrequency(0, ""), mSerial.GetHeadgain(0, "")));
         double excited = Sample(dev, 0);
         Assert.True(excited > idle + 1, excited + " after excitation, " + idle + " before");
         dev.SetFrequency(0, 30, "");

@@ -46,7 +46,7 @@ namespace C4DSerialLib
 
         public C4DSharedStruct GetDevice
         {
-            get { return mDevice; }
+            get { return MIc4DSharedStruct; }
         }
 
         public HeadType DeviceMode { get; private set; }

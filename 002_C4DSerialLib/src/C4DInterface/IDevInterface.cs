@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using SolmeZa;
 using InterfaceFactoryNS.HardWare;
 
@@ -11,22 +10,19 @@ namespace C4DInterface
 
     /// <summary>
     /// One C4D unit as the profiler drives it, over a serial port (C4DSerialLib.SerialInterfaceC4D)
-    /// or over USB (C4DProfilerV2.UsbInterfaceV2). Channels count from 0.
+    /// or over USB (C4DProfilerV2.UsbInterfaceV2), with the members the profiler calls through it.
+    /// Channels count from 0.
     /// </summary>
     public interface IDevInterface
     {
-        C4DSharedStruct GetDevice { get; }
         void DeviceSelected(C4DSharedStruct dev);
-        List<C4DSharedStruct> GetListOfDevices();
         bool IsUsbSource();
         bool IsSerialSource();
         bool IsThereAc4D(int channel);
         void ConnectUsb();
         void DisConnectUsb();
         HardWareDetailsI GetHardWareDetails();
-        void TraceString(string debug);
         bool NoErrorsDetected();
-        void ResetErrors();
 
         int MaxSamplePerSecondsIn();
         void SetMonitorMode(bool modeMode);
@@ -34,28 +30,18 @@ namespace C4DInterface
         void CollectSamples(int c4dChan, short speedIndex, int numSam, CallBackWhenDone callBack);
         void StopSampling();
         double GetAvgSampleValue(out bool okResult);
-        long GetAvgSampleValueAndRms(out bool okResult, out double v, out double rms);
         long GetCountSamples();
         int Samples2Drop();
         double GetSingleValue(int channel, string debugString);
 
         void SetAmplitude(int channel, int amp, string debugString);
-        double GetAmplitude(int channel, string debugString);
         void SetFrequency(int channel, double frequencyKHz, string debugString);
-        double GetFrequency(int channel, string debugString);
         void SetHeadgain(int channel, bool gain, string debugString);
-        bool GetHeadgain(int channel, string debugString);
         void SetOffset(int channel, float offset, string debugString);
-        float GetOffset(int channel, string debugString);
         void SetGain(int channel, GainValueE gain, string debugString);
         GainValueE GetGain(int channel);
         void SetOptionFilter(int channel, int filterNum, string debugString);
         int GetOptionFilter(int channel);
-        void SetScaleOutput(int channel, double volatage, string debugString);
-        double GetScaleOutput(int channel, string debugString);
-        void SetET128Reference(int channel, string debugString);
-        int GetET128Reference(string debugString);
-        string GetHeadInfo(int channel, string debugString);
         ulong NumberOfOffsetSteps(int channel);
         double Zero(int chan, string debugString);
         void UpdateFE(int channel, bool onlyIfSampling);
