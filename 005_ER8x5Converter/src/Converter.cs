@@ -85,14 +85,15 @@ namespace ER8x5_Converter
 
         /// <summary>
         /// Sets the flag, then pumps messages until UpdateSerial clears it when its transfer
-        /// returns. This only waits while a transfer thread is held in SerialUpdateThread.
+        /// returns or the thread has ended. This only waits while a transfer thread is held in
+        /// SerialUpdateThread.
         /// </summary>
         private void StopThreadIfNeeded()
         {
             if (SerialUpdateThread != null)
             {
                 StopThread = true;
-                while (StopThread)
+                while (StopThread && SerialUpdateThread.IsAlive)
                 {
                     Application.DoEvents();
                 }
@@ -413,6 +414,12 @@ namespace ER8x5_Converter
                         {
                             Application.DoEvents();
                         }
+                        if (IsDisposed)
+                        {
+                            // Closed during the transfer: under Mono the DoEvents above took the quit
+                            // message that would end Application.Run, so the program ends here.
+                            Environment.Exit(0);
+                        }
                         SerialUpdateThread = null;
                         doneSerialUpdate = true;
                         bnClose.Enabled = false;
@@ -508,7 +515,7 @@ namespace ER8x5_Converter
                 return;
             }
 
-            HF.Prog.CreateImage();
+            HF.Prog.CreateImage_B();
             HF.DumpBlocks();
 
             DoSerialSend(pb);
@@ -736,7 +743,7 @@ namespace ER8x5_Converter
                 return;
             }
 
-            HF.Prog.CreateImage();
+            HF.Prog.CreateImage_B();
 
             EnablerFile ef = new EnablerFile();
             ef.DebugPrint += new EnablerFile.DebugPrintDel(DebugPrint);
