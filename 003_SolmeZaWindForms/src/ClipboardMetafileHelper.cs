@@ -1,15 +1,13 @@
 using System;
-using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
-using System.Windows.Forms;
 
 namespace SolmeZa
 {
     /// <summary>
     /// Puts a chart drawn into an enhanced metafile on the clipboard, so that it pastes as a
-    /// scalable picture. Where the Win32 clipboard is not there (Mono on Linux) the picture goes
-    /// on as a bitmap instead.
+    /// scalable picture. That needs the Win32 clipboard and GDI: elsewhere (Mono on Linux, whose
+    /// metafiles can't be played back) nothing is copied, the log says so and the result is false.
     /// </summary>
     public static class ClipboardMetafileHelper
     {
@@ -40,11 +38,8 @@ namespace SolmeZa
         {
             if (Environment.OSVersion.Platform != PlatformID.Win32NT)
             {
-                using (Bitmap picture = new Bitmap(metafile))
-                {
-                    Clipboard.SetImage(picture);
-                }
-                return true;
+                DebugAssertError.LogEvent(EventE.Warning, IssueLevelE.Warning, "No Win32 clipboard: the metafile was not copied");
+                return false;
             }
 
             bool result = false;
