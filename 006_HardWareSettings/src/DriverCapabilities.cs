@@ -20,9 +20,7 @@ namespace HardWareSettings
         public enum DeviceMode
         {
             IN_GALVO,
-            IN_POT,
-            Galvanostat = IN_GALVO,
-            Gainstat = IN_POT
+            IN_POT
         }
 
         private readonly FrontEndType mFrontEndType;

@@ -437,7 +437,6 @@ namespace InterfaceFactoryNS.CommonTypes
            kDigStatusIndexE = -1, // as a rule the first digital input or status input
            kMLFirstChannelE = 0, // zero based so when sent to server it becomes one
            HardWareChannelNotSetE = -10, 
-           k_NotSet = HardWareChannelNotSetE,
            HardWareChannelAllSelectedE = -11
         }
 

@@ -13,7 +13,6 @@ namespace InterfaceFactoryNS.HardWare
 			{
 			ComPortE,
 			USBDeviceE,
-			DriverDevice = USBDeviceE,
 			AnalysisModeE,
 			/// <summary>
 			/// Only ComPortE and USBDeviceE count as connected hardware.

@@ -47,8 +47,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
             Ramp,
             Sine,
             Triangle,
-            Up_Down_PulseRamp,
-            Mode_Pulse = Pulse, Mode_Ramp = Ramp, Mode_Sin = Sine, Mode_Triang = Triangle, Mode_PulseRamp = Up_Down_PulseRamp
+            Up_Down_PulseRamp
         }
 
         // NOT AN ENUM SO YOU CAN USE [])

@@ -26,7 +26,6 @@ namespace InterfaceFactoryNS.QuickSetSettings
 		public enum TriggerMode_RangeType
 			{ //	Values from range.TriggerMode in original code
 			ExternalTrigger = 0,
-			HardwareTriggered = ExternalTrigger,
 			InternalTrigger = 1,					// internal timer
 			UserEvent = 2,
 			TriggerModeDigital_KModeE = 4, // digital-trigger sampling
@@ -60,8 +59,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
 		public enum TriggerSlope
 			{
 			SlopeUp = 0,
-			SlopDown = 1,
-			OnFallingEdge = SlopDown
+			SlopDown = 1
 			}
 
 		public enum TriggerMode
