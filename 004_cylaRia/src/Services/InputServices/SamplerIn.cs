@@ -115,7 +115,7 @@ namespace cylaRia.Services.InputServices
                 case ActionType.sTrigSimulStart:
                     if (messageDataBlock != null && messageDataBlock.MessageDetails != null)
                     {
-                        Debug.Assert(ServiceId == (messageDataBlock.MessageDetails == null ?
+                        Debug.Assert(MClassId == (messageDataBlock.MessageDetails == null ?
                             ServicesEngine.CurrentMessageDetails.ObjectId : messageDataBlock.MessageDetails.ObjectId));
                         messageH = new MessageH(ServiceId, messageDataBlock);
                     }

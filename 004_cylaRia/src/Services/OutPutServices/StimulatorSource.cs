@@ -49,7 +49,7 @@ namespace cylaRia.Services.OutPutServices
         protected double MaximumOutput()
         {
             int gain = 5;
-            return SolmeZa.ralviVoGains.GainFromIndex(gain);
+            return SolmeZa.eDAQGains.GainFromIndex(gain);
         }
 
         protected StimulatorSource(ObjectClassId className) : base(className)
