@@ -12,18 +12,10 @@ namespace cylaRia.Device.eCorder
     /// </summary>
     public class ECorderDriverCapabilities : DriverCapabilities
     {
-        private readonly FrontEndType _mFrontEndType;
-
         public ECorderDriverCapabilities(FrontEndType frontEndType, HardwareClientChannelIndex hChan)
             : base(frontEndType)
         {
-            _mFrontEndType = frontEndType;
             HwChan = hChan;
-        }
-
-        public override FrontEndType FrontEndType
-        {
-            get { return _mFrontEndType; }
         }
 
         public override GUID_ID.MyGuid GUIDForClass()

@@ -28,14 +28,9 @@ namespace cylaRia.Device.FrontEnds.C4D
 			}
 		}
 
-		private static C4DFrontEndSetting Setting(HardwareClientChannelIndex channel)
+		private C4DFrontEndSetting Setting(HardwareClientChannelIndex channel)
 		{
-			return ObjectFactoryBank.GetInstance(GUID_ID.Guid_C4DFrontEndKeySettings, channel.Value) as C4DFrontEndSetting;
-		}
-
-		public override HardWareChannelBaseSettings GetSettings(HardwareClientChannelIndex channel)
-		{
-			return Setting(channel);
+			return GetSettings(channel) as C4DFrontEndSetting;
 		}
 
 		public void SetGainValue(HardwareClientChannelIndex channel, GainValue gain)
@@ -53,19 +48,17 @@ namespace cylaRia.Device.FrontEnds.C4D
 			Setting(channel).SetParameters(QuickSetHardWareKey.C4D_Freqency, frequency);
 		}
 
+		/// <summary>
+		/// The recorder's low-pass filter of the channel, which GetFilterFreq reads.
+		/// </summary>
 		public void C4D_SetFilterFreqencyIndex(HardwareClientChannelIndex channel, uint filter)
 		{
-			Setting(channel).SetParameters(QuickSetHardWareKey.LowPassFilterOptions, filter);
+			Setting(channel).SetParameters(QuickSetHardWareKey.LowPassFilter, filter);
 		}
 
 		public void C4D_SetOffSetRawValue(HardwareClientChannelIndex channel, ulong offset)
 		{
 			Setting(channel).SetParameters(QuickSetHardWareKey.C4D_Offset, (float) offset);
-		}
-
-		public uint GetFilterFreq(HardwareClientChannelIndex channel)
-		{
-			return Setting(channel).GetParameters(QuickSetHardWareKey.LowPassFilterOptions).GetUInt32();
 		}
 
 		public void SetSpeed(HardwareClientChannelIndex channel, ECorderSpeed speed)
