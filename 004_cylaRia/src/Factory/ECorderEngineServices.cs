@@ -830,8 +830,8 @@ namespace cylaRia.Factory
             // Shutdown the analog output
             this.CreateAndSendMessageV2Local(ObjectClassId.COutSampler, ActionType.SAbandon, new DataPairs(0));
 
-        // Busy reply message
-            this.CreateAndSendMessageV2Local(ObjectClassId.ClContainer, ActionType.SGoodbye);
+        // Busy reply message, then the unit is closed and the engine dropped
+            LimitedShutDown();
         }
 
         //******************************************

@@ -28,9 +28,8 @@ namespace cylaRia.Sampling
         /// </summary>
         public const int SpeedIndexForInputAmp = 8;
         /// <summary>
-        /// Speed index for the single zero-mode channel. Zero mode is the only mode that records a
-        /// fixed number of samples, so this speed and Recording4HowManySamples together fix how
-        /// long it samples.
+        /// Speed index for the single zero-mode channel. Zero mode records a fixed number of
+        /// samples, so this speed and Recording4HowManySamples together fix how long it samples.
         /// </summary>
         public const int SpeedIndexForZeroInput = 12;
         public ObjectInstanceId MCurrentTarget;
@@ -184,7 +183,7 @@ namespace cylaRia.Sampling
 
 
             inSampler.PrepareToSample();
-            // -1 stays only if the mode matches none of the four branches. In that case
+            // -1 stays only if the mode matches none of the five branches. In that case
             // _mHardwareSettings is still null and the Count() call below throws.
             int babySittingSamples = -1; //Default to -1
 
@@ -192,8 +191,8 @@ namespace cylaRia.Sampling
             {
                 SamplingSetupLog("Using Scope Mode");
                 _mHardwareSettings = inSampler.GetHarwareChannelArray(this.Device);
-                // 0 samples means continuous sampling. Only zero mode asks for a fixed sample
-                // count.
+                // 0 samples means continuous sampling. Only the zero and time-average modes ask
+                // for a fixed sample count.
                 babySittingSamples = 0;
             }
             else if (recordingSettings.SamplingMode == CloverSamplingMode.Real_Chart)
@@ -216,6 +215,12 @@ namespace cylaRia.Sampling
                 SamplingSetupLog("Using ZeroMode Mode");
                 _mHardwareSettings = inSampler.GetSingleChannelArray(this.Device, recordingSettings.InputAmplifierChannelSelection);
                 _mHardwareSettings.SetSpeed(new ECorderSpeed((short)SpeedIndexForZeroInput));
+                babySittingSamples = recordingSettings.Recording4HowManySamples;
+            }
+            else if (recordingSettings.SamplingMode == CloverSamplingMode.TimeAverageMode)
+            {
+                SamplingSetupLog("Using Time Average Mode");
+                _mHardwareSettings = inSampler.GetSingleChannelArray(this.Device, recordingSettings.InputAmplifierChannelSelection);
                 babySittingSamples = recordingSettings.Recording4HowManySamples;
             }
 
