@@ -33,11 +33,18 @@ namespace cylaRia.Factory
             }
         }
 
+        /// <summary>
+        /// Returns once a poll under way has ended, so none runs after the unit is closed.
+        /// </summary>
         public void StopTimer()
         {
             if (_mTimer != null)
             {
-                _mTimer.Dispose();
+                using (var stopped = new ManualResetEvent(false))
+                {
+                    _mTimer.Dispose(stopped);
+                    stopped.WaitOne();
+                }
                 _mTimer = null;
             }
         }
