@@ -22,7 +22,7 @@ namespace C4DProfilerV2
     /// USB-backed device interface. Incoming samples are buffered in a DataStore, and every access
     /// to the store is serialized by the one static lock.
     /// </summary>
-    public class UsbInterfaceV2 : IDevInterface
+    public class UsbInterfaceV2 : IDevInterfaceUsb
     {
         readonly UsbDeviceInterface mUSBDriver;
         readonly DataStore mDataStore;

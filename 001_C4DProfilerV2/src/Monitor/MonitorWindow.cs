@@ -9,7 +9,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Threading;
 using System.Windows.Forms;
-using System.Windows.Forms.DataVisualization.Charting;
 
 namespace C4DProfilerV2.Monitor
 {
@@ -22,7 +21,6 @@ namespace C4DProfilerV2.Monitor
     /// </summary>
     public class MonitorWindow : Form
     {
-        private const int PointsShown = 200;
         private static readonly GainValueE[] Ranges = { GainValueE.low, GainValueE.medium, GainValueE.high };
         private static readonly float[] ReadingFontSizes = { 20F, 36F, 60F };
 
@@ -182,13 +180,6 @@ namespace C4DProfilerV2.Monitor
             if (!mRunning)
                 return;
             readingLabel.Text = ok ? value.ToString("0.0000", CultureInfo.InvariantCulture) + " V" : "----";
-            if (!ok)
-                return;
-            Series s = chart1.Series[0];
-            s.Points.AddY(value);
-            if (s.Points.Count > PointsShown)
-                s.Points.RemoveAt(0);
-            chart1.ChartAreas[0].RecalculateAxesScale();
         }
 
         private void ApplyWindowSize()
@@ -241,8 +232,6 @@ namespace C4DProfilerV2.Monitor
 
         private void InitializeComponent()
         {
-            ChartArea chartArea1 = new ChartArea();
-            Series series1 = new Series();
             settingsGroupBox = new GroupBox();
             channelLabel = new Label();
             channelComboBox = new ComboBox();
@@ -261,12 +250,10 @@ namespace C4DProfilerV2.Monitor
             sizeLabel = new Label();
             sizeComboBox = new ComboBox();
             readingLabel = new Label();
-            chart1 = new Chart();
             settingsGroupBox.SuspendLayout();
             ((ISupportInitialize)amplitudeUpDown).BeginInit();
             ((ISupportInitialize)frequencyUpDown).BeginInit();
             ((ISupportInitialize)offsetUpDown).BeginInit();
-            ((ISupportInitialize)chart1).BeginInit();
             SuspendLayout();
             // 
             // settingsGroupBox
@@ -438,40 +425,23 @@ namespace C4DProfilerV2.Monitor
             // 
             // readingLabel
             // 
-            readingLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            readingLabel.Location = new Point(240, 12);
+            readingLabel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            readingLabel.BorderStyle = BorderStyle.Fixed3D;
+            readingLabel.Location = new Point(240, 18);
             readingLabel.Name = "readingLabel";
-            readingLabel.Size = new Size(430, 90);
+            readingLabel.Size = new Size(330, 294);
             readingLabel.TabIndex = 10;
             readingLabel.Text = "----";
             readingLabel.TextAlign = ContentAlignment.MiddleCenter;
-            // 
-            // chart1
-            // 
-            chart1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            chartArea1.AxisX.LabelStyle.Enabled = false;
-            chartArea1.AxisY.IsStartedFromZero = false;
-            chartArea1.AxisY.Title = "Response (V)";
-            chartArea1.Name = "ChartArea1";
-            chart1.ChartAreas.Add(chartArea1);
-            chart1.Location = new Point(240, 108);
-            chart1.Name = "chart1";
-            series1.ChartArea = "ChartArea1";
-            series1.ChartType = SeriesChartType.FastLine;
-            series1.Name = "Reading";
-            chart1.Series.Add(series1);
-            chart1.Size = new Size(430, 204);
-            chart1.TabIndex = 11;
             // 
             // MonitorWindow
             // 
             AutoScaleDimensions = new SizeF(6F, 13F);
             AutoScaleMode = AutoScaleMode.Font;
-            ClientSize = new Size(684, 324);
-            Controls.Add(chart1);
+            ClientSize = new Size(584, 324);
             Controls.Add(readingLabel);
             Controls.Add(settingsGroupBox);
-            MinimumSize = new Size(700, 363);
+            MinimumSize = new Size(600, 363);
             Name = "MonitorWindow";
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
@@ -483,7 +453,6 @@ namespace C4DProfilerV2.Monitor
             ((ISupportInitialize)amplitudeUpDown).EndInit();
             ((ISupportInitialize)frequencyUpDown).EndInit();
             ((ISupportInitialize)offsetUpDown).EndInit();
-            ((ISupportInitialize)chart1).EndInit();
             ResumeLayout(false);
         }
 
@@ -505,6 +474,5 @@ namespace C4DProfilerV2.Monitor
         private Label sizeLabel;
         private ComboBox sizeComboBox;
         private Label readingLabel;
-        private Chart chart1;
     }
 }
