@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using ER8x5_Converter;
 using HexAndEnablersLib;
+using UsbUnit;
 using Xunit;
 
 /// <summary>
@@ -100,5 +101,22 @@ public class ConverterTests : IDisposable
         port.Close();
         Assert.Equal(new[] { "Firmware Update" }, mDialogs);
         Assert.StartsWith("Failed: Error message: image CRC does not match", Field<string>("WFError"));
+    }
+
+    [Fact]
+    public void Go_ConvertsUsbUnitThroughTheEnabler()
+    {
+        var unit = new DataAcquisitionUnit("E1001", "ER825");
+        lock (UsbDriver.Units)
+            UsbDriver.Units.Add(unit);
+        Call("DeviceScan");
+        ListViewItem convert = Field<ListView>("lvCheck").Items.Cast<ListViewItem>().Single(i => i.Text == "USB");
+        Assert.Equal("ES017 Application | Convert to ES018 (serial)", convert.SubItems[1].Text + " | " + convert.SubItems[2].Text);
+        convert.Checked = true;
+        Call("bnUpdate_Click", null, EventArgs.Empty);
+        // The unit took the image and restarted in its bootloader, so it left the bus.
+        Assert.DoesNotContain(unit, UsbDriver.Units);
+        Assert.Equal(new[] { "ER8x5 Converter and Updater" }, mDialogs);
+        Assert.DoesNotContain(Field<ListView>("lvCheck").Items.Cast<ListViewItem>(), i => i.Text == "USB");
     }
 }
