@@ -88,7 +88,8 @@ namespace cylaRia.Device
 
         /// <summary>
         /// Averages the samples that arrive within time_ms, after the front end has been brought up
-        /// to its settings when updateFrontEnd is set; false when none arrived.
+        /// to its settings when updateFrontEnd is set; while fewer than 50 have come it waits up to
+        /// three times more, as the profiler's own zeroing does. False when none arrived.
         /// </summary>
         public bool GetAverageConSampling(HardwareClientChannelIndex channel, ref double average, int time_ms, bool updateFrontEnd)
         {
@@ -101,6 +102,17 @@ namespace cylaRia.Device
                 _mSamples.Clear();
             }
             Thread.Sleep(time_ms);
+            foreach (int wait in new[] { 250, 500, 500 })
+            {
+                lock (_mSamples)
+                {
+                    if (_mSamples.Count >= 50)
+                    {
+                        break;
+                    }
+                }
+                Thread.Sleep(wait);
+            }
             lock (_mSamples)
             {
                 if (_mSamples.Count == 0)

@@ -225,6 +225,8 @@ namespace cylaRia.Device.FrontEnds.I2C
                                                                           ActionType.SIicDirect,
                                                                           new DataPairs(dataBlock,null,null,null,null,null));
       DebugAssertError.Assert(receiveMessage.NoErrors,@"Assert()");
+      // No slot is selected now, so the next transfer selects its slot again.
+      MCurrentSelectedDevice = DeviceNumberType.KNoPod;
     }
     public bool FeSelect(DeviceNumberType device)
     {
