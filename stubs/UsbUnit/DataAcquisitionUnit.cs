@@ -253,7 +253,7 @@ namespace UsbUnit
                     o.Owner = 0;
                     if (o.Class == "TInS")
                     {
-                        StopSampling(null, sender);
+                        StopSampling(null);
                     }
                     break;
                 case Act.SSetTarget:
@@ -333,7 +333,7 @@ namespace UsbUnit
                     Reply(sender, id, Act.SNoErrors);
                     break;
                 case Act.SRestart:
-                    StopSampling(null, sender);
+                    StopSampling(null);
                     PowerUp();
                     break;
                 case Act.SImage:
@@ -474,7 +474,7 @@ namespace UsbUnit
                     }
                     break;
                 case "TCon" + nameof(Act.SGoodbye):
-                    StopSampling(null, sender);
+                    StopSampling(null);
                     PowerUp();
                     Reply(sender, o.Id, Act.SFarewell);
                     break;
@@ -515,7 +515,7 @@ namespace UsbUnit
                     break;
                 case "TInS" + nameof(Act.SStopSampling):
                     Reply(sender, o.Id, Act.SNoErrors);
-                    StopSampling(ChannelList(p), sender);
+                    StopSampling(ChannelList(p));
                     break;
                 case "TOwS" + nameof(Act.SGetOSamplerInfo):
                     int[] digitalOut = _mObjects.Where(x => x.Class == "TDgO").Select(x => x.Id).ToArray();
@@ -664,7 +664,7 @@ namespace UsbUnit
         /// <summary>
         /// Stops the channels given (all for null) and tells the host when none is left.
         /// </summary>
-        void StopSampling(List<int> channels, int sender)
+        void StopSampling(List<int> channels)
         {
             if (_mSampling.Count == 0)
             {
@@ -722,7 +722,7 @@ namespace UsbUnit
             }
             if (_mCount != 0 && _mSampling.All(channel => _mChannels[channel].Delivered >= _mCount))
             {
-                StopSampling(null, 0);
+                StopSampling(null);
             }
         }
 

@@ -2,8 +2,8 @@
 // narrow driver call surface that cylaRia.USB.UsbMessageController uses (list the units, open one,
 // write a frame, read a frame with a timeout, close it). A unit sits behind it in this process as
 // an IUsbUnit: it takes the host's request frames and gives back reply and unsolicited frames.
-// No unit is attached by default, so the driver lists none; the stand-in unit that a setting
-// selects joins UsbDriver.Units.
+// No unit is attached by default, so the driver lists none; the stand-in units that the setting
+// USBUNIT_UNITS selects (DataAcquisitionUnit.Attached) join UsbDriver.Units.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -69,6 +69,11 @@ namespace UsbUnit
         /// The units attached to this machine, in the order the driver lists them. None by default.
         /// </summary>
         public static readonly List<IUsbUnit> Units = new List<IUsbUnit>();
+
+        static UsbDriver()
+        {
+            Units.AddRange(DataAcquisitionUnit.Attached());
+        }
 
         public static List<UsbUnitInfo> List()
         {
