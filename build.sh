@@ -7,5 +7,5 @@ if [ "${1:-}" = "test" ]; then
   runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
   export MONO_IOMAP=all
   export LD_PRELOAD=$(stubs/serial/head.sh shim)
-  xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none
+  xvfb-run -a mono "$runner" tests/bin/Debug/net48/Tests.dll -parallel none -noshadow
 fi
