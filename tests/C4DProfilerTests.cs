@@ -83,6 +83,10 @@ public class C4DProfilerTests
         }
     }
 
+    /// <summary>
+    /// Main keeps one instance per user: with another C4DProfilerV2 of the same user running (or a
+    /// test run that passed here, until it ends), Main hands over to it and this test fails.
+    /// </summary>
     [Fact]
     public void QuitInSelector_EndsTheStart()
     {
