@@ -478,6 +478,8 @@ namespace ER8x5_Converter
             {
                 bResult = false;
             }
+            // The unit restarts after the update: let go of it, so the rescan opens it anew.
+            ECorderEngineServices.EngineFactory().LimitedShutDown();
 
             BeginInvoke((MethodInvoker)(() =>
             {
