@@ -32,8 +32,6 @@ namespace C4DProfilerV2
 
         private void C4DZeroWindow_Shown(object sender, EventArgs e)
         {
-            Refresh();
-            mZero.SetupWindow();
             new Thread(RunZero) { IsBackground = true }.Start();
         }
 
@@ -43,6 +41,7 @@ namespace C4DProfilerV2
             bool found = false;
             try
             {
+                mZero.SetupWindow();
                 if (mDevice.IsUsbSource())
                     mZero.RunZeroUSB(ref offset, ref found);
                 else
