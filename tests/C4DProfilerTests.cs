@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Pipes;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -83,13 +84,17 @@ public class C4DProfilerTests
         }
     }
 
-    /// <summary>
-    /// Main keeps one instance per user: with another C4DProfilerV2 of the same user running (or a
-    /// test run that passed here, until it ends), Main hands over to it and this test fails.
-    /// </summary>
     [Fact]
     public void QuitInSelector_EndsTheStart()
     {
+        // Main keeps one instance per user and hands over to a running one (another test run
+        // that passed here keeps its instance until it ends), so wait until none answers.
+        for (int i = 0; i < 120; i++)
+            using (var other = new NamedPipeClientStream(".", "C4DProfilerV2." + Environment.UserName, PipeDirection.Out))
+            {
+                try { other.Connect(100); } catch (TimeoutException) { break; } catch (IOException) { break; }
+                System.Threading.Thread.Sleep(1000);
+            }
         MethodInfo main = typeof(MainWindow).Assembly.EntryPoint;
         var seen = Answering(d => d.CancelButton, () => main.Invoke(null, new object[] { new string[0] }));
         // Main's error dialog would wait for a click on a later test's unhandled exception.
