@@ -248,7 +248,7 @@ namespace C4DProfilerV2
 
             // Register Methods to be called when an event comes from usbinterface, ecorder or PowerLab Portal (this if for the ecorder)
             NotificationCenterV2.GetNc().Register(PowerLabUpdateStatusEvent,
-                                                       InterfaceFactoryNS.ClassId.PowerLabPortal);
+                                                       InterfaceFactoryNS.ClassId.ECorderPortalMB);
             chart1.GetToolTipText += Chart1_GetToolTipText; 
 
             c4DConfiguratorToolStripMenuItem.Enabled = false;
@@ -1371,7 +1371,7 @@ namespace C4DProfilerV2
         {
             // Need to know when a scan has finished EDAQ_Usb_OperationFinished or EDAQ_Stopped
 
-            NotificationCenterV2.GetNc().Register(PowerLabStoppedSampling, InterfaceFactoryNS.ClassId.PowerLabPortal);
+            NotificationCenterV2.GetNc().Register(PowerLabStoppedSampling, InterfaceFactoryNS.ClassId.ECorderPortalMB);
 
             if (mC4D_Controler == null)
                 mC4D_Controler = new C4D_Controler(ref _c4d);
@@ -1532,7 +1532,7 @@ namespace C4DProfilerV2
 
             // The handler is deregistered before the flag is cleared, so a late StoppedScan cannot
             // start another SamplerNext step.
-            NotificationCenterV2.GetNc().DeRegister(PowerLabStoppedSampling, ClassId.PowerLabPortal);
+            NotificationCenterV2.GetNc().DeRegister(PowerLabStoppedSampling, ClassId.ECorderPortalMB);
             if (!C4dParameters.sampling)
                 return;
             // this is done last not first
