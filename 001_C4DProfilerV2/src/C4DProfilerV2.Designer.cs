@@ -172,7 +172,7 @@ namespace C4DProfilerV2
                     pathParent.Create();
                 }
 
-                C4dParameters.fileName = saveFileDialogC4D.FileName;
+                C4dParameters.fileName = forSaving;
                 mC4D_Controler.Profile.SaveToFile(forSaving, C4dParameters);
                 // So to is not say to save
                 C4dParameters.savedFileUpToDate = true;
@@ -307,11 +307,11 @@ namespace C4DProfilerV2
 
                 mC4D_Controler.Profile = C4DProfile.CreateFromFile(filename);
 
-                C4dParameters.fullFilePath = filename;
                 // Restore to the same value
                 bool saveSampling = C4dParameters.canSampling;
                 int saveChanSeleted = C4dParameters.ChannelSeleted;
                 _c4d = mC4D_Controler.Profile.c4DSettingForSaving;
+                C4dParameters.fileName = C4dParameters.fullFilePath = filename;
                 C4dParameters.canSampling = saveSampling;
                 C4dParameters.savedFileUpToDate = true;
 
