@@ -163,7 +163,7 @@ namespace UsbUnit
 
         public void Request(byte[] frame)
         {
-            int length = Get16(frame, 4);
+            int length = (ushort)Get16(frame, 4);
             byte[] payload = new byte[Math.Min(length, frame.Length - 8)];
             Array.Copy(frame, 8, payload, 0, payload.Length);
             lock (_mLock)
