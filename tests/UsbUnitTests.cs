@@ -91,6 +91,7 @@ namespace Tests
         {
             Initialize();
             Assert.Equal(FrontEndType.C4D, _usb.GetChannelType(_c4d));
+            Assert.Equal(FrontEndType.Potentiostat, _usb.GetChannelType(new HardwareClientChannelIndex(1)));
             Assert.Equal(FrontEndType.NoneAssigned, _usb.GetChannelType(new HardwareClientChannelIndex(2)));
         }
 
