@@ -191,7 +191,8 @@ namespace cylaRia
             {
                 HardwareClientChannelIndex hChan = new HardwareClientChannelIndex(chan);
                 HardWareChannelBase test = ECorderEngineServices.EngineFactory().GetHardWareChannelStateBase(hChan);
-                if (test.DoIHaveAFrontEnd() == false)
+                // A plain input has no channel object, and no front end either.
+                if (test == null || test.DoIHaveAFrontEnd() == false)
                 {
                     // found stays null unless the channel is already an IsoTone pod port. A null
                     // value lets FindChangedPods treat any pod it sees as new.
@@ -200,7 +201,7 @@ namespace cylaRia
                     DeviceNumberType channel = (DeviceNumberType)chan;
                 
                     
-                    if (test.FrontEndType == FrontEndType.IsoTonePortType)
+                    if (test != null && test.FrontEndType == FrontEndType.IsoTonePortType)
                     {
                         PodInputFrontEnds pods = test as PodInputFrontEnds;
 

@@ -47,9 +47,11 @@ namespace InterfaceFactoryNS.QuickSetSettings
         CalWithP,
         CBShake,
         PlatinumG,
-        PotentiostatMode,
-        PotentiostatFrontEndMode,
-        A2D1Offset,
+        // The potentiostat's mode: one setting that the driver and the front end read under
+        // these names; the keys after them keep their numbers.
+        PotentiostatMode = Mode,
+        PotentiostatFrontEndMode = Mode,
+        A2D1Offset = PlatinumG + 3,
         AutoCal,
         ClampEnabled,
         Enable4PCell,
@@ -65,8 +67,9 @@ namespace InterfaceFactoryNS.QuickSetSettings
     }
 
     /// <summary>
-    /// Keys of the stimulator output settings. The QSStimulator_ names and MarkerChannel read the
-    /// same settings as the Base_ and Range_ names they equal.
+    /// Keys of the stimulator output settings. The QSStimulator_ names, MarkerChannel and the
+    /// names at the end read the same settings as the Base_ and Range_ names they equal: the
+    /// stimulator sources, the user waveform and the potentiostat read them under those names.
     /// </summary>
     public enum QSStimulatorKey
     {
@@ -94,27 +97,27 @@ namespace InterfaceFactoryNS.QuickSetSettings
         QSStimulator_Time_Stims = Pulse_Interval,
         Stimulator_Type,
         Potentiostat_Applied_Current_UI_Output,
-        StimulatorGain,
-        OutputGain,
-        DC,
         CellVoltRange,
         CellCurrentRange,
         OutputPosition,
-        InitialDelay,
-        BaseLevelZ,
-        Frequency,
-        AmplitudeV,
-        StimGain,
-        StimAmps,
-        StimPedistalWaitMs,
-        StimPedistalTime,
-        StimFrequencyInHertz,
-        StimInstances,
         StimPeriod,
         StimPulseOnTime,
         StimPulseOffTime,
         StimStartTime,
-        StimPulseLevel
+        StimPulseLevel,
+        StimulatorGain = Base_Range_OutPutRange,
+        OutputGain = Base_Range_OutPutRange,
+        StimGain = Base_Range_OutPutRange,
+        DC = Base_Range_BaseLinePercent,
+        BaseLevelZ = Base_Range_BaseLinePercent,
+        StimAmps = Base_Range_BaseLinePercent,
+        AmplitudeV = Base_Range_AmplitudePercent,
+        StimPedistalTime = Base_Range_AmplitudePercent,
+        Frequency = Range_FreqencyRateHZ,
+        StimFrequencyInHertz = Range_FreqencyRateHZ,
+        InitialDelay = Base_Start_Delay_MilSeconds,
+        StimPedistalWaitMs = Base_Start_Delay_MilSeconds,
+        StimInstances = Base_OutPut_NumberOfPulses
     }
 
     public enum QSTriggerSettingsKey
@@ -195,16 +198,18 @@ namespace InterfaceFactoryNS.QuickSetSettings
     }
 
     /// <summary>
-    /// Where the stimulator waveform comes from; sent to the unit as one byte.
+    /// Where the stimulator waveform comes from; sent to the unit as one byte. A source object on
+    /// the unit (from proc, internal, procumbent) is 0, samples the host installs (user sourced,
+    /// AWG) are 1.
     /// </summary>
     public enum StimulatorSourceType
     {
         FromProc,
-        Internal,
+        Internal = FromProc,
         UserSourced,
         From_InputSettings,
-        AWGSample,
-        ProcumBent
+        AWGSample = UserSourced,
+        ProcumBent = FromProc
     }
 
     public enum StimulatorFlagsE

@@ -34,8 +34,6 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 			SettingsList.Add(new DataMType<bool>(false, QuickSetHardWareKey.PlatinumG));
 			// The keys the front-end driver reads and writes, with the values its SetUp and
 			// InputDefaults give them.
-			SettingsList.Add(new DataMType<PotentiostatMode>(PotentiostatMode.StandbyP, QuickSetHardWareKey.PotentiostatMode));
-			SettingsList.Add(new DataMType<PotentiostatMode>(PotentiostatMode.StandbyP, QuickSetHardWareKey.PotentiostatFrontEndMode));
 			SettingsList.Add(new DataMType<int>(0, QuickSetHardWareKey.FrequencyResponseRange));
 			SettingsList.Add(new DataMType<ushort>((ushort) 0, QuickSetHardWareKey.A2D1Offset));
 			foreach (QuickSetHardWareKey key in new[] { QuickSetHardWareKey.InSamplingDialog, QuickSetHardWareKey.AutoCal, QuickSetHardWareKey.InternalR,

@@ -19,6 +19,16 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
 
     public int Position { get; set; }
 
+    public int Length
+    {
+      get { return _mRom.Length; }
+    }
+
+    /// <summary>
+    /// Set when a chunk's length is 0 or runs past the end of the ROM.
+    /// </summary>
+    public bool BadChunk { get; set; }
+
     public bool MoreData()
     {
       return Position < _mRom.Length;
