@@ -3,7 +3,9 @@
 // rebuilt: this plain stand-in sits behind UsbDriver and answers the message protocol of
 // cylaRia.USB from its own state: its objects and their owners, system information, the
 // sampler and output set-up, one-off samples, and data-stream frames while it samples, with
-// the front ends of FrontEnd.cs on its slots. The setting USBUNIT_UNITS says which units are
+// the front ends of FrontEnd.cs on its slots. Its analog output 1 gives the set level or, while
+// the stimulator runs, the installed samples or source object's waveform; its digital inputs
+// read back what its digital outputs drive. The setting USBUNIT_UNITS says which units are
 // attached (none when it is unset); see Attached().
 using System;
 using System.Collections.Generic;
@@ -18,8 +20,9 @@ namespace UsbUnit
     {
         /// <summary>
         /// Units separated by ';', each "serial,box type,input 1,input 2,..." where an input is
-        /// empty or "-" (nothing), "Potentiostat:version" (known by its ID register) or
-        /// "name:version" (a front end whose EEPROM gives that device name, e.g. C4D:6).
+        /// empty or "-" (nothing), "Potentiostat:version" (known by its ID register), "Pod:title"
+        /// (an isolated pod), "Output" (wired to analog output 1) or "name:version" (a front end
+        /// whose EEPROM gives that device name, e.g. C4D:6 or ER467:1).
         /// </summary>
         public const string Setting = "USBUNIT_UNITS";
 
@@ -37,7 +40,10 @@ namespace UsbUnit
             SNewInstance = 2100, SSetBoxName = 2200, SIicDirect = 2202, SGoodbye = 2223, SRestart = 2266,
             SSetChansTarget = 2300, SSetChansQuanta = 2301, SSetChansInterval = 2302, SCanSample = 2303,
             SStartSampling = 2304, SStopSampling = 2305, SSimulStart = 2350, SSetGain = 2400, SOffsetZero = 2404,
-            SSetOutput = 2500, SSetOutGain = 2600, SSetRatio = 2710, SSetSerNum = 3333,
+            SSetOutput = 2500, SSetRate = 2501, SInstallSamples = 2502, SSetOutGain = 2600, SSetRatio = 2710,
+            SSetOnTime = 2901, SSetBase = 2902, SSetOffTime = 2903, SSetLHeight = 2904,
+            SSetStartPoint = 2905, SSetPeriod = 3150, SSetAmplitude = 3151, SSetStepLen = 3200, SSetStepSize = 3201,
+            SSetBigStepSize = 3202, SSetFirstStepLen = 3211, SSetSerNum = 3333,
             SGetOwner = 4001, SGetSysInfo = 4003, SGetFreeMem = 4004, SHowBusy = 4005, SGetCreator = 4006,
             SGetLastErr = 4007, SGetSystemId = 4014, SGetDescriptorValue = 4015, SGetMyId = 4040,
             SFreeInstance = 4080, SGetClasses = 4100, SGetInstances = 4101, SGetDInstances = 4102,
@@ -96,11 +102,20 @@ namespace UsbUnit
         readonly string _mBoxType;
         string _mBoxName;
         readonly FrontEnd[] _mSlots;
+        readonly bool[] _mWiredToOutput;
         readonly List<UnitObject> _mObjects = new List<UnitObject>();
         readonly Dictionary<int, Channel> _mChannels = new Dictionary<int, Channel>();
         readonly Dictionary<int, int> _mOutputs = new Dictionary<int, int>();
         readonly List<byte> _mImage = new List<byte>();
         int _mSelectedSlot = -1;
+        // Output 1's stimulator: its interval, the installed source object or samples, how many
+        // samples it gives (0: no end), whether it runs, and the time (µs) of the sample taken.
+        int _mOutInterval = 1;
+        int _mOutSource;
+        short[] _mOutSamples;
+        int _mOutCount;
+        bool _mStimulating;
+        double _mNowUs;
         List<int> _mSampling = new List<int>();
         int _mPreparedCount;
         int _mCount;
@@ -120,14 +135,16 @@ namespace UsbUnit
                 VendorId = 0x230E
             };
             _mSlots = new FrontEnd[Math.Min(16, Math.Max(4, inputs.Length))];
+            _mWiredToOutput = new bool[_mSlots.Length];
             for (int i = 0; i < inputs.Length && i < _mSlots.Length; i++)
             {
                 string[] kind = inputs[i].Split(':');
+                _mWiredToOutput[i] = inputs[i] == "Output";
                 if (kind.Length == 2)
                 {
-                    byte version = byte.Parse(kind[1]);
-                    _mSlots[i] = kind[0] == "Potentiostat" ? new Potentiostat(version)
-                                                           : FrontEnd.Described(kind[0], version, serial + "-" + (i + 1));
+                    _mSlots[i] = kind[0] == "Pod" ? new Pod(kind[1])
+                               : kind[0] == "Potentiostat" ? new Potentiostat(byte.Parse(kind[1]))
+                               : FrontEnd.Described(kind[0], byte.Parse(kind[1]), serial + "-" + (i + 1));
                 }
             }
             PowerUp();
@@ -173,14 +190,50 @@ namespace UsbUnit
         }
 
         /// <summary>
-        /// The voltage on analog output channel (1-based): its level over 32000 of its range.
+        /// The voltage on analog output channel (1-based) at the time of the sample being taken:
+        /// its level over 32000 of its range.
         /// </summary>
         public double OutputVolts(int channel)
         {
-            int level;
-            _mOutputs.TryGetValue(channel, out level);
+            int rest;
+            _mOutputs.TryGetValue(channel, out rest);
+            double level = channel == 1 && _mStimulating ? Stimulus((long)(_mNowUs / _mOutInterval)) : rest;
             UnitObject output = _mObjects.FirstOrDefault(o => o.Class == "TStO" && o.Channel == channel);
             return level / CountsPerFullScale * Value(output, Act.SSetOutGain, DefaultMicroVolts) / 1e6;
+        }
+
+        /// <summary>
+        /// Output 1's level (of 32000) at its n-th sample while the stimulator runs: the installed
+        /// samples, or the waveform of the installed source object from its settings; the last
+        /// one is held once the count asked for is given.
+        /// </summary>
+        double Stimulus(long n)
+        {
+            n = _mOutCount > 0 ? Math.Min(n, _mOutCount - 1) : n;
+            if (_mOutSamples != null)
+            {
+                return _mOutSamples.Length == 0 ? 0 : _mOutSamples[Math.Min(n, _mOutSamples.Length - 1)];
+            }
+            UnitObject source = _mObjects.FirstOrDefault(o => o.Id == _mOutSource);
+            Func<Act, int> v = setting => Value(source, setting, 0);
+            long period = Math.Max(1, v(Act.SSetPeriod));
+            double phase = (double)(n % period) / period;
+            switch (source == null ? "" : source.Class)
+            {
+                case "TPul":
+                    long onAndOff = Math.Max(1, v(Act.SSetOnTime) + v(Act.SSetOffTime));
+                    long pulse = n - v(Act.SSetStartPoint);
+                    return v(Act.SSetBase) + (pulse >= 0 && pulse % onAndOff < v(Act.SSetOnTime) ? v(Act.SSetLHeight) : 0);
+                case "TSin":
+                    return v(Act.SSetBase) + v(Act.SSetAmplitude) / 2.0 * Math.Sin(2 * Math.PI * phase);
+                case "TTri":
+                    return v(Act.SSetBase) + v(Act.SSetAmplitude) * ((phase < 0.5 ? 2 * phase : 2 - 2 * phase) - 0.5);
+                case "TPRm":
+                    long step = n % period < v(Act.SSetFirstStepLen) ? 0 : 1 + (n % period - v(Act.SSetFirstStepLen)) / Math.Max(1, v(Act.SSetStepLen));
+                    return v(Act.SSetBase) + step * (v(Act.SSetStepSize) / 65536.0 + v(Act.SSetBigStepSize));
+                default:
+                    return 0;
+            }
         }
 
         #region Objects
@@ -484,6 +537,7 @@ namespace UsbUnit
                     Reply(sender, o.Id, Act.SSamplerInfo, Longs(MinSampleNs).Concat(Words(new[] { 16, digital.Length, analog.Length }.Concat(digital).Concat(analog).ToArray())).ToArray());
                     break;
                 case "TInS" + nameof(Act.SGetOneSample):
+                    _mNowUs = _mClock == null ? 0 : _mClock.Elapsed.TotalMilliseconds * 1000;
                     Reply(sender, o.Id, Act.SOneSample, Words(Raw(Get16(p, 0))));
                     break;
                 case "TInS" + nameof(Act.SSetChansTarget):
@@ -510,8 +564,12 @@ namespace UsbUnit
                     Reply(sender, o.Id, Act.SNoErrors);
                     break;
                 case "TInS" + nameof(Act.SStartSampling):
-                case "TInS" + nameof(Act.SSimulStart):
                     StartSampling(sender, o.Id, ChannelList(p), Get32(p, 0));
+                    break;
+                case "TInS" + nameof(Act.SSimulStart):
+                    // The second list gives the number of samples output 1 is to give.
+                    _mStimulating = StartSampling(sender, o.Id, ChannelList(p), Get32(p, 0));
+                    _mOutCount = Get32(p, 6 + 2 * Get16(p, 4));
                     break;
                 case "TInS" + nameof(Act.SStopSampling):
                     Reply(sender, o.Id, Act.SNoErrors);
@@ -521,6 +579,20 @@ namespace UsbUnit
                     int[] digitalOut = _mObjects.Where(x => x.Class == "TDgO").Select(x => x.Id).ToArray();
                     int[] analogOut = _mObjects.Where(x => x.Class == "TStO").Select(x => x.Id).ToArray();
                     Reply(sender, o.Id, Act.SOSamplerInfo, Words(new[] { 16, digitalOut.Length, analogOut.Length }.Concat(digitalOut).Concat(analogOut).ToArray()));
+                    break;
+                case "TOwS" + nameof(Act.SSetRate):
+                    _mOutInterval = Math.Max(1, Get32(p, 0));
+                    Reply(sender, o.Id, Act.SNoErrors);
+                    break;
+                case "TOwS" + nameof(Act.SInstallSamples):
+                    // Channel, source kind (twice), then a source object (0) or samples (1).
+                    _mOutSource = p[2] == 0 ? Get16(p, 4) : 0;
+                    _mOutSamples = p[2] == 1 ? Enumerable.Range(0, Get32(p, 4) / 2).Select(i => Get16(p, 8 + 2 * i)).ToArray() : null;
+                    Reply(sender, o.Id, Act.SNoErrors);
+                    break;
+                case "TOwS" + nameof(Act.SStopSampling):
+                    _mStimulating = false;
+                    Reply(sender, o.Id, Act.SNoErrors);
                     break;
                 case "TOwS" + nameof(Act.SSetOutput):
                     foreach (int channel in ChannelList(p))
@@ -538,7 +610,7 @@ namespace UsbUnit
                     Reply(sender, o.Id, Act.SBitSrcDesc, Enumerable.Range(0, 16).Select(bit => (byte)(bit < 8 ? 3 : bit == 8 ? 2 : bit == 9 ? 0 : 255)).ToArray());
                     break;
                 case "TDig" + nameof(Act.SGetBits):
-                    Reply(sender, o.Id, Act.SBitWord, Words(0));
+                    Reply(sender, o.Id, Act.SBitWord, Words(Raw(DigitalChannel)));
                     break;
                 case "TDgO" + nameof(Act.SDescribeBits):
                     // Bits 0-7 digital outputs (role 4).
@@ -573,7 +645,8 @@ namespace UsbUnit
                 case 1:
                     int slot = Get16(p, 2);
                     done = slot >= 0 && slot < _mSlots.Length && _mSlots[slot] != null;
-                    _mSelectedSlot = done ? slot : -1;
+                    // An empty slot is not selected; the slot selected before stays so.
+                    _mSelectedSlot = done ? slot : _mSelectedSlot;
                     break;
                 case 2:
                     _mSelectedSlot = -1;
@@ -634,13 +707,13 @@ namespace UsbUnit
             return channels.Sum(c => 1e6 / Chan(c).Interval) > 1e9 / MinSampleNs ? ETooFast : (short)0;
         }
 
-        void StartSampling(int sender, int id, List<int> channels, int count)
+        bool StartSampling(int sender, int id, List<int> channels, int count)
         {
             short problem = CanSample(channels);
             if (problem != 0)
             {
                 Error(sender, id, problem);
-                return;
+                return false;
             }
             Reply(sender, id, Act.SNoErrors);
             _mCount = count != 0 ? count : _mPreparedCount;
@@ -659,6 +732,7 @@ namespace UsbUnit
                 _mSampler = new Thread(Sample) { IsBackground = true, Name = "USB unit sampler" };
                 _mSampler.Start();
             }
+            return true;
         }
 
         /// <summary>
@@ -673,6 +747,7 @@ namespace UsbUnit
             _mSampling = channels == null ? new List<int>() : _mSampling.Except(channels).ToList();
             if (_mSampling.Count == 0)
             {
+                _mStimulating = false;
                 Notice(Act.SSamplingEnded);
             }
         }
@@ -708,6 +783,7 @@ namespace UsbUnit
                 long due = (long)(elapsedUs / c.Interval);
                 for (; c.Produced < due && (_mCount == 0 || c.Delivered < _mCount); c.Produced++)
                 {
+                    _mNowUs = c.Produced * (double)c.Interval;
                     double? value = Through(c.Target, Raw(channel));
                     if (value != null)
                     {
@@ -780,20 +856,23 @@ namespace UsbUnit
         }
 
         /// <summary>
-        /// The count the analog-to-digital converter gives on a 1-based input: the front end's
-        /// voltage less the input's zero offset, at 32000 per full scale of its range (both in
-        /// µV); the digital input word for the digital port.
+        /// The count the analog-to-digital converter gives on a 1-based input: the voltage of the
+        /// front end or of output 1 it is wired to, at 32000 per full scale of its range (in µV),
+        /// plus the input's zero offset (in counts); for the digital port, the digital input word,
+        /// whose bits 0-7 read back what the digital outputs drive.
         /// </summary>
         int Raw(int channel)
         {
+            int outputs;
+            _mOutputs.TryGetValue(DigitalChannel, out outputs);
             if (channel < 1 || channel > _mSlots.Length)
             {
-                return 0;
+                return channel == DigitalChannel ? outputs & 0xFF : 0;
             }
             UnitObject amplifier = _mObjects.FirstOrDefault(o => o.Class == "TDif" && o.Channel == channel);
-            double volts = _mSlots[channel - 1] == null ? 0 : _mSlots[channel - 1].Output(this);
-            double counts = (volts - Value(amplifier, Act.SOffsetZero, 0) / 1e6) * CountsPerFullScale * 1e6
-                            / Value(amplifier, Act.SSetGain, DefaultMicroVolts);
+            double volts = _mWiredToOutput[channel - 1] ? OutputVolts(1) : _mSlots[channel - 1] == null ? 0 : _mSlots[channel - 1].Output(this);
+            double counts = volts * CountsPerFullScale * 1e6 / Value(amplifier, Act.SSetGain, DefaultMicroVolts)
+                            + Value(amplifier, Act.SOffsetZero, 0);
             return (int)Math.Max(short.MinValue, Math.Min(short.MaxValue, Math.Round(counts)));
         }
 

@@ -1,9 +1,11 @@
 // Stand-in for the front ends that plug into the I2C slots of the USB data-acquisition unit (a
-// C4D conductivity head, a potentiostat, or a front end known only by its EEPROM). They are not
-// rebuilt: each is a plain register model that answers the raw I2C reads and writes the unit
-// passes on to it, and gives the voltage the unit then samples on the analog input it sits on.
+// C4D conductivity head, a potentiostat, an isolated pod, or a front end known only by its
+// EEPROM). They are not rebuilt: each is a plain register model that answers the raw I2C reads
+// and writes the unit passes on to it, and gives the voltage the unit then samples on the analog
+// input it sits on.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 namespace UsbUnit
@@ -41,13 +43,15 @@ namespace UsbUnit
         }
 
         /// <summary>
-        /// A front end described by its EEPROM: a C4D head for the name C4D, otherwise one whose
-        /// registers only hold what is written.
+        /// A front end described by its EEPROM: a C4D head for the name C4D, a potentiostat for
+        /// the potentiostat names, otherwise one whose registers only hold what is written.
         /// </summary>
         public static FrontEnd Described(string name, byte version, string serial)
         {
             byte[] eeprom = EepromImage(name, version, serial);
-            return name == C4DHead.DeviceName ? new C4DHead(eeprom) : new FrontEnd(0x28, eeprom);
+            int potentiostat = Potentiostat.VersionOf(name, version);
+            return name == C4DHead.DeviceName ? new C4DHead(eeprom)
+                 : potentiostat != 0 ? new Potentiostat(potentiostat, eeprom) : new FrontEnd(0x28, eeprom);
         }
 
         /// <summary>
@@ -64,7 +68,7 @@ namespace UsbUnit
                 }
                 else if (address == EepromChip && Eeprom != null)
                 {
-                    data[i] = Eeprom[_mEepromPointer++ % EepromSize];
+                    data[i] = Eeprom[_mEepromPointer++ % Eeprom.Length];
                 }
                 else if (!Acknowledges(address))
                 {
@@ -94,15 +98,16 @@ namespace UsbUnit
         }
 
         /// <summary>
-        /// An EEPROM block read from a chip; null when there is no such chip.
+        /// An EEPROM block read from a chip (0xA0 up, 256 bytes each); null when there is no such
+        /// chip.
         /// </summary>
         public byte[] ReadEeprom(int chip, int address, int count)
         {
-            if (chip != EepromChip || Eeprom == null)
+            if (Eeprom == null || chip < EepromChip || (chip - EepromChip) * EepromSize >= Eeprom.Length)
             {
                 return null;
             }
-            _mEepromPointer = address;
+            _mEepromPointer = (chip - EepromChip) * EepromSize + address;
             return Read(EepromChip, count);
         }
 
@@ -114,7 +119,7 @@ namespace UsbUnit
         /// <summary>
         /// The voltage on the front end's output.
         /// </summary>
-        public double Output(DataAcquisitionUnit unit)
+        public virtual double Output(DataAcquisitionUnit unit)
         {
             if ((_mControl & 0x40) != 0)
             {
@@ -285,19 +290,26 @@ namespace UsbUnit
     }
 
     /// <summary>
-    /// A potentiostat identified by its ID register: reads at addresses 1 to 6 acknowledge where
-    /// its version has that bit. Its output is the current monitor of a 10 kOhm cell held at the
-    /// unit's analog output 1: no current while control register 2 disconnects the cell (bits
-    /// 0x03), and a current range from the gain code in the low bits of control register 1.
+    /// A potentiostat identified by its ID register (reads at addresses 1 to 6 acknowledge where
+    /// its version has that bit) or by its EEPROM. Its output is the current monitor of a 10 kOhm
+    /// cell held at the unit's analog output 1, 10 V at the full scale of the current range that
+    /// the gain code in the low bits of control register 1 selects, plus the monitor's own offset
+    /// that calibration takes out; no current while control register 2 disconnects the cell (bits
+    /// 0x03).
     /// </summary>
     public class Potentiostat : FrontEnd
     {
         const double CellOhm = 1e4;
+        const double OffsetVolts = 0.02;
+        static readonly Dictionary<int, double> FullScaleAmps = new Dictionary<int, double>
+        {
+            { 0x03, 0.1 }, { 0x02, 0.01 }, { 0x07, 1e-3 }, { 0x06, 1e-4 }, { 0x0B, 1e-5 }, { 0x0A, 1e-6 }, { 0x0E, 1e-7 }
+        };
         readonly int _mVersion;
         readonly int _mControl1;
         readonly int _mControl2;
 
-        public Potentiostat(int version) : base(0x23, null)
+        public Potentiostat(int version, byte[] eeprom = null) : base(eeprom == null ? (byte)0x23 : (byte)0x28, eeprom)
         {
             _mVersion = version;
             // Register addresses by version: ER466/ER467 0x01/0x02, ZStat and HighSpeedPot2
@@ -307,20 +319,128 @@ namespace UsbUnit
             _mControl2 = er46X ? 2 : (version == 19 || version == 21) ? 1 : 5;
         }
 
+        /// <summary>
+        /// The version code of a potentiostat that its EEPROM names; 0 for other names.
+        /// </summary>
+        public static int VersionOf(string name, int version)
+        {
+            switch (name)
+            {
+                case "EA163": return version == 2 ? 0x81 : 19;
+                case "ER466": return version == 2 ? 0x8E : 0x8F;
+                case "ER467": return 0x83;
+                case "EA165": return 0x82;
+                default: return 0;
+            }
+        }
+
         protected override bool Acknowledges(int address)
         {
-            return address >= 1 && address <= 6 && (_mVersion >> address & 1) != 0;
+            return Eeprom == null && address >= 1 && address <= 6 && (_mVersion >> address & 1) != 0;
         }
 
         protected override double Signal(DataAcquisitionUnit unit)
         {
-            if ((Register(_mControl2, 0xFF) & 0x03) == 0x03)
+            double fullScale;
+            FullScaleAmps.TryGetValue(Register(_mControl1, 0xFF) & 0x0F, out fullScale);
+            double current = (Register(_mControl2, 0xFF) & 0x03) == 0x03 ? 0 : unit.OutputVolts(1) / CellOhm;
+            return Math.Max(-10, Math.Min(10, OffsetVolts + (fullScale > 0 ? current * 10 / fullScale : 0)));
+        }
+    }
+
+    /// <summary>
+    /// An isolated pod: nothing answers at register 0, so it is no front end; its ROM sits in the
+    /// EEPROM chips from 0xA0 up, and its amplifier gain is set by the bits that the ROM's gain
+    /// ranges write to its port. Its output is a bridge sensor's signal times that gain. The ROM
+    /// is built from the pod's description below, as a stream of chunks [length][type][body]:
+    /// header, title, then a data block with the low-pass filters, the units, the range titles
+    /// and the gain menu, each range with its recorder gain index and its port write.
+    /// </summary>
+    public class Pod : FrontEnd
+    {
+        const int GainPort = 1;
+        const int GainMask = 0x03;
+        const double SensorVolts = 0.05;
+        const int PageSize = 128;
+        // The ranges as the user sees them (input-referred full scale, the menu gain index), the
+        // amplifier gain that gives them on the recorder's 10 V range (index 5), and the port bits
+        // that select that gain.
+        static readonly string[] RangeTitles = { "10 V", "1 V", "100 mV" };
+        static readonly byte[] MenuGains = { 5, 8, 11 };
+        static readonly byte[] PortBits = { 0, 1, 2 };
+        const byte RecorderGain = 5;
+        const int DefaultRange = 1;
+        static readonly ushort[] FiltersHz = { 100, 1000, 10000 };
+        const string Units = "0,0,1,200g";
+
+        public Pod(string title) : base(0, Rom(title))
+        {
+        }
+
+        public override byte[] Read(int address, int count)
+        {
+            return address == 0 ? null : base.Read(address, count);
+        }
+
+        public override bool Write(int address, byte[] data)
+        {
+            return address != 0 && base.Write(address, data);
+        }
+
+        protected override bool Acknowledges(int address)
+        {
+            return address == GainPort;
+        }
+
+        public override double Output(DataAcquisitionUnit unit)
+        {
+            return SensorVolts * Math.Pow(10, Register(GainPort, 0) & GainMask);
+        }
+
+        static byte[] Rom(string title)
+        {
+            List<byte> body = new List<byte>();
+            Chunk(body, 0x01, new[] { (byte)title.Length }.Concat(Encoding.ASCII.GetBytes(title)));
+            Chunk(body, 0x93);
+            Chunk(body, 0x11, new[] { (byte)FiltersHz.Length, (byte)2 }.Concat(FiltersHz.SelectMany(hz => new[] { (byte)(hz >> 8), (byte)hz })));
+            Chunk(body, 0x0C, new byte[] { 0, 0, (byte)Units.Length }.Concat(Encoding.ASCII.GetBytes(Units)));
+            string titles = string.Join(",", RangeTitles);
+            Chunk(body, 0x0E, new[] { (byte)titles.Length }.Concat(Encoding.ASCII.GetBytes(titles)));
+            Chunk(body, 0x1F);
+            // The first range's items open the gain menu; each later range starts with a
+            // separator that holds its title. Each range lists the titles offered with it.
+            for (int range = 0; range < RangeTitles.Length; range++)
             {
-                return 0;
+                if (range > 0)
+                {
+                    Chunk(body, 0x06, new[] { (byte)RangeTitles[range].Length }.Concat(Encoding.ASCII.GetBytes(RangeTitles[range])));
+                }
+                Chunk(body, 0x0E, new[] { (byte)titles.Length }.Concat(Encoding.ASCII.GetBytes(titles)));
+                Chunk(body, 0x20, new[] { MenuGains[range], RecorderGain });
+                Chunk(body, 0x0D, new byte[] { GainPort, GainMask, PortBits[range] });
+                if (range == DefaultRange)
+                {
+                    Chunk(body, 0x08);
+                }
             }
-            double current = unit.OutputVolts(1) / CellOhm;
-            double voltsPerAmp = 1000 * Math.Pow(10, (Register(_mControl1, 0xFF) & 0x0F) % 5);
-            return Math.Max(-10, Math.Min(10, current * voltsPerAmp));
+            Chunk(body, 0x07);
+            Chunk(body, 0x00);
+            // Header: product, hardware and configuration versions, vendor and size in pages, in
+            // little-endian words.
+            int pages = (body.Count + 12 + PageSize - 1) / PageSize;
+            List<byte> rom = new List<byte>();
+            Chunk(rom, 0x92, new[] { 0x0101, 1, 1, 0x5256, pages }.SelectMany(word => new[] { (byte)word, (byte)(word >> 8) }));
+            rom.AddRange(body);
+            rom.AddRange(Enumerable.Repeat((byte)0xFF, pages * PageSize - rom.Count));
+            return rom.ToArray();
+        }
+
+        static void Chunk(List<byte> rom, byte type, IEnumerable<byte> body = null)
+        {
+            byte[] bytes = (body ?? new byte[0]).ToArray();
+            rom.Add((byte)(bytes.Length + 1));
+            rom.Add(type);
+            rom.AddRange(bytes);
         }
     }
 }
