@@ -122,8 +122,9 @@ namespace Tests
         [Fact]
         public void PotentiostatOfAnUnsupportedVersion_GetsNoDriver()
         {
-            Initialize("Potentiostat:7");
+            Initialize("Potentiostat:7", "Potentiostat:49");
             Assert.Equal(FrontEndType.NoneAssigned, _usb.GetChannelType(_first));
+            Assert.Equal(FrontEndType.Potentiostat, _usb.GetChannelType(new HardwareClientChannelIndex(1)));
         }
 
         [Fact]
