@@ -34,8 +34,6 @@ namespace cylaRia.HardWare
     /// </summary>
     public int Mains { get; set; }
 
-    public bool MainsSupported { get { return Mains != 0; } }
-
     public int CpuClock { get; set; }
 
     public int TotalRAM { get; set; }
@@ -67,15 +65,5 @@ namespace cylaRia.HardWare
     {
       return eCoder == BoxType;
     }
-
-    /// <summary>
-    /// The unit names no enabler file; an update takes the one in UsbBaseClass.EnablerFolder.
-    /// </summary>
-    public string EnablerFile() { return ""; }
-
-    /// <summary>
-    /// USB units carry the stimulator output that the output sampler drives.
-    /// </summary>
-    public bool SupportAnalogOutput { get { return true; } }
   }
 }
