@@ -28,11 +28,6 @@ namespace cylaRia.Device
 
         public ECorderEngineServices MECorder { get; private set; }
 
-        public override short AnalogInputChannelsCount
-        {
-            get { return MECorder.InputAnalogCount(); }
-        }
-
         public HardWareChannelBase GetHardWareBase(HardwareClientChannelIndex channel)
         {
             return MECorder.GetHardWareChannelStateBase(channel);
