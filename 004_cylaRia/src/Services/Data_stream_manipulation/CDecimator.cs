@@ -1,8 +1,5 @@
 using cylaRia.Factory;
-using cylaRia.Services.InputServices;
 using cylaRia.USB;
-
-using InterfaceFactoryNS.CommonTypes;
 
 namespace cylaRia.Services.Data_stream_manipulation
 {
@@ -21,8 +18,8 @@ namespace cylaRia.Services.Data_stream_manipulation
 		}
 
 		/// <summary>
-		/// A stream frame from any object of an input's chain: the sender is 10 plus the input, and
-		/// the samples go through the input sampler's decoder. Null for any other reply.
+		/// A stream frame from any object of an input's chain goes to the input sampler, which
+		/// decodes it as its own. Null for any other reply.
 		/// </summary>
 		internal static MessageDataBlock ForwardDataStream(MessageBuffer message)
 		{
@@ -31,9 +28,7 @@ namespace cylaRia.Services.Data_stream_manipulation
 				case ActionType.SSWords:
 				case ActionType.SSFixeds:
 				case ActionType.SSwPairs:
-					var channel = new HardwareClientChannelIndex((int)message.GetSender() - 10);
-					SamplerIn.ProcessDataStream(message, ECorderEngineServices.EngineFactory().GetSamplerIn().GetAnalogChannelInServices(channel));
-					return new MessageDataBlock(message, PowerLabErrorCode.ENoErr, true);
+					return ECorderEngineServices.EngineFactory().GetSamplerIn().ProcessReplyEntry(message);
 				default:
 					return null;
 			}
