@@ -13,6 +13,7 @@ using InterfaceFactoryNS.HardWare;
 using SolmeZa;
 using UsbUnit;
 using Xunit;
+using static Tests.CylaRiaUsbTests;
 
 namespace Tests
 {
@@ -22,9 +23,6 @@ namespace Tests
     /// </summary>
     public class CylaRiaDeviceTests
     {
-        static byte[] Bytes(string hex) =>
-            hex.Split(' ').Select(b => Convert.ToByte(b, 16)).ToArray();
-
         // EEPROM images of ralviVo front ends: version 1, used length, checksum, then the maker,
         // name and version blocks.
         const string C4DVersion5 = "00 01 00 17 8B 2B 01 07 72 61 6C 76 69 56 6F 02 03 43 34 44 03 01 05";
@@ -53,8 +51,8 @@ namespace Tests
             public void Request(byte[] frame)
             {
                 byte[] data = frame.Skip(8).ToArray();
-                Action<ActionType, byte[]> reply = (action, payload) => _toHost(new byte[] { frame[2], frame[3], frame[0], frame[1],
-                    (byte)(payload.Length >> 8), (byte)payload.Length, (byte)((int)action >> 8), (byte)action }.Concat(payload).ToArray());
+                Action<ActionType, byte[]> reply = (action, payload) =>
+                    _toHost(Reply(frame[2] << 8 | frame[3], frame[0] << 8 | frame[1], action, payload));
                 Tuple<byte, byte[]> slot = _selected >= 0 ? _slots[_selected] : null;
                 switch ((ActionType)(frame[6] << 8 | frame[7]))
                 {

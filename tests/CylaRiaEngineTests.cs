@@ -37,11 +37,8 @@ namespace Tests
         /// <summary>
         /// A frame from the unit: sender, object id, payload length, action, payload.
         /// </summary>
-        static MessageBuffer Frame(int sender, int objectId, ActionType action, params byte[] payload)
-        {
-            byte[] header = { 0, (byte)sender, 0, (byte)objectId, 0, (byte)payload.Length, (byte)((int)action >> 8), (byte)action };
-            return new MessageBuffer(header.Concat(payload).ToArray(), payload.Length);
-        }
+        static MessageBuffer Frame(int sender, int objectId, ActionType action, params byte[] payload) =>
+            new MessageBuffer(CylaRiaUsbTests.Reply(sender, objectId, action, payload), payload.Length);
 
         [Fact]
         public void SamplerIn_ScalesADataStreamFrameToVoltsWithTheInputsRange()

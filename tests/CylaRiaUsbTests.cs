@@ -41,7 +41,7 @@ namespace Tests
             }
         }
 
-        static byte[] Bytes(string hex) =>
+        internal static byte[] Bytes(string hex) =>
             hex.Split(' ').Select(b => Convert.ToByte(b, 16)).ToArray();
 
         static string Hex(byte[] bytes) => BitConverter.ToString(bytes).Replace('-', ' ');
@@ -51,7 +51,7 @@ namespace Tests
         /// <summary>
         /// A frame from the unit: sender, object id, payload length, action, payload.
         /// </summary>
-        static byte[] Reply(int sender, int objectId, ActionType action, byte[] payload)
+        internal static byte[] Reply(int sender, int objectId, ActionType action, byte[] payload)
         {
             byte[] header = { (byte)(sender >> 8), (byte)sender, (byte)(objectId >> 8), (byte)objectId,
                               (byte)(payload.Length >> 8), (byte)payload.Length, (byte)((int)action >> 8), (byte)action };
