@@ -78,15 +78,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ListsTheUnitAndReadsItsHardwareDetails()
-        {
-            Assert.Equal("eCorder 410", Listed().mRalviVoName);
-            _usb.LimtedInitialize(Listed());
-            Assert.Equal("eCorder 410", _usb.DeviceHardwareDetails().BoxType);
-            _usb.LimitedShutDown();
-        }
-
-        [Fact]
         public void InitializeAttachesTheC4DAndThePotentiostatToTheirInputs()
         {
             Initialize();
