@@ -84,7 +84,7 @@ namespace C4DProfilerV2.Dialogs
             deviceListBox.Items.Clear();
             foreach (C4DSharedStruct d in mDevices)
             {
-                deviceListBox.Items.Add(d.MUsb ? d.MFriendlyName + " (USB)" : d.MFriendlyName + " (" + d.MComPort + ")");
+                deviceListBox.Items.Add(d.MUsb ? d.MFriendlyName + " (USB)" : d.MFriendlyName);
             }
             if (mDevices.Count > 0)
             {
