@@ -79,8 +79,6 @@ static void channel(int c, int set, char *name, char *arg)
 	} else if (!strcmp(name, "filter")) {
 		if (set) filter[c] = !strcmp(arg, "off") ? 0 : atoi(arg);
 		strcpy(val, filtername(filter[c]));
-	} else if (!strcmp(name, "sysgain")) {
-		strcpy(val, "off");
 	} else {
 		put("error unknown command");
 		return;
@@ -98,8 +96,6 @@ static void command(char *line)
 		return;
 	if (!strcmp(w[0], "version")) {
 		printf("Version ER825 %g\r\n", version);
-	} else if (!strcmp(w[0], "name")) {
-		put("name ER825");
 	} else if (!strcmp(w[0], "r")) {
 		for (c = 0; c < nch; c++) printf(c ? " %.6f" : "%.6f", reading(c));
 		put("");
