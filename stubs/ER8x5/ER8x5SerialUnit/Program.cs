@@ -1,6 +1,6 @@
 // Stand-in for an ER815/ER825 unit running its serial (ES018) firmware. It is not the device: it
 // reads what the host sends on stdin and answers on stdout, and socat links it to a pty that the
-// converter opens as /dev/ttyUSB<n> (start: stubs/ER8x5/start-unit).
+// converter opens as /dev/ttyUSB<n> (start: stubs/ER8x5/unit.sh).
 // Line commands: ESC (leave conversion mode; nothing runs here), "version" -> "Version ER825 <n>",
 // "_firmware32" -> the block upload: '^' and the largest block it takes (2 bytes, high first), then
 // 01 HI LO -> '%', <that many bytes> -> '@' (after writing "flash"), 02 -> the received image is
