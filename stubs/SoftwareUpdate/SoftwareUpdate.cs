@@ -71,7 +71,7 @@ namespace SoftwareUpdateLibrary
         /// Returns the newest version the feed lists for this product and its download address,
         /// or null when the feed does not list the product.
         /// </summary>
-        public Version NewestVersion(string feed, out string download)
+        private Version NewestVersion(string feed, out string download)
         {
             download = null;
             var doc = new XmlDocument();
