@@ -24,7 +24,7 @@ namespace cylaRia.Device.FrontEnds.C4D
 		/// <summary>
 		/// False when the driver is not a C4D driver; the channel then gets no front end.
 		/// </summary>
-		public bool CreatedC4DFrontEnd { get; private set; }
+		public bool CreatedC4DFrontEnd { get { return C4DDriver != null; } }
 
 		/// <summary>
 		/// A simulated front end builds the settings packets but sends nothing to the bus.
@@ -45,7 +45,6 @@ namespace cylaRia.Device.FrontEnds.C4D
 			C4DDriver.FrontEndController = this;
 			C4DDriver.SetSettings(new C4DFrontEndHelper(_mSettings, C4DDriver));
 			DeviceInitialization();
-			CreatedC4DFrontEnd = true;
 		}
 
 		public C4DFrontEndSetting Settings()
