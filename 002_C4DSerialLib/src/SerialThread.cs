@@ -133,11 +133,12 @@ namespace C4DSerialLib
                 {
                     using (SerialPort port = OpenPort(name))
                     {
-                        Exchange(port, "\u001B", 0);
-                        string[] reply = Exchange(port, "version", 1)[0].Split(' ');
-                        if (reply.Length > 1 && reply[1] == C4DTools.ER825)
+                        Exchange(port, new ClearER_Buffer().GetCommand(), 0);
+                        var version = new Version();
+                        version.SetResult(Exchange(port, version.GetCommand(), version.LineCount()));
+                        if (version.GetDeviceName() == C4DTools.ER825)
                         {
-                            found.Add(new C4DSharedStruct("", reply[1] + " (" + name + ")", false, name));
+                            found.Add(new C4DSharedStruct("", C4DTools.ER825 + " (" + name + ")", false, name));
                         }
                     }
                 }
