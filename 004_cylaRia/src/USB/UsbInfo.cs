@@ -10,11 +10,8 @@ namespace cylaRia.USB
     public class UsbInfo : HardWareDevicePortInfo
     {
         public UsbInfo(HardWareDevicePortInfo device)
-            : base(device == null ? "" : device.mDevicePathNameOrComPort ?? "",
-                   device == null ? "" : device.mRalviVoName,
-                   device == null ? "" : device.mManufacturer,
-                   device == null ? "" : device.mSerialNumber,
-                   device == null ? HardWareE.USBDeviceE : device.mHardWare)
+            : base(device.mDevicePathNameOrComPort ?? "", device.mRalviVoName, device.mManufacturer,
+                   device.mSerialNumber, device.mHardWare)
         {
         }
 
