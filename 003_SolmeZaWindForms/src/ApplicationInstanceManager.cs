@@ -16,8 +16,6 @@ namespace SolmeZa.WindForms
         private const int ConnectTimeoutMs = 300;
         private const char Separator = '\0';
 
-        private static NamedPipeServerStream mServer;
-
         /// <summary>
         /// Returns true for the first instance of name, whose callback then gets the command line
         /// of every later start, on a worker thread. A later start hands its command line over and
@@ -29,8 +27,8 @@ namespace SolmeZa.WindForms
             if (SendToFirstInstance(pipeName, Environment.GetCommandLineArgs()))
                 return false;
 
-            mServer = new NamedPipeServerStream(pipeName, PipeDirection.In, 1);
-            Thread listener = new Thread(() => Listen(mServer, callback));
+            NamedPipeServerStream server = new NamedPipeServerStream(pipeName, PipeDirection.In, 1);
+            Thread listener = new Thread(() => Listen(server, callback));
             listener.IsBackground = true;
             listener.Name = "ApplicationInstanceManager";
             listener.Start();
