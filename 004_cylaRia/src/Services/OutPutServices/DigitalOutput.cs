@@ -1,4 +1,5 @@
 using cylaRia.USB;
+using InterfaceFactoryNS.CommonTypes;
 using SolmeZa;
 
 namespace cylaRia.Services.OutPutServices
@@ -8,10 +9,6 @@ namespace cylaRia.Services.OutPutServices
     /// </summary>
     public class DigitalOutput : COutput
     {
-        /// <summary>
-        /// Role byte of a bit that drives nothing, as in the input bits' description.
-        /// </summary>
-        private const byte KNothing = 255;
         private const int KMaxBits = 16;
 
         public DigitalOutput()
@@ -62,7 +59,7 @@ namespace cylaRia.Services.OutPutServices
 
         /// <summary>
         /// The bit description comes back as the number of bits per channel: the bits whose role
-        /// byte is not KNothing.
+        /// byte is not NoSrc.
         /// </summary>
         protected override MessageDataBlock ProcessReply(MessageBuffer message)
         {
@@ -79,7 +76,7 @@ namespace cylaRia.Services.OutPutServices
             int bits = 0;
             for (int i = 0; i < message.DataLength() && i < KMaxBits; i++)
             {
-                if (message.GetByte(i) != KNothing)
+                if (message.GetByte(i) != (byte)BitSource.NoSrc)
                 {
                     bits++;
                 }
