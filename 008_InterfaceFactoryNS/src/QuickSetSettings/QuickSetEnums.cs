@@ -38,6 +38,10 @@ namespace InterfaceFactoryNS.QuickSetSettings
         C4DBandwidth,
         PotVersion,
         Mode,
+        // The potentiostat's mode: one setting that the driver and the front end read under
+        // these names.
+        PotentiostatMode = Mode,
+        PotentiostatFrontEndMode = Mode,
         AuxBoard,
         Filter,
         Compensation,
@@ -47,11 +51,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
         CalWithP,
         CBShake,
         PlatinumG,
-        // The potentiostat's mode: one setting that the driver and the front end read under
-        // these names; the keys after them keep their numbers.
-        PotentiostatMode = Mode,
-        PotentiostatFrontEndMode = Mode,
-        A2D1Offset = PlatinumG + 3,
+        A2D1Offset,
         AutoCal,
         ClampEnabled,
         Enable4PCell,
