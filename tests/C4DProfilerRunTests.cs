@@ -176,13 +176,16 @@ public class C4DProfilerRunTests : IDisposable
     public void Run_ZeroesTheChannelFirst_ThenStoresTheHeadsReadingForEachStep()
     {
         ChooseSmallPlan();
+        Control<ComboBox>("FreqEndComboBox").SelectedIndex = 11;   // on to 316 kHz, near the head's peak
         Click(Control<Button>("RunButton"));
         Assert.True(Parameters.sampling);
         WaitUntil(() => !Parameters.sampling);
 
         Assert.True(Field<DeviceManager>("mDeviceManager").GetChannel(0).ZeroedRun);
         Assert.NotEqual(0f, device.GetOffset(0, "test"));
-        Assert.Equal(6, RunA().Count);
+        Assert.Equal(16, RunA().Count);
+        // Read on the head's 5 V range, not cut at 0.05 V by the zero's settings.
+        Assert.True(RunA().Max(s => s.Raw) > 0.05);
         foreach (var s in RunA())
         {
             device.SetAmplitude(0, s.Settings.Amplitude, "test");

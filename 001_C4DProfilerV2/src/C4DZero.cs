@@ -109,7 +109,7 @@ namespace C4DProfilerV2
             }
             else
             {
-                mDevice.SetGain(mChannel, (GainValueE)GainMode.TwentyV, "Serial::SetGain");
+                mDevice.SetGain(mChannel, GainValueE.low, "Serial::SetGain");
                 mDevice.SetFrequency(mChannel, 20.0, "Serial::SetFrequency");
                 mDevice.SetAmplitude(mChannel, 5, "Serial::SetAmplitude");
                 // Serial devices get 20 kHz and filter 10000 instead of the USB values of 1 kHz
