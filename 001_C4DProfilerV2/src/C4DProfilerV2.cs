@@ -2727,6 +2727,7 @@ namespace C4DProfilerV2
                 // Exceptions from closing the form or starting the process are swallowed.
                 try
                 {
+                    mDidUserCancelTheQuit = false;
                     this.Close();
                     if (!mDidUserCancelTheQuit)
                     {
