@@ -75,6 +75,8 @@ public class C4DSerialTests : IDisposable
         dev.SetFrequency(0, 300, "");
         dev.SetHeadgain(0, true, "");
         Assert.Equal(Tuple.Create(50.0, 300.0, true), Tuple.Create(mSerial.GetAmplitude(0, ""), mSerial.GetFrequency(0, ""), mSerial.GetHeadgain(0, "")));
+        Assert.Equal(new[] { "hidump channel 1", "type Normal", "headgain on", "excite 50", "frequency 300", "offset 0", "range 5.0" },
+            mSerial.GetHeadInfo(0, "").Split(new[] { Environment.NewLine }, StringSplitOptions.None));
         double excited = Sample(dev, 0);
         Assert.True(excited > idle + 1, excited + " after excitation, " + idle + " before");
         dev.SetFrequency(0, 30, "");

@@ -1,3 +1,4 @@
+using System;
 using SolmeZa;
 
 
@@ -11,7 +12,8 @@ namespace C4DSerialLib
     {
         
         /// <summary>
-        /// mResultArgument stays at -9999. The Controller waits 0.5 s per try on this type.
+        /// The reply is read whole (ProcessReplyLines), not by token. The Controller waits 0.5 s
+        /// per try on this type.
         /// </summary>
         public C4DHeadInfo(int chan)
         {
@@ -26,6 +28,14 @@ namespace C4DSerialLib
         {
             // Always includes the channel number, even on single-channel instruments.
             return (mCommand + " " + Channel.ToString(cultureInfo));
+        }
+
+        /// <summary>
+        /// Every line the head sent, one per line, or an empty string on failure.
+        /// </summary>
+        public string ProcessReplyLines()
+        {
+            return mValidResult ? string.Join(Environment.NewLine, mReceivedData) : "";
         }
 
         public override string SetArgumentString() 

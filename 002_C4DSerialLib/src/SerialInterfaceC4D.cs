@@ -803,8 +803,10 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 string res;
-                ver = new C4DHeadInfo(chanPlus(channel));
-                res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyString();
+                var info = new C4DHeadInfo(chanPlus(channel));
+                ver = info;
+                controller.GetCommand(ref ver, out mCommandsWorking);
+                res = info.ProcessReplyLines();
                 return res;
             }
         }

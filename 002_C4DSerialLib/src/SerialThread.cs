@@ -75,7 +75,7 @@ namespace C4DSerialLib
         }
 
         /// <summary>
-        /// Sends the text and reads count reply lines, leaving out blank lines and the trailing '\r'.
+        /// Sends the text and reads up to count reply lines, leaving out blank lines and the trailing '\r'.
         /// </summary>
         private List<string> Exchange(SerialPort port, string text, int count)
         {
@@ -84,7 +84,11 @@ namespace C4DSerialLib
             var lines = new List<string>();
             while (lines.Count < count && !aborted)
             {
-                string line = port.ReadLine().TrimEnd('\r');
+                string line;
+                // A reply may be shorter than its count (the head dump sends up to 19 lines): it
+                // ends where the unit stops sending.
+                try { line = port.ReadLine().TrimEnd('\r'); }
+                catch (TimeoutException) when (lines.Count > 0) { break; }
                 if (line.Length > 0) lines.Add(line);
             }
             return lines;

@@ -99,6 +99,11 @@ static void command(char *line)
 	} else if (!strcmp(w[0], "r")) {
 		for (c = 0; c < nch; c++) printf(c ? " %.6f" : "%.6f", reading(c));
 		put("");
+	} else if (!strcmp(w[0], "_hidump") && n > 1) {
+		c = atoi(w[1]) - 1;
+		if (c < 0 || c >= nch) put("error no such channel");
+		else printf("hidump channel %d\r\ntype Normal\r\nheadgain %s\r\nexcite %g\r\nfrequency %g\r\noffset %g\r\nrange %s\r\n",
+			    c + 1, onoff(headgain[c]), excite[c], freq, offset[c], range[c]);
 	} else if ((!strcmp(w[0], "get") || !strcmp(w[0], "set")) && n > 1) {
 		int set = w[0][0] == 's';
 		if (!strcmp(w[1], "info")) {
