@@ -112,6 +112,7 @@ namespace cylaRia.USB
                         SetTwoLongs32(Convert.ToInt64(input1), Convert.ToInt64(input2));
                         break;
                     case DataSignature.ParamsTwoLong32AndInt16:
+                    case DataSignature.ParamOemIndRsrc:
                         SetLongAndShort(Convert.ToInt32(input1), Convert.ToInt16(input2));
                         break;
                     case DataSignature.ParamSerialNumber9:
