@@ -1,8 +1,8 @@
 // Stand-in for the USB data-acquisition unit that cylaRia drives (a recorder with analog and
 // digital inputs and outputs and I2C slots for front ends). The unit is not here and is not
 // rebuilt: this plain stand-in sits behind UsbDriver and answers the message protocol of
-// cylaRia.USB from its own state: its objects and their owners, system information, the
-// sampler and output set-up, one-off samples, and data-stream frames while it samples, with
+// cylaRia.USB from its own state: its objects and their owners, system information, the OEM
+// resource records written to it, the sampler and output set-up, one-off samples, and data-stream frames while it samples, with
 // the front ends of FrontEnd.cs on its slots. Its analog output 1 gives the set level or, while
 // the stimulator runs, the installed samples or source object's waveform; its digital inputs
 // read back what its digital outputs drive. The setting USBUNIT_UNITS says which units are
@@ -49,18 +49,20 @@ namespace UsbUnit
             SFreeInstance = 4080, SGetClasses = 4100, SGetInstances = 4101, SGetDInstances = 4102,
             SGetIicVers = 4105, SGetPatchLevel = 4106, SReadEe = 4107, SGetSerNum = 4109, SGetLastIicSlot = 4113,
             SGetOneSample = 4200, SGetSamplerInfo = 4201, SGetOSamplerInfo = 4202, SGetBits = 4400,
-            SDescribeBits = 4401, SGetGains = 4410,
+            SDescribeBits = 4401, SGetGains = 4410, SGetOemInfo = 4590, SGetOemIndRsrc = 4600, SGetOemRsrc = 4601,
             SListOfClasses = 6001, SListOfInsts = 6002, SOwner = 6003, SSysInfo = 6005, SFreeMem = 6006,
             SYourIdIs = 6007, SBusyIndex = 6010, SCreator = 6014, SIicVersion = 6017, SPatchLevel = 6018,
-            SEeData = 6019, SSystemId = 6027, SSerialNumber = 6028, SDescriptorValue = 6031, SLastIicSlot = 6039,
+            SEeData = 6019, SSystemId = 6027, SSerialNumber = 6028, SDescriptorValue = 6031, SOemInfo = 6036,
+            SOemRsrc = 6037, SLastIicSlot = 6039,
             SOneSample = 6100, SSamplerInfo = 6101, SOSamplerInfo = 6102, SGainList = 6103, SBitWord = 6104,
-            SBitSrcDesc = 6105, SBitDstDesc = 6106, SImage = 9900, SExecute = 9901, SSWords = 10601,
+            SBitSrcDesc = 6105, SBitDstDesc = 6106, SImage = 9900, SExecute = 9901, SNewOemRsrc = 9910,
+            SUpdateOemRsrcs = 9911, SSWords = 10601,
             SSamplingBegan = 12000, SSamplingEnded = 12001
         }
 
         const short ENoSuchClass = -251, ENoSuchInstance = -257, EIicNoAck = -500, ENoComprende = -2001,
             EBadChannel = -2003, EInUse = -2005, ETooFast = -2007, ENoDTarget = -2008, EBadFormat = -2013,
-            ENoInterval = -2015, ENoSuchKey = -3002;
+            ENoInterval = -2015, ENoSuchKey = -3002, ENoSuchRsrc = -3012;
 
         /// <summary>
         /// Classes the unit holds; the host makes instances of the later ones.
@@ -107,6 +109,9 @@ namespace UsbUnit
         readonly Dictionary<int, Channel> _mChannels = new Dictionary<int, Channel>();
         readonly Dictionary<int, int> _mOutputs = new Dictionary<int, int>();
         readonly List<byte> _mImage = new List<byte>();
+        // OEM resource records as written: the unit's, and those added since the last update.
+        List<byte[]> _mOemRecords = new List<byte[]>();
+        List<byte[]> _mNewOemRecords = new List<byte[]>();
         int _mSelectedSlot = -1;
         // Output 1's stimulator: its interval, the installed source object or samples, how many
         // samples it gives (0: no end), whether it runs, and the time (µs) of the sample taken.
@@ -401,6 +406,15 @@ namespace UsbUnit
                 case Act.SExecute:
                     Execute(sender, (uint)Get32(p, 0));
                     break;
+                case Act.SNewOemRsrc:
+                    _mNewOemRecords.Add(p);
+                    Reply(sender, id, Act.SNoErrors);
+                    break;
+                case Act.SUpdateOemRsrcs:
+                    _mOemRecords = _mNewOemRecords;
+                    _mNewOemRecords = new List<byte[]>();
+                    Reply(sender, id, Act.SNoErrors);
+                    break;
                 default:
                     if ((int)action >= 2000 && (int)action < 4000)
                     {
@@ -491,6 +505,25 @@ namespace UsbUnit
                     break;
                 case "TCon" + nameof(Act.SGetSerNum):
                     Reply(sender, o.Id, Act.SSerialNumber, Pascal(Info.SerialNumber, Info.SerialNumber.Length + 1));
+                    break;
+                case "TCon" + nameof(Act.SGetOemInfo):
+                    // ROM version and sub-version, then the serial number as a C string.
+                    int rom = Descriptor("vROM").Value;
+                    Reply(sender, o.Id, Act.SOemInfo, Words(rom >> 24, rom >> 16 & 0xFF).Concat(Encoding.ASCII.GetBytes(Info.SerialNumber + "\0")).ToArray());
+                    break;
+                case "TCon" + nameof(Act.SGetOemIndRsrc):
+                case "TCon" + nameof(Act.SGetOemRsrc):
+                    // By index from 1, or by the type tag and ID that begin a record.
+                    byte[] record = action == Act.SGetOemIndRsrc ? _mOemRecords.ElementAtOrDefault(Get16(p, 0) - 1)
+                                  : _mOemRecords.FirstOrDefault(r => r.Take(6).SequenceEqual(p.Take(6)));
+                    if (record == null)
+                    {
+                        Error(sender, o.Id, ENoSuchRsrc);
+                    }
+                    else
+                    {
+                        Reply(sender, o.Id, Act.SOemRsrc, record);
+                    }
                     break;
                 case "TCon" + nameof(Act.SSetSerNum):
                     Info.SerialNumber = Pascal(p);
