@@ -8,6 +8,7 @@ using cylaRia.Device.FrontEnds.Potentiostat;
 using cylaRia.Device.Pods;
 using cylaRia.Device.Pods.PodControlsNS;
 using cylaRia.Factory;
+using cylaRia.HardWare;
 using cylaRia.Services.OutPutServices;
 using InterfaceFactoryNS;
 using InterfaceFactoryNS.CommonTypes;
@@ -198,6 +199,27 @@ namespace Tests
             digital.DigitalOutPut_SetBitState(new BitsClass(0x5A));
             Assert.Equal(0x5A, digital.DigitalOutPut_CurrentState().Value);
             Assert.Equal(0x5A, digital.DigitalInPut_GetCurrentValue().Value);
+        }
+
+        [Fact]
+        public void OemResources_WrittenReadBackAndCleared_AndOemInformationGivesTheSerial()
+        {
+            Initialize();
+            _usb.WriteResources(new RalvivoResource(new[]
+            {
+                new ResourceData(ResourceData.OemiValue, 0x0301, "eCorder", "Lab unit"),
+                new ResourceData(ResourceData.OemhValue, 7, 2, "OEM name")
+            }));
+            List<ResourceData> records = _usb.GetAllEcorderResource();
+            Assert.Equal(new[] { "OEMI", "OEMH" }, records.Select(record => record.GetName()));
+            var oemi = (OemiType)records[0].GetResource(out _);
+            Assert.Equal(new object[] { (short)0x0301, "eCorder", "Lab unit" }, new object[] { oemi.UsbProductId, oemi.TypeString, oemi.UniString });
+            var oemh = ((OemhType)records[1].GetResource(out _)).Info;
+            Assert.Equal(new object[] { (short)7, (ushort)2, "OEM name" }, new object[] { oemh.OemId, oemh.OemVers, oemh.OemName });
+
+            Assert.Equal(_unit.Info.SerialNumber, _usb.GetOEMInformationFromResource()[2].Value);
+            _usb.ClearResources();
+            Assert.Empty(_usb.GetAllEcorderResource());
         }
     }
 }
