@@ -216,6 +216,7 @@ namespace Tests
             Assert.Equal(new object[] { (short)0x0301, "eCorder", "Lab unit" }, new object[] { oemi.UsbProductId, oemi.TypeString, oemi.UniString });
             var oemh = ((OemhType)records[1].GetResource(out _)).Info;
             Assert.Equal(new object[] { (short)7, (ushort)2, "OEM name" }, new object[] { oemh.OemId, oemh.OemVers, oemh.OemName });
+            Assert.True(_usb.GetEcorderResource(ResourceData.OemhValue, 1).NoErrors);
 
             Assert.Equal(_unit.Info.SerialNumber, _usb.GetOEMInformationFromResource()[2].Value);
             _usb.ClearResources();
