@@ -1,7 +1,6 @@
 using C4DInterface;
 using InterfaceFactoryNS.HardWare;
 using SolmeZa;
-using System.Collections.Generic;
 
 namespace C4DProfilerV2
 {
@@ -11,19 +10,14 @@ namespace C4DProfilerV2
     /// </summary>
     public class AnalysisMode : IDevInterface
     {
-        public C4DSharedStruct GetDevice { get { return null; } }
-
         public void DeviceSelected(C4DSharedStruct dev) { }
-        public List<C4DSharedStruct> GetListOfDevices() { return new List<C4DSharedStruct>(); }
         public bool IsUsbSource() { return false; }
         public bool IsSerialSource() { return false; }
         public bool IsThereAc4D(int channel) { return false; }
         public void ConnectUsb() { }
         public void DisConnectUsb() { }
         public HardWareDetailsI GetHardWareDetails() { return null; }
-        public void TraceString(string debug) { }
         public bool NoErrorsDetected() { return true; }
-        public void ResetErrors() { }
 
         public int MaxSamplePerSecondsIn() { return -1; }
         public void SetMonitorMode(bool modeMode) { }
@@ -39,31 +33,15 @@ namespace C4DProfilerV2
             return 0.0;
         }
 
-        public long GetAvgSampleValueAndRms(out bool okResult, out double v, out double rms)
-        {
-            okResult = false;
-            v = rms = 0.0;
-            return 0;
-        }
-
         public double GetSingleValue(int channel, string debugString) { return 0.0; }
         public void SetAmplitude(int channel, int amp, string debugString) { }
-        public double GetAmplitude(int channel, string debugString) { return 0.0; }
         public void SetOffset(int channel, float offset, string debugString) { }
-        public float GetOffset(int channel, string debugString) { return 0.0f; }
         public void SetFrequency(int channel, double frequencyKHz, string debugString) { }
-        public double GetFrequency(int channel, string debugString) { return 0.0; }
-        public void SetScaleOutput(int channel, double volatage, string debugString) { }
-        public double GetScaleOutput(int channel, string debugString) { return 0.0; }
-        public void SetET128Reference(int channel, string debugString) { }
-        public int GetET128Reference(string debugString) { return -1; }
         public void SetHeadgain(int channel, bool gain, string debugString) { }
-        public bool GetHeadgain(int channel, string debugString) { return false; }
         public void SetGain(int channel, GainValueE gain, string debugString) { }
         public GainValueE GetGain(int channel) { return GainValueE.low; }
         public void SetOptionFilter(int channel, int filterNum, string debugString) { }
         public int GetOptionFilter(int channel) { return 0; }
-        public string GetHeadInfo(int channel, string debugString) { return ""; }
         public double Zero(int chan, string debugString) { return 0.0; }
         public ulong NumberOfOffsetSteps(int channel) { return 0; }
         public void UpdateFE(int channel, bool onlyIfSampling) { }
