@@ -176,12 +176,8 @@ namespace cylaRia.Device.Pods
       retVal = ReadData(size, ref dataRead);
       if (retVal)
       {
-        // On a failed full read the header-only manager is left in place. A ROM with a bad chunk
-        // loads nothing, so it has no header: the pod is refused.
+        // On a failed full read the header-only manager is left in place.
         _mPodEeprom = new IsoPodManager(podControlsI, dataRead, PodDataType.FullBody);
-        retVal = _mPodEeprom.GetHeader() != null;
-        if (!retVal)
-          SetError(PodConstants.PodErrorCodes.EepromBadChunkSize);
       }
       return retVal;
     }

@@ -91,9 +91,9 @@ namespace cylaRia.Device.FrontEnds.I2C
 
         default:
           {
-            // Any other state means a new or different pod, which is loaded before it is returned;
-            // a pod whose ROM can't be loaded is not returned.
-            newPod = podCheck.LoadNewPod(podControlsI) ? podCheck : null; // ask for the new pod info          
+            // Any other state means a new or different pod, which is loaded before it is returned.
+            podCheck.LoadNewPod(podControlsI);
+            newPod = podCheck; // ask for the new pod info          
           }
           return true;
       }

@@ -54,9 +54,6 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
         else if (item != null)
           _mDataList.Add(item);
       }
-      // A ROM with a bad chunk is refused: nothing of it is kept.
-      if (importer.BadChunk)
-        _mDataList.Clear();
     }
 
     public void LoadOnlyHeader(IPodControlsI podControlsI)
@@ -140,7 +137,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
     /// <summary>
     /// Reads the chunk at the importer's position. A plain chunk is left at its end whatever its
     /// reader took; a type without a reader is passed over and gives null. A chunk whose length
-    /// is 0 or runs past the end of the ROM ends the reading and marks the ROM bad.
+    /// is 0 or runs past the end of the ROM ends the reading.
     /// </summary>
     public static BaseInput ReadNextItemFromRom(IPodControlsI podControlsI, IsoPodRomImporter data, int depth)
     {
@@ -148,7 +145,6 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
       int start = data.Position;
       if (length == 0 || start + length > data.Length)
       {
-        data.BadChunk = true;
         data.Position = data.Length;
         return null;
       }

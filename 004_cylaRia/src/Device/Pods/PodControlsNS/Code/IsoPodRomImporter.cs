@@ -24,11 +24,6 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
       get { return _mRom.Length; }
     }
 
-    /// <summary>
-    /// Set when a chunk's length is 0 or runs past the end of the ROM.
-    /// </summary>
-    public bool BadChunk { get; set; }
-
     public bool MoreData()
     {
       return Position < _mRom.Length;
