@@ -377,39 +377,29 @@ namespace cylaRia.USB
         }
 
         /// <summary>
-        /// Reads one test of an enabler's condition at at and moves past it. A comparison holds
-        /// when the unit has the descriptor key and its value compares with the one given, both
-        /// taken as unsigned.
+        /// Reads one test of an enabler's condition at at and moves past it: the tests that 007's
+        /// EnablerFile writes (And, Equal, Less). A comparison holds when the unit has the
+        /// descriptor key and its value compares with the one given, both taken as unsigned.
         /// </summary>
         static bool Holds(byte[] enabler, ref int at)
         {
             EnablerTest test = (EnablerTest)enabler[at++];
             switch (test)
             {
-                case EnablerTest.True:
-                    return true;
-                case EnablerTest.Not:
-                    return !Holds(enabler, ref at);
                 case EnablerTest.And:
-                case EnablerTest.Or:
                     {
                         // The count gives the operands after the first: 007's EnablerFile writes 2
                         // before its three comparisons.
                         int operands = enabler[at++] + 1;
-                        bool holds = test == EnablerTest.And;
+                        bool holds = true;
                         for (int i = 0; i < operands; i++)
                         {
                             bool operand = Holds(enabler, ref at);
-                            holds = test == EnablerTest.And ? holds && operand : holds || operand;
+                            holds = holds && operand;
                         }
                         return holds;
                     }
-                case EnablerTest.Exists:
-                    at += 4;
-                    return Descriptor(Get32(enabler, at - 4)) != null;
                 case EnablerTest.Equal:
-                case EnablerTest.NotEqual:
-                case EnablerTest.Greater:
                 case EnablerTest.Less:
                     {
                         uint wanted = Get32(enabler, at + 4);
@@ -420,10 +410,7 @@ namespace cylaRia.USB
                             return false;
                         }
                         uint have = (uint)value.Value;
-                        return test == EnablerTest.Equal ? have == wanted
-                             : test == EnablerTest.NotEqual ? have != wanted
-                             : test == EnablerTest.Greater ? have > wanted
-                             : have < wanted;
+                        return test == EnablerTest.Equal ? have == wanted : have < wanted;
                     }
                 default:
                     return false;
