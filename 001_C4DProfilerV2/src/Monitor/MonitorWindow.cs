@@ -49,13 +49,13 @@ namespace C4DProfilerV2.Monitor
             channelComboBox.SelectedIndex = index;
             mSettings.Channel = dm.GetDeviceIndex(index).chan;
 
-            mSettings.AmplitudeValue = Math.Max(C4DSetings.MinAmplitudeValue, Math.Min(C4DSetings.MaxAmplitudeValue, Settings.Default.MM_Amplitude));
-            mSettings.FreqencyValue = Math.Max(C4DSetings.MinFreqencyValueKHZ, Math.Min(C4DSetings.MaxFreqencyValueKHZ, Settings.Default.MM_Frequency));
+            mSettings.AmplitudeValue = Settings.Default.MM_Amplitude;
+            mSettings.FreqencyValue = Settings.Default.MM_Frequency;
             mSettings.HeadGain = Settings.Default.MM_HG;
             mSettings.OffSet = Settings.Default.MM_OffSet;
-            mSettings.Range = Math.Max(0, Math.Min(Ranges.Length - 1, Settings.Default.MM_Range));
-            mSettings.Filter = (C4DSerialLib.Filter.FilterE)Math.Max(0, Math.Min(2, Settings.Default.MM_Filter));
-            mSettings.WindowSize = (C4DSetings.MonitorWindowSize)Math.Max(0, Math.Min(2, (int)Settings.Default.MM_WindowSize));
+            mSettings.Range = Settings.Default.MM_Range;
+            mSettings.Filter = (C4DSerialLib.Filter.FilterE)Settings.Default.MM_Filter;
+            mSettings.WindowSize = (C4DSetings.MonitorWindowSize)Settings.Default.MM_WindowSize;
 
             amplitudeUpDown.Value = mSettings.AmplitudeValue;
             frequencyUpDown.Value = (decimal)mSettings.FreqencyValue;
