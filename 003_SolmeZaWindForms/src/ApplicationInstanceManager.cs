@@ -67,8 +67,7 @@ namespace SolmeZa.WindForms
                 server.CopyTo(message);
                 server.Disconnect();
                 string[] args = Encoding.UTF8.GetString(message.ToArray()).Split(Separator);
-                if (callback != null)
-                    callback(null, new InstanceCallbackEventArgs(args));
+                callback(null, new InstanceCallbackEventArgs(args));
             }
         }
     }

@@ -17,7 +17,7 @@ namespace C4DProfilerV2.Dialogs
             InitializeComponent();
             Icon = Resources.App;
             productLabel.Text = C4DProfilerV2.AppAndVersionString();
-            string channels = dm == null ? "" : dm.GetInfo();
+            string channels = dm.GetInfo();
             infoTextBox.Text = (details == null ? "" : details.InfoString() + Environment.NewLine)
                 + (channels.Length == 0 ? "No C4D device connected." : channels);
         }

@@ -45,12 +45,9 @@ namespace C4DProfilerV2.Dialogs
         /// </summary>
         public void AddDevices(List<HardWareDevicePortInfo> devices)
         {
-            if (devices != null)
+            foreach (HardWareDevicePortInfo i in devices)
             {
-                foreach (HardWareDevicePortInfo i in devices)
-                {
-                    mDevices.Add(new C4DSharedStruct(i.mSerialNumber, i.mRalviVoName, true, i.mDevicePathNameOrComPort));
-                }
+                mDevices.Add(new C4DSharedStruct(i.mSerialNumber, i.mRalviVoName, true, i.mDevicePathNameOrComPort));
             }
             UpdateList();
         }

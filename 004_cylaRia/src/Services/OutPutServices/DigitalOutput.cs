@@ -9,8 +9,6 @@ namespace cylaRia.Services.OutPutServices
     /// </summary>
     public class DigitalOutput : COutput
     {
-        private const int KMaxBits = 16;
-
         public DigitalOutput()
             : base(ObjectClassId.CDigitalOutput)
         {
@@ -74,7 +72,7 @@ namespace cylaRia.Services.OutPutServices
                 return null;
             }
             int bits = 0;
-            for (int i = 0; i < message.DataLength() && i < KMaxBits; i++)
+            for (int i = 0; i < message.DataLength(); i++)
             {
                 if (message.GetByte(i) != (byte)BitSource.NoSrc)
                 {
