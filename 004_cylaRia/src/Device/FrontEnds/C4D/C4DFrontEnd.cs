@@ -47,11 +47,6 @@ namespace cylaRia.Device.FrontEnds.C4D
 			DeviceInitialization();
 		}
 
-		public C4DFrontEndSetting Settings()
-		{
-			return _mSettings;
-		}
-
 		public override bool PrepareToSample()
 		{
 			return true;
