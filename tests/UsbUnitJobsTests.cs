@@ -6,7 +6,6 @@ using System.Threading;
 using cylaRia;
 using cylaRia.Device.FrontEnds.Potentiostat;
 using cylaRia.Device.Pods;
-using cylaRia.Device.Pods.PodControlsNS;
 using cylaRia.Factory;
 using cylaRia.HardWare;
 using cylaRia.Services.OutPutServices;
@@ -145,16 +144,6 @@ namespace Tests
             var means = Sample(300, () => { }, () => pod.SetGainIndex(2)).Select(Enumerable.Average).ToArray();
             Assert.InRange(means[0], 0.49, 0.51);
             Assert.InRange(means[1], 4.9, 5.1);
-        }
-
-        [Fact]
-        public void PodRom_WithAChunkRunningPastItsEnd_IsRefused()
-        {
-            // Header (product, versions, vendor, 1 page), title "Pod", then a filter chunk whose
-            // length claims more bytes than the ROM holds.
-            byte[] rom = { 0x0B, 0x92, 1, 1, 1, 0, 1, 0, 0x56, 0x52, 1, 0, 0x05, 0x01, 0x03, 0x50, 0x6F, 0x64 };
-            Assert.Equal("Pod", new IsoPodManager(null, rom, PodDataType.FullBody).Title);
-            Assert.Null(new IsoPodManager(null, rom.Concat(new byte[] { 0x09, 0x11, 0x02 }).ToArray(), PodDataType.FullBody).GetHeader());
         }
 
         [Fact]

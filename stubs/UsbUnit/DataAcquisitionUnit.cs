@@ -44,13 +44,13 @@ namespace UsbUnit
             SSetOnTime = 2901, SSetBase = 2902, SSetOffTime = 2903, SSetLHeight = 2904,
             SSetStartPoint = 2905, SSetPeriod = 3150, SSetAmplitude = 3151, SSetStepLen = 3200, SSetStepSize = 3201,
             SSetBigStepSize = 3202, SSetFirstStepLen = 3211, SSetSerNum = 3333,
-            SGetOwner = 4001, SGetSysInfo = 4003, SGetFreeMem = 4004, SHowBusy = 4005, SGetCreator = 4006,
+            SGetSysInfo = 4003, SGetFreeMem = 4004, SHowBusy = 4005, SGetCreator = 4006,
             SGetLastErr = 4007, SGetSystemId = 4014, SGetDescriptorValue = 4015, SGetMyId = 4040,
             SFreeInstance = 4080, SGetClasses = 4100, SGetInstances = 4101, SGetDInstances = 4102,
             SGetIicVers = 4105, SGetPatchLevel = 4106, SReadEe = 4107, SGetSerNum = 4109, SGetLastIicSlot = 4113,
             SGetOneSample = 4200, SGetSamplerInfo = 4201, SGetOSamplerInfo = 4202, SGetBits = 4400,
             SDescribeBits = 4401, SGetGains = 4410, SGetOemInfo = 4590, SGetOemIndRsrc = 4600, SGetOemRsrc = 4601,
-            SListOfClasses = 6001, SListOfInsts = 6002, SOwner = 6003, SSysInfo = 6005, SFreeMem = 6006,
+            SListOfClasses = 6001, SListOfInsts = 6002, SSysInfo = 6005, SFreeMem = 6006,
             SYourIdIs = 6007, SBusyIndex = 6010, SCreator = 6014, SIicVersion = 6017, SPatchLevel = 6018,
             SEeData = 6019, SSystemId = 6027, SSerialNumber = 6028, SDescriptorValue = 6031, SOemInfo = 6036,
             SOemRsrc = 6037, SLastIicSlot = 6039,
@@ -317,9 +317,6 @@ namespace UsbUnit
                 case Act.SSetTarget:
                     o.Target = Get16(p, 0);
                     break;
-                case Act.SGetOwner:
-                    Reply(sender, target, Act.SOwner, Words(~o.Owner));
-                    return;
                 case Act.SGetCreator:
                     Reply(sender, target, Act.SCreator, Words(~o.Creator));
                     return;
