@@ -197,6 +197,12 @@ public class C4DProfilerFileTests : IDisposable
         Call("ChangeScan", 2);
         Assert.False(Field<CheckBox>("buttonA_B").Enabled);
         Assert.Equal(DataMode.GraphA, Parameters.DataMode);
+
+        // A reading of 10.1 V (a USB unit reads up to 10.24 V) lies inside the Y axis.
+        ProfilerSample first = Profile.GetA().ProfilerData[0];
+        first.SetValues(first.Settings.Frequency, 10.1);
+        Call("ChangeScan", 2);
+        Assert.InRange(10.1, Field<Chart>("chart1").ChartAreas[0].AxisY.Minimum, Field<Chart>("chart1").ChartAreas[0].AxisY.Maximum);
     }
 
     [Fact]

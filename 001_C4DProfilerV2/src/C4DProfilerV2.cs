@@ -961,7 +961,7 @@ namespace C4DProfilerV2
         /// <summary>
         /// Fits both axes to every plotted point. Y is padded by 1% of each end's magnitude,
         /// snapped outward to an even multiple of 1/scale, then rounded to digits significant
-        /// figures. X never starts below 0.
+        /// figures where that does not cut into the data. X never starts below 0.
         /// </summary>
         private void FindMinMaxPointsAndSet(Chart chart)
         {
@@ -1060,8 +1060,8 @@ namespace C4DProfilerV2
                 maxX2 = maxX2 + 0.5;
 
 
-            double Ya = RoundToSignificantDigits(minY, digits);
-            double Yb = RoundToSignificantDigits(maxY,digits);
+            double Ya = Math.Min(RoundToSignificantDigits(minY, digits), minY);
+            double Yb = Math.Max(RoundToSignificantDigits(maxY,digits), maxY);
 
             // A flat Y range is widened by 0.25 on each side for the same reason.
             if (Ya >= Yb)
