@@ -113,6 +113,35 @@ namespace Tests
         }
 
         [Fact]
+        public void ProfilerZeroStopped_GivesBackTheGainAndFilterOfBefore()
+        {
+            NotificationCenterV2.CreateNotificationCenter(new Form());
+            var dev = new C4DProfilerV2.UsbInterfaceV2(null);
+            dev.DeviceSelected(dev.GetListOfDevices().Single(d => d.MId == Listed().USBDeivceAddress()));
+            dev.ConnectUsb();
+            dev.SaveDeviceState(0);
+            try
+            {
+                dev.SetGain(0, SolmeZa.GainValueE.medium, "");
+                dev.SetOptionFilter(0, 1, "");
+                using (var zero = new C4DProfilerV2.C4DZeroWindow(0, dev))
+                using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+                {
+                    // Stop once the window shows, then Close once it has stopped.
+                    timer.Tick += (s, e) => zero.Controls.OfType<Button>().Where(b => b.Enabled).ToList().ForEach(b => b.PerformClick());
+                    timer.Start();
+                    Assert.Equal(DialogResult.Cancel, zero.ShowDialog());
+                }
+                Assert.Equal(Tuple.Create(SolmeZa.GainValueE.medium, 1), Tuple.Create(dev.GetGain(0), dev.GetOptionFilter(0)));
+            }
+            finally
+            {
+                dev.RestoreState(0);
+                dev.DisConnectUsb();
+            }
+        }
+
+        [Fact]
         public void CanSampleRefusedByTheUnitFailsThePreparation()
         {
             Initialize();

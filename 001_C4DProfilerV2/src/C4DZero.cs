@@ -87,9 +87,9 @@ namespace C4DProfilerV2
         private void GiveUp()
         {
             mC4DHost.SetOptionGain(mChannel, mGainBeforeZero);
-            // The filter is written back only when it was already 0, so the value it restores is
-            // always 0.
-            if (mFiltering == 0)
+            // The filter is written back only when it was on before zeroing, since only then was
+            // it turned off.
+            if (mFiltering != 0)
             {
                 DebugAssertError.LogEvent(EventE.Adjust, "turning filtering back on to " + mFiltering);
                 mC4DHost.SetOptionFilter(mChannel, mFiltering);
@@ -102,6 +102,8 @@ namespace C4DProfilerV2
             GainValue g_20V = (GainValue)(GainValueE)GainMode.TwentyV;
             if (mDevice.IsUsbSource())
             {
+                mC4DHost.GetOptionFilter(mChannel, out mFiltering);
+                mC4DHost.GetOptionGain(mChannel, out mGainBeforeZero);
                 mC4DHost.SetOptionGain(mChannel, g_20V.CurrentValue);
                 mC4DHost.SetFrequency(mChannel, 1.0);
                 mC4DHost.SetAmplitude(mChannel, 5);
@@ -176,10 +178,6 @@ namespace C4DProfilerV2
                     // range checks below moves the state to ZeroDone.
                     SetState(C4DZeroerState.Zeroing);
 
-                    // gain
-                    mC4DHost.GetOptionFilter(mChannel, out int filter);
-                    mFiltering = filter;
-                    mC4DHost.GetOptionGain(mChannel, out mGainBeforeZero);
                     mLookingGood = false;
 
                     if (mGainBeforeZero != (GainValueE)GainMode.TwentyV)
@@ -287,12 +285,11 @@ namespace C4DProfilerV2
 
                     done = true;
                 }
-                // found stays false until ZeroDone with a good result, so GiveUp also runs after
-                // every search pass that has not finished yet.
-                if (found == false)
-                {
-                    GiveUp();
-                }
+            }
+            // Without a zero, ended or stopped, the gain and filter of before are written back.
+            if (!found)
+            {
+                GiveUp();
             }
             mInput.StopSampling();
             NotificationCenterV2.GetNc().DeRegister(PowerLabStoppedSamplingZero, ClassId.C4DAverage);
