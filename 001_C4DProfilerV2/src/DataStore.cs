@@ -113,9 +113,9 @@ namespace C4DProfilerV2
         public double GetRMS()
         {
             var rms = 0.0;
-            // Uses every second stored sample, but divides by the full count; with no samples this
+            // Uses every stored sample and divides by the full count; with no samples this
             // gives NaN.
-            for (int i = 0; i < mCount; i += 2)
+            for (int i = 0; i < mCount; i++)
             {
                 var d = mDataStore[i];
                 rms += d * d;
