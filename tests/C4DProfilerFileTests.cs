@@ -161,9 +161,14 @@ public class C4DProfilerFileTests : IDisposable
         {
             Func<string, Control> control = name => (Control)typeof(RunSelection).GetField(name, Private).GetValue(list);
             Action<string, object> handle = (name, e) => typeof(RunSelection).GetMethod(name, Private).Invoke(list, new[] { null, e });
-            foreach (var step in new[] { Tuple.Create(0, "SetButton"), Tuple.Create(1, "SetAButton"), Tuple.Create(2, "DeleteButton"), Tuple.Create(1, "") })
+            var grid = (DataGridView)control("dataGridView1");
+            // Row -1: the Down key moves the highlight on from the row set last.
+            foreach (var step in new[] { Tuple.Create(0, "SetButton"), Tuple.Create(1, "SetAButton"), Tuple.Create(-1, "DeleteButton"), Tuple.Create(1, "") })
             {
-                handle("dataGridView1_CellClick", new DataGridViewCellEventArgs(0, step.Item1));
+                if (step.Item1 < 0)
+                    typeof(DataGridView).GetMethod("ProcessDownKey", Private).Invoke(grid, new object[] { Keys.Down });
+                else
+                    handle("dataGridView1_CellClick", new DataGridViewCellEventArgs(0, step.Item1));
                 if (step.Item2 != "")
                     ((Button)control(step.Item2)).PerformClick();
             }

@@ -278,6 +278,17 @@ namespace C4DProfilerV2.Dialogs
         }
 
         /// <summary>
+        /// Keeps the selection in step when the current row moves by keyboard.
+        /// </summary>
+        private void dataGridView1_CurrentCellChanged(object sender, EventArgs e)
+        {
+            if (dataGridView1.CurrentCell != null)
+            {
+                UpdateNotes(dataGridView1.CurrentCell.RowIndex);
+            }
+        }
+
+        /// <summary>
         /// The notes are written back on every leave. mChangesMade is set only when the text
         /// actually differs.
         /// </summary>
@@ -408,6 +419,7 @@ namespace C4DProfilerV2.Dialogs
             dataGridView1.TabIndex = 0;
             dataGridView1.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(dataGridView1_CellClick);
             dataGridView1.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(dataGridView1_CellContentClick);
+            dataGridView1.CurrentCellChanged += new System.EventHandler(dataGridView1_CurrentCellChanged);
             // 
             // SetAButton
             // 
