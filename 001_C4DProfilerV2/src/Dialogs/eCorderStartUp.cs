@@ -84,8 +84,8 @@ namespace C4DProfilerV2.Dialogs
             }
             else if (e.MessageId == MessageId.ECORDER_FOUND)
             {
-                // The found message closes the dialog without a button press, keeping whatever
-                // DialogResult is set.
+                // The found message closes the dialog without a button press, reporting OK.
+                DialogResult = DialogResult.OK;
                 CloseDialog();
             }
         }
