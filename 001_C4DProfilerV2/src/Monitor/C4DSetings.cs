@@ -72,6 +72,7 @@ namespace C4DProfilerV2.Monitor
                 if (value != mChannel)
                 {
                     mChannel = value;
+                    mChannelChanged = true;
                     PreSamping();
                     // Offset goes back to zero on a new channel. It was already flagged above, so
                     // it is sent even if it was zero before.
