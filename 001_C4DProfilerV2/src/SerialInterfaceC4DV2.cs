@@ -183,7 +183,7 @@ namespace C4DProfilerV2
         {
             lock (_object)
             {
-                v = mDataStore.GetRandomPoint();
+                v = mDataStore.GetAverage();
                 okResult = true;
                 rms = mDataStore.GetRMS();
                 var c = mDataStore.GetCount();
