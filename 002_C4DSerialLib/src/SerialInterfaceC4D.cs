@@ -297,6 +297,7 @@ namespace C4DSerialLib
                             // do it all again ok?
                             controller.Disconnect();
                             controller = new Controller();
+                            chanList = null;
                         }
                     }
 
