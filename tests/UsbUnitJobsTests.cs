@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using cylaRia;
+using cylaRia.Device.FrontEnds.C4D;
 using cylaRia.Device.FrontEnds.Potentiostat;
 using cylaRia.Device.Pods;
 using cylaRia.Factory;
@@ -22,8 +23,8 @@ using StimulatorModeE = InterfaceFactoryNS.QuickSetSettings.OutPut_StimularSetti
 namespace Tests
 {
     /// <summary>
-    /// The other unit jobs of UsbDeviceInterface (potentiostats, isolated pods, analog output and
-    /// stimulator, digital I/O) against the USB unit stand-in; the test is the caller's document.
+    /// The other unit jobs of UsbDeviceInterface (C4D MarkII, potentiostats, isolated pods, analog
+    /// output and stimulator, digital I/O) against the USB unit stand-in; the test is the caller's document.
     /// </summary>
     public class UsbUnitJobsTests : IDisposable, DocumentQuickSetI
     {
@@ -117,6 +118,23 @@ namespace Tests
             var means = Sample(300, update(PotentiostatMode.ConnectDummyP), update(PotentiostatMode.ConnectRealP)).Select(Enumerable.Average).ToArray();
             Assert.InRange(means[0], -1e-7, 1e-7);
             Assert.InRange(means[1], 4.9e-6, 5.1e-6);
+        }
+
+        [Fact]
+        public void C4DMarkII_FrequencyClockedIntoItsGenerator_WhileSampling()
+        {
+            Initialize("C4D:5");
+            var setting = (C4DFrontEndSetting)_usb.C4D_Settings(_first);
+            setting.SetParameters(QuickSetHardWareKey.C4D_HG, true);
+            Func<float, Action> update = hz => () =>
+            {
+                setting.SetParameters(QuickSetHardWareKey.C4D_Freqency, hz);
+                _usb.SamplingInterface.Frontend_Update(_first, true);
+            };
+            // Far below the cell's corner the current follows the frequency: 4 kHz gives twice
+            // the signal of 2 kHz.
+            var means = Sample(300, update(2000), update(4000)).Select(Enumerable.Average).ToArray();
+            Assert.InRange(means[1] / means[0], 1.95, 2.05);
         }
 
         [Fact]

@@ -134,9 +134,9 @@ namespace cylaRia.Device.FrontEnds.C4D
 		public void SetFStart(int hz)
 		{
 			hz = ConvertHzToCount(hz);
-			// Bits 0-10 go to the low register and bits 12-22 to the high one; bit 11 is not sent.
-			int reg_val = hz & 0x7ff;
-			int reg_val_2 = (hz >> 12) & 0x7ff;
+			// Bits 0-11 go to the low register and bits 12-23 to the high one.
+			int reg_val = hz & 0xfff;
+			int reg_val_2 = (hz >> 12) & 0xfff;
 			Send(12, reg_val);
 			Send(13, reg_val_2);
 		}
