@@ -251,7 +251,7 @@ namespace cylaRia.Device.FrontEnds.C4D
 					// NOTE: the actual hardware for MarkI used KHz so I have made it redundant the conversion to kHz
 					// and back - this required specific conversion functions -  but we could change this when have time.
 					int dacValue = Ad5932.kHzToFreqDAC_v1(freqValue / 1000);
-					data[0] = C4DdacLevel;
+					data[0] = C4DdacFreq;
 					// The quad DAC takes a register byte and then 12 bits left-aligned, e.g. 0xABC
 					// is sent as 0xAB, 0xC0.
 					data[1] = (byte) ((dacValue & 0xff0) >> 4);
