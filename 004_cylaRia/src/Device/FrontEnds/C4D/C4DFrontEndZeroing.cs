@@ -104,6 +104,8 @@ namespace cylaRia.Device.FrontEnds.C4D
         public void SetupWindow()
         {
             SetState(C4DZeroerState.ZeroStart);
+            _mFiltering = mSettings.GetFilterFreq(_mChannel);
+            _mGainBeforeZero = (GainValueE)mSettings.GetGainValue(_mChannel);
             SetToDefaults();
         }
 
@@ -111,13 +113,10 @@ namespace cylaRia.Device.FrontEnds.C4D
         private void GiveUp()
         {
             mSettings.SetGainValue(_mChannel, (GainValue)_mGainBeforeZero);
-            // Filtering is written back only when the saved value is zero, and that write sets it
-            // to zero.
-            if (_mFiltering == 0)
-            {
-                DebugAssertError.LogEvent(EventE.Device, "turning filtering back on to " + _mFiltering);
-                mSettings.C4D_SetFilterFreqencyIndex(_mChannel, _mFiltering);
-            }
+            // SetToDefaults changes the filter whatever it was, so the saved value is always
+            // written back.
+            DebugAssertError.LogEvent(EventE.Device, "turning filtering back on to " + _mFiltering);
+            mSettings.C4D_SetFilterFreqencyIndex(_mChannel, _mFiltering);
         }
 
         private HardWareChannelBaseSettings GetC4DSettings()
@@ -144,7 +143,7 @@ namespace cylaRia.Device.FrontEnds.C4D
             ECorderSpeed machineSpeed = ECorderSpeed.ECorderSpeedFromSPS(_mC4DHost.MECorder.GetSamplerIn().MaxSamplePerSeconds());
             // Uses speed 9 unless the machine cannot sample that fast, in which case it uses the
             // machine's maximum rate.
-            if (maxSpeed.SampleIntervalInSeconds > machineSpeed.SampleIntervalInSeconds)
+            if (maxSpeed.SampleIntervalInSeconds < machineSpeed.SampleIntervalInSeconds)
                 maxSpeed = machineSpeed;
 
             mSettings.SetSpeed(_mChannel, maxSpeed);
@@ -196,9 +195,6 @@ namespace cylaRia.Device.FrontEnds.C4D
                     DebugAssertError.LogEvent(EventE.Device, "mCurrentDAC " + _mCurrentDac);
                     SetState(C4DZeroerState.Zeroing);
 
-                    UInt32 filtering = mSettings.GetFilterFreq(_mChannel);
-                    _mFiltering = filtering;
-                    _mGainBeforeZero = (GainValueE)mSettings.GetGainValue(_mChannel);
                     _mLookingGood = false;
 
                     // set the gain to its max value then filter the signal, 
@@ -300,13 +296,13 @@ namespace cylaRia.Device.FrontEnds.C4D
                     }
                     done = true;
                 }
+            }
 
-                // This runs on every pass until a crossing is seen, so the saved gain and filter
-                // are written back again and again during the search.
-                if (!found)
-                {
-                    GiveUp();
-                }
+            // When no crossing was found, the saved gain and filter are written back once the
+            // search ends.
+            if (!found)
+            {
+                GiveUp();
             }
             // Sampling is stopped whether the search finished or was stopped by the user.
             StopSampling();
