@@ -86,7 +86,7 @@ namespace cylaRia.Device.FrontEnds.I2C
 			int length = GetLength(true);
 			// The buffer is rounded up to even because the checksum reads 16-bit words; with an
 			// odd length the pad byte stays zero.
-			_mEeprom = new byte[length];
+			_mEeprom = new byte[Math.Max(length, 6)];
 			Array.Copy(data, _mEeprom, _mActualLength);
 			// The result is only logged and asserted; a mismatching image is still kept.
 			CheckTheChecksum();
