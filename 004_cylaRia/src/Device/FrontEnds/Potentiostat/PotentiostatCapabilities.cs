@@ -287,7 +287,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
             index = ix;
             var info = GainNumInfo.FindGainInfo(currentSelection);
             // The units are the gain's unit prefix followed by "V".
-            units = info.Unitprefix + "V";
+            units = GainNumInfo.UnitsString(info.Unitprefix) + "V";
           }
           ix++;
         }
@@ -301,8 +301,8 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
           { 
             index = ix;
           var info = GainNumInfo.FindGainInfo(currentSelection);
-          // The current branch also appends "V" to the unit prefix, just like the voltage branch.
-          units = info.Unitprefix + "V";
+          // The current branch appends "A" to the unit prefix.
+          units = GainNumInfo.UnitsString(info.Unitprefix) + "A";
         }
           ix++;
         }
