@@ -255,7 +255,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
       if (_mPodDetails.GainComboBox != null)
       {
         // Detaches the combo handler during the update; it is reattached at the end of the method.
-        // The early return when no gain item exists skips that reattach.
+        // The early return when no gain item exists also reattaches it.
         _mPodDetails.GainComboBox.ClearEvent();
       }
 
@@ -317,6 +317,10 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
 
         if (dataGainItem == null)
         {
+          if (_mPodDetails.GainComboBox != null)
+          {
+            _mPodDetails.GainComboBox.AddEvent(EventTriggered, true);
+          }
           _setGainStateWorking = false;
           return;
         }
