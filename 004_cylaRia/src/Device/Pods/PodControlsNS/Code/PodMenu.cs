@@ -77,9 +77,11 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
 
     public override void InitializationObject(PodDetails settings, int parentSelection)
     {
-      // No bounds check: a restored QuickSet value outside the item range throws here, unlike in
-      // SendCommand.
-      ControlSeparator kSelectedMenu = podItems[_mSelection] as ControlSeparator;
+      // A restored QuickSet value outside the item range, or a non-separator entry, skips the
+      // children, as in SendCommand.
+      ControlSeparator kSelectedMenu = (_mSelection >= 0 && _mSelection < podItems.Count)
+        ? podItems[_mSelection] as ControlSeparator : null;
+      if (kSelectedMenu != null)
       foreach (BaseInput item in kSelectedMenu.PodItems())
       {
         // Passes this menu's selection as the parent index so gain menus pick the matching parent
@@ -129,7 +131,8 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
 
       // Only the gain controls of the selected entry are built; changing the menu later does not
       // rebuild them.
-      ControlSeparator kSetDaqOptions = podItems[_mSelection] as ControlSeparator;
+      ControlSeparator kSetDaqOptions = (_mSelection >= 0 && _mSelection < podItems.Count)
+        ? podItems[_mSelection] as ControlSeparator : null;
       if (kSetDaqOptions != null)
       {
         kSetDaqOptions.SetUpGains(isoPodDataLoaderParentClass, uiDialog);
