@@ -131,10 +131,11 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
 
     private void SendCommand()
     {
-      // Takes the high byte: 0x1234 gives 0x12. The same byte goes to both variables 30 and 31.
+      // Variable 30 takes the high byte and variable 31 the low byte: 0x1234 gives 0x12 and 0x34.
       Byte kValue = (byte) ((_mCurrentValue & 0xFF00) >> 8);
       _mIsoPodRomImporter.SetVariable(30, kValue);
 
+      kValue = (byte) (_mCurrentValue & 0x00FF);
       _mIsoPodRomImporter.SetVariable(31, kValue);
 
 
