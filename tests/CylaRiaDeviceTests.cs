@@ -165,6 +165,26 @@ namespace Tests
             Assert.Equal(1, current);
             Assert.Equal(new[] { "Write 05 0F 03", "Filter 1000" }, calls.Calls);
             Assert.Equal(1, new IsoPodManager(null, rom.Take(16).ToArray(), PodDataType.Header).GetHeader().SizeInPages);
+
+            // A number entry writing variables 30 and 31 to ports 4 and 5, then a menu whose one
+            // entry sets variable 1 to 0x81 and rotates it by 1, sets variable 2 to 0x40 and shifts
+            // it by 1, and writes both to ports 1 and 2.
+            rom = Bytes("0B 92 34 12 02 00 03 00 21 43 01 00 " +
+                        "07 90 00 80 00 7F FF 00 04 16 1E 00 04 04 16 1F 00 05 01 07 " +
+                        "02 02 00 02 06 00 03 15 01 81 03 15 E1 01 03 15 02 40 03 15 C2 01 " +
+                        "04 16 01 00 01 04 16 02 00 02 01 07 01 07");
+            calls = new PodCalls();
+            pod = new IsoPodManager(calls, rom, PodDataType.FullBody);
+            pod.DeviceInitialization();
+            // A restored entry of 0x1234 and a menu selection that this pod does not have.
+            pod.LoadState(new Queue<IsoPodQuickSetCode>(new[] { new IsoPodQuickSetCode(),
+                new IsoPodQuickSetCode(PodConstants.PodChunkType.KeDaqNumberEntry16, (short)0x1234),
+                new IsoPodQuickSetCode(), new IsoPodQuickSetCode(),
+                new IsoPodQuickSetCode(PodConstants.PodChunkType.KMenu, 5) }));
+            pod.InitializationObject();
+
+            Assert.Equal(new[] { "Write 04 FF 00", "Write 05 FF 00", "Write 01 FF 03", "Write 02 FF 80",
+                                 "Write 04 FF 12", "Write 05 FF 34" }, calls.Calls);
         }
     }
 }

@@ -108,7 +108,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
                 case 6:
                     {
                         //shift
-                        dataRm.SetVariable(variableId, (rightValue < 0) ? (byte)((uint)leftValue >> ~rightValue) : (byte)((uint)leftValue << ~rightValue));
+                        dataRm.SetVariable(variableId, ((sbyte)rightValue < 0) ? (byte)((uint)leftValue >> ~(sbyte)rightValue) : (byte)((uint)leftValue << rightValue));
 
 
                         break;
@@ -122,9 +122,9 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
                         {
                             rightValue = (byte)~rightValue;
                         }
-                        // This limits the rotate count to the range 0 to 31.
-                        rightValue &= 31;
-                        dataRm.SetVariable(variableId, (byte)((data2 << rightValue) | (data2 >> (32 - rightValue))));
+                        // This limits the rotate count to the range 0 to 7.
+                        rightValue &= 7;
+                        dataRm.SetVariable(variableId, (byte)((data2 << rightValue) | (data2 >> (8 - rightValue))));
                         break;
                     }
                 default:
