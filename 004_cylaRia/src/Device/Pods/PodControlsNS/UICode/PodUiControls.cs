@@ -143,10 +143,6 @@ namespace cylaRia.Device.Pods.PodControlsNS.UICode
             if (conInfo.Event != null)
             {
                dropdown.AddEvent(conInfo.Event);
-               if (conInfo.EcorderRestartNeeded)
-               {
-                   dropdown.AddEcorderEvent(restartEcorderEvent);
-               }
             }
             dropdown.Items.Clear();
             // With no menu items there is no control; callers must handle null even though
@@ -158,9 +154,13 @@ namespace cylaRia.Device.Pods.PodControlsNS.UICode
             }
             if (conInfo.DefaultIndex >= 0 && conInfo.DefaultIndex < dropdown.Items.Count)
             {
-                // The handlers are attached before this point, so setting the default selection
-                // fires them.
+                // The control's own handler is attached before this point, so setting the default
+                // selection fires it.
                 dropdown.SelectedIndex = conInfo.DefaultIndex;
+            }
+            if ((conInfo.Event != null) && conInfo.EcorderRestartNeeded)
+            {
+                dropdown.AddEcorderEvent(restartEcorderEvent);
             }
             return (dropdown);
         }
