@@ -56,9 +56,9 @@ namespace cylaRia.Device.Pods
 
     public PodState PodChanged(PodHardware currentPod = null)
     {
-      long t = Environment.TickCount;
+      int t = Environment.TickCount;
       // Calls less than 100 ms apart are skipped, which limits how often the pod memory is read.
-      if (t - _lastChangeTick < 100)
+      if (unchecked(t - _lastChangeTick) < 100)
       {
         return PodState.NotChecked;
       }
@@ -72,8 +72,8 @@ namespace cylaRia.Device.Pods
         return PodState.NoPod; //failure
       }
       _mPodEeprom = new IsoPodManager(null, dataRead, PodDataType.Header);
-      // Compares references; the manager was just created, so this matches only if currentPod's
-      // manager is that same instance.
+      // IsoPodManager's == compares the header's product, hardware, configuration and vendor, so
+      // the same kind of pod gives no change.
       if (currentPod != null && (currentPod.PodEeprom_Local() == _mPodEeprom))
       {
         return PodState.NoChange; // no change
@@ -120,9 +120,9 @@ namespace cylaRia.Device.Pods
     private bool ReadData(int totalNumber, ref byte[] dataRead)
     {
       var dataInBlock = new byte[16];
-      // Reads whole 16-byte blocks only: 18 bytes gives one block, and the last two bytes of the
-      // buffer stay zero.
-      int size = totalNumber/16;
+      // Reads 16-byte blocks; a partial last block is read whole and only the needed bytes are
+      // copied.
+      int size = (totalNumber + 15)/16;
       ushort segment = 0xA0;
       ushort pageAddress = 0;
 
@@ -136,7 +136,7 @@ namespace cylaRia.Device.Pods
           return false;
         }
 
-        Array.Copy(dataInBlock,0,dataRead,i*16,16);
+        Array.Copy(dataInBlock,0,dataRead,i*16,Math.Min(16, totalNumber - i*16));
         pageAddress += 16;
         // Each segment covers 256 bytes; past that the address wraps to 0 and the next segment is
         // selected.
