@@ -526,10 +526,9 @@ namespace cylaRia.Factory
                                                     new DataPairs(DescriptorEnums.KKeyUsbSpeed)));
 
             MessageDataBlock block = CreateAndSendMessageV2Local(ObjectClassId.ClContainer, ActionType.SGetLastErr);
-            // block is dereferenced before any null check, so a failed SGetLastErr reply throws
-            // here rather than returning FailedE.
-            DebugAssertError.Assert(block.GetDataPairs().GetPowerLabErrorCode() == PowerLabErrorCode.ENoErr, "Assert()");
-            if (block.Errors())
+            // A missing or failed SGetLastErr reply returns FailedE.
+            DebugAssertError.Assert(block != null && block.GetDataPairs().GetPowerLabErrorCode() == PowerLabErrorCode.ENoErr, "Assert()");
+            if (block == null || block.Errors())
             {
                 errorBlock = block;
                 return SetUpState.FailedE;
@@ -555,6 +554,10 @@ namespace cylaRia.Factory
 
             MessageDataBlock inSampler = CreateAndSendMessageV2Local(ObjectClassId.CObjectServices, ActionType.SGetMyId,
                                                     new DataPairs(MessageIdentifierType.KGeneralSenderId));
+            if (inSampler == null)
+            {
+                return SetUpState.FailedE;
+            }
 
             // The input sampler is acquired with the target id reported for KGeneralSenderId. On
             // failure the device is sent SRestart with no reply awaited, and the caller gets
@@ -562,7 +565,7 @@ namespace cylaRia.Factory
             MessageDataBlock getLastErr = CreateAndSendMessageV2Local(ObjectClassId.CInSampler, ActionType.SAcquire,
                                     new DataPairs((Int32)inSampler.GetDataPairs().GetObjectTargetType()));
 
-            if (getLastErr.Errors())
+            if (getLastErr == null || getLastErr.Errors())
             {
                 errorBlock = getLastErr;
                 CreateAndSend_NoReplyV2_Local(ObjectClassId.CObjectServices, ActionType.SRestart);
@@ -574,7 +577,7 @@ namespace cylaRia.Factory
             getLastErr = CreateAndSendMessageV2Local(ObjectClassId.COutSampler, ActionType.SAcquire,
                         new DataPairs((Int32)inSampler.GetDataPairs().GetObjectTargetType()));
 
-            if (getLastErr.Errors())
+            if (getLastErr == null || getLastErr.Errors())
             {
                 errorBlock = getLastErr;
                 return SetUpState.FailedE;
@@ -768,8 +771,8 @@ namespace cylaRia.Factory
             MessageDataBlock getLastErr = CreateAndSendMessageV2Local(ObjectClassId.COutSampler, ActionType.SSetOutput, 
                                                                         new DataPairs(valueToSend, tempIndex));
 
-            // Throws if no reply comes back, because the block is not checked for null.
-            return getLastErr.NoErrors;
+            // Returns false if no reply comes back.
+            return getLastErr != null && getLastErr.NoErrors;
         }
 
         //******************************************
