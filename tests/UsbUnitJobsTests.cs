@@ -225,6 +225,15 @@ namespace Tests
             Assert.Equal(new object[] { (short)7, (ushort)2, "OEM name" }, new object[] { oemh.OemId, oemh.OemVers, oemh.OemName });
             Assert.True(_usb.GetEcorderResource(ResourceData.OemhValue, 1).NoErrors);
 
+            // A record of a type this program does not read is listed as unknown.
+            var hsdi = new cylaRia.USB.UnmanagedMemory(8);
+            int at = 0;
+            hsdi.AddInt32((int)ResourceData.HsDiValue, ref at);
+            hsdi.AddInt32(0x00010000, ref at);
+            ECorderEngineServices.CreateAndSendMessageV2(cylaRia.USB.ObjectClassId.CObjectServices, cylaRia.USB.ActionType.SNewOemRsrc, new cylaRia.USB.DataPairs(new cylaRia.USB.DataBlock(8, hsdi.PtrToUnmanagedMemory)));
+            ECorderEngineServices.CreateAndSendMessageV2(cylaRia.USB.ObjectClassId.CObjectServices, cylaRia.USB.ActionType.SUpdateOemRsrcs);
+            Assert.Equal("Unknown", _usb.GetAllEcorderResource().Single().GetName());
+
             Assert.Equal(_unit.Info.SerialNumber, _usb.GetOEMInformationFromResource()[2].Value);
             _usb.ClearResources();
             Assert.Empty(_usb.GetAllEcorderResource());

@@ -258,7 +258,7 @@ namespace cylaRia.HardWare
       data = null;
       int indexer = offset;
       int size = HeaderSize() + indexer;
-      size += Info.MySize();
+      size += Info.MySize() + 1;
       UnmanagedMemory unData = new UnmanagedMemory(size);
       WritedHeader(ref unData, ref indexer);
       Info.WritedData(ref unData, ref indexer);
@@ -292,7 +292,7 @@ namespace cylaRia.HardWare
     public ResourceData(MessageBuffer message)
     {
       // The first four bytes of a record are its type tag, which selects the record class. A tag
-      // other than OEMI or OEMH leaves _mResourceData null, so the read below then throws.
+      // other than OEMI or OEMH leaves _mResourceData null and nothing is read.
       _mType = message.GetUInt32(0);
       int indexer = 0;
       switch (_mType)
@@ -310,7 +310,10 @@ namespace cylaRia.HardWare
           }
           break;
       }
-      _mResourceData.ReadData(message, ref indexer);
+      if (_mResourceData != null)
+      {
+        _mResourceData.ReadData(message, ref indexer);
+      }
     }
     public ResourceData(long type, object a, object b, object c)
     {
