@@ -646,9 +646,9 @@ namespace cylaRia.Sampling
             {
                 msgB = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(ObjectClassId.CInSampler, ActionType.SStartSampling, new DataPairs(reserveForTheFutureTriggeredSampling, _mHardwareSettings.HardWareChanListAsIntBase1()));
             }
-            // msgB is dereferenced without a null check, so a null reply from the message factory
-            // throws here.
-            if (msgB.NoErrors)
+            // A null reply from the message factory leaves sampling unset and is returned to the
+            // caller.
+            if (msgB != null && msgB.NoErrors)
             {
                 // EndSampling relies on this flag to reject a second stop.
                 sampling = true;
