@@ -221,7 +221,7 @@ namespace cylaRia.Services
                     }
                     break;
 
-                case ActionType.SRetrieveFatalErrorLog:
+                case ActionType.SFatalErrorLogData:
                     {
                         // The log is only written to the debug output. No data block is built, so
                         // the caller receives null.
@@ -382,7 +382,7 @@ namespace cylaRia.Services
         private void ProcessFatalErrorLogData(MessageBuffer message)
         {
             NativeMethods.BlackBox log;
-            log.Signature = message.GetUInt32(2);
+            log.Signature = message.GetUInt32(0);
             log.Head = message.GetUInt16(4);
             log.N = message.GetUInt16(6);
             // Only a buffer carrying this exact signature and at least one entry is walked. Any
