@@ -206,6 +206,9 @@ namespace Tests
             digital.DigitalOutPut_SetBitState(new BitsClass(0x5A));
             Assert.Equal(0x5A, digital.DigitalOutPut_CurrentState().Value);
             Assert.Equal(0x5A, digital.DigitalInPut_GetCurrentValue().Value);
+            // The sampler info asked again describes the bits again: eight inputs, not sixteen.
+            ECorderEngineServices.CreateAndSendMessageV2(cylaRia.USB.ObjectClassId.CInSampler, cylaRia.USB.ActionType.SGetSamplerInfo);
+            Assert.Equal(0xFF, digital.DigitalInPut_GetCurrentConfiguration().DigitalInMask);
         }
 
         [Fact]

@@ -98,6 +98,11 @@ namespace cylaRia.Services.InputServices
 			// bit iter
 			var currentPin = 1; // pin 1 corresponds to bit 0
 
+			_mDigitalInputStatus.NumOfDigInBits = 0;
+			_mDigitalInputStatus.DigitalInMask = 0;
+			_mDigitalInputStatus.FirstDigInput = 0;
+			_mDigitalInputStatus.StimMarkTrigBit = 0;
+
 			// currentPin doubles each pass, 1, 2, 4 up to 0x8000, so each value is that bit's
 			// mask.
 			for (var i = 0; i < 16; i++)					// up to 16 bits
@@ -117,8 +122,8 @@ namespace cylaRia.Services.InputServices
 
 				if ((T_subTypes)message.GetByte(i) == T_subTypes.BitSrcInput)
 				{
-					// Counts and masks accumulate across calls without being reset, so a second
-					// description reply adds to the first.
+					// Counts and masks are reset at the start of each call, so a second
+					// description reply replaces the first.
 					_mDigitalInputStatus.NumOfDigInBits += 1;
 					// Adding is the same as setting the bit because each pin value is a distinct
 					// power of two.
