@@ -61,6 +61,9 @@ namespace Tests
                 Assert.Equal(200000, sampler.MaxSamplePerSeconds());
                 Assert.Equal(0, got.Chan);
                 Assert.Equal(new[] { 5.0, -10.0, 0.0 }, got.Values);
+                // 32-bit fixed-point samples (16.16): 16000.0 is 5 V on the same range.
+                ECorderEngineServices.ProcessMessage(Frame(10, 3, ActionType.SSFixeds, 0, 1, 0x3E, 0x80, 0, 0));
+                Assert.Equal(new[] { 5.0 }, got.Values);
             }
             finally
             {

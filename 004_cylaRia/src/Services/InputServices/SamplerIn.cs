@@ -454,7 +454,7 @@ namespace cylaRia.Services.InputServices
                     {
                         if (message.GetAction() == ActionType.SSFixeds)
                         {
-                            dataReceivedEventArgs.Values[i] = message.GetInt32(2 + i * 4) * K1VoltTo16Bit * gain;
+                            dataReceivedEventArgs.Values[i] = message.GetInt32(2 + i * 4) / K1VoltTo16Bit / One * gain;
                         }
                         else
                         {
@@ -512,7 +512,7 @@ namespace cylaRia.Services.InputServices
                 CDiffAmp _mSourceAmplifier = GetAnalogChannelObject(hwChan);
                 var item = ChannelSettings.Settings(ralviVoDevice.GetFrontEndType(hwChan));
 
-                if (item.GetChannelEnabled(hwChan))
+                if (_mSourceAmplifier != null && item.GetChannelEnabled(hwChan))
                 {
 
                     HardWareChannelBaseSettings settings = _mSourceAmplifier.GetSettings();
@@ -600,7 +600,7 @@ namespace cylaRia.Services.InputServices
                 ObjectInstanceId[] targets = new ObjectInstanceId[] { target };
                 var analogObjectId = GetAnalogObjectId(objectClass, hwChan);
 
-                var statusMessage = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(objectClass, ActionType.SSetTarget, new DataPairs(targets[0]));
+                var statusMessage = analogObjectId == ObjectInstanceId.KNoObject ? null : ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(analogObjectId, ActionType.SSetTarget, new DataPairs(targets[0]));
                 logger(objectClass + ":sSetTarget -> " + targets[0]);
 
                 target = analogObjectId;
@@ -807,9 +807,13 @@ namespace cylaRia.Services.InputServices
             short outPutMarker = ralviVoDevice.OutPut_MarkerChannel();
 
             // The first matching condition picks the chain entry for the sampler stream, in this
-            // order of precedence: inverter, filter, averager, mains comb, marker. If none match,
+            // order of precedence: mains comb, inverter, filter, averager, marker. If none match,
             // data goes straight to the last object.
-            if (fesSettings.InvertEnabled(hChan))
+            if (fesSettings.MainsFilterEnabled(hChan))
+            {
+                target = GetAnalogObjectId(ObjectClassId.CMainsCombFilter, hChan);
+            }
+            else if (fesSettings.InvertEnabled(hChan))
             {
                 target = GetAnalogObjectId(ObjectClassId.CInverter, hChan);
             }
@@ -821,10 +825,6 @@ namespace cylaRia.Services.InputServices
             else if (adjustSpeed)
             {
                 target = GetAnalogObjectId(ObjectClassId.CAvimator, hChan);
-            }
-            else if (fesSettings.MainsFilterEnabled(hChan))
-            {
-                target = GetAnalogObjectId(ObjectClassId.CMainsCombFilter, hChan);
             }
             else if (outPutMarker - 1 == hChan.Value)
             {
