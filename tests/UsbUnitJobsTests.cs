@@ -180,9 +180,11 @@ namespace Tests
                 Assert.All(wanted.Select((volts, i) => values[25 * i] - volts), error => Assert.InRange(error, -0.1, 0.1));
             settings.SetParameters(QSStimulatorKey.QSStimulator_Output, true);
             settings.SetParameters(QSStimulatorKey.StimPulseLevel, 0.5);
+            settings.SetParameters(QSStimulatorKey.StimPulseOnTime, 0.3);
+            settings.SetParameters(QSStimulatorKey.StimPulseOffTime, 0.7);
             var expected = new Dictionary<StimulatorModeE, double[]>
             {
-                { StimulatorModeE.Pulse, new[] { 5, 0, 0, 0.0 } },
+                { StimulatorModeE.Pulse, new[] { 5, 5, 0, 0.0 } },
                 { StimulatorModeE.Ramp, new[] { 0, 1.25, 2.5, 3.75 } },
                 { StimulatorModeE.Sine, new[] { 0, 2.5, 0, -2.5 } },
                 { StimulatorModeE.Triangle, new[] { -2.5, 0, 2.5, 0 } }

@@ -112,11 +112,11 @@ namespace InterfaceFactoryNS.QuickSetSettings
                 new DataMType<StimulatorSourceType>(StimulatorSourceType.FromProc, QSStimulatorKey.Stimulator_Type));
             mSettingsList.Add(
                 new DataMType<GainValue>((GainValue)GainValueE.ONEuA, QSStimulatorKey.Potentiostat_Applied_Current_UI_Output));  
-            // The pulse source's own settings: after-sweep delay, pulse rate and on-rate (1 Hz,
+            // The pulse source's own settings: after-sweep delay, on and off times (s; 1 Hz,
             // 100 ms on), start (ms) and level (of full scale).
             mSettingsList.Add(new DataMType<double>(0.0, QSStimulatorKey.StimPeriod));
-            mSettingsList.Add(new DataMType<double>(1.0, QSStimulatorKey.StimPulseOnTime));
-            mSettingsList.Add(new DataMType<double>(10.0, QSStimulatorKey.StimPulseOffTime));
+            mSettingsList.Add(new DataMType<double>(0.1, QSStimulatorKey.StimPulseOnTime));
+            mSettingsList.Add(new DataMType<double>(0.9, QSStimulatorKey.StimPulseOffTime));
             mSettingsList.Add(new DataMType<double>(0.0, QSStimulatorKey.StimStartTime));
             mSettingsList.Add(new DataMType<double>(0.0, QSStimulatorKey.StimPulseLevel));
         }

@@ -150,27 +150,25 @@ namespace cylaRia.Services.OutPutServices
 			double dPulseOffTimeinSecs = settings.GetParameters(QSStimulatorKey.StimPulseOffTime);
 			double dStartTimeOffsetInSecs = settings.GetParameters(QSStimulatorKey.StimStartTime);
 
-			// Divides by the on-time setting, so the value acts as a rate rather than a duration:
-			// 0.01 at 1000 samples/s gives 100 samples. A zero setting yields infinity, and the
-			// cast then gives an undefined count.
-			int iOnSamples = (int)((1 / dPulseOnTimeinSecs) * samplingRate);
+			// Multiplies the on-time setting by the rate, so the value acts as a duration:
+			// 0.01 at 1000 samples/s gives 10 samples.
+			int iOnSamples = (int)(dPulseOnTimeinSecs * samplingRate);
 
-			// Stays at one sample unless the off-time setting exceeds 1, which keeps the assert
-			// below true for small or zero settings.
+			// Stays at one sample unless the off-time setting spans more than one sample, which
+			// keeps the assert below true for small or zero settings.
 			int iOffSamples = 1;
-			if (dPulseOffTimeinSecs > 1)
-				iOffSamples = (int)((1 / dPulseOffTimeinSecs) * samplingRate);
+			if (dPulseOffTimeinSecs * samplingRate > 1)
+				iOffSamples = (int)(dPulseOffTimeinSecs * samplingRate);
 			DebugAssertError.Assert((iOffSamples >= 1), "Assert()");
 
-			// sSetOnTime carries iOffSamples and sSetOffTime carries the difference, so the two
-			// together span iOnSamples: with 100 and 1 the device gets 1 and 99.
+			// sSetOnTime carries iOnSamples and sSetOffTime carries iOffSamples.
 			SendMessagePulse(ActionType.SSetOnTime,
-					  new DataPairs((object)iOffSamples), bWaitForNextScan, bLastSampleInterval);
-			DebugAssertError.LogEvent(EventE.MessageSent, IssueLevelE.Debug, ("sSetOnTime:" + iOffSamples.ToString()));
+					  new DataPairs((object)iOnSamples), bWaitForNextScan, bLastSampleInterval);
+			DebugAssertError.LogEvent(EventE.MessageSent, IssueLevelE.Debug, ("sSetOnTime:" + iOnSamples.ToString()));
 
 			SendMessagePulse(ActionType.SSetOffTime,
-					  new DataPairs((object)(iOnSamples - iOffSamples)), bWaitForNextScan, bLastSampleInterval);
-			DebugAssertError.LogEvent(EventE.MessageSent, IssueLevelE.Debug, ("sSetOffTime:" + (iOnSamples - iOffSamples).ToString()));
+					  new DataPairs((object)iOffSamples), bWaitForNextScan, bLastSampleInterval);
+			DebugAssertError.LogEvent(EventE.MessageSent, IssueLevelE.Debug, ("sSetOffTime:" + iOffSamples.ToString()));
 
 			// The start setting is divided by 1000 before scaling, so it is read in milliseconds:
 			// 50 at 1000 samples/s gives 50 samples.
