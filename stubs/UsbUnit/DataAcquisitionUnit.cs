@@ -615,7 +615,7 @@ namespace UsbUnit
                     Reply(sender, o.Id, Act.SNoErrors);
                     break;
                 case "TOwS" + nameof(Act.SInstallSamples):
-                    // Channel, source kind (twice), then a source object (0) or samples (1).
+                    // Channel, source kind, a filler byte, then a source object (0) or samples (1).
                     _mOutSource = p[2] == 0 ? Get16(p, 4) : 0;
                     _mOutSamples = p[2] == 1 ? Enumerable.Range(0, Get32(p, 4) / 2).Select(i => Get16(p, 8 + 2 * i)).ToArray() : null;
                     Reply(sender, o.Id, Act.SNoErrors);

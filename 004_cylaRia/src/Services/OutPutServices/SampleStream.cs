@@ -55,7 +55,7 @@ namespace cylaRia.Services.OutPutServices
       ptr += 1;
 
       //Pos - 1 byte
-      Marshal.WriteByte(buffer.PtrToUnmanagedMemory, ptr, (byte)Source);
+      Marshal.WriteByte(buffer.PtrToUnmanagedMemory, ptr, FillerByte);
       ptr += 1;
 
       if (Source == StimulatorSourceType.ProcumBent)
