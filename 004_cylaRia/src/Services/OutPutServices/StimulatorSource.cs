@@ -64,9 +64,9 @@ namespace cylaRia.Services.OutPutServices
             if (Math.Abs(seconds) < 1E-4)
                 return 0;
 
-            // The delay is turned into seconds and truncated to uint. The sampling rate is not
-            // applied, so 2500 gives 2.
-            uint length = (uint)(seconds / 1E3);
+            // The delay is turned into seconds, multiplied by the sampling rate and truncated to
+            // uint, so 2500 at 1000 samples/s gives 2500.
+            uint length = (uint)(seconds / 1E3 * samplingRate);
             return length;
         }
 
