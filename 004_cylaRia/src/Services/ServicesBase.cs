@@ -152,6 +152,7 @@ namespace cylaRia.Services
                     {
                     // we got nothing back or the wrong thing back.
                     // you didn't find one, go create one...
+                    returnValue = false;
                     cdata = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(ObjectClassId.CObjectServices, ActionType.SNewInstance, new DataPairs((long)MClassId, _mSenderMessage));
                     if(cdata != null)
                     {
