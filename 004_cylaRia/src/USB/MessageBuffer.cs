@@ -113,7 +113,7 @@ namespace cylaRia.USB
         /// <returns>the data at the specified location</returns>
         public uint Get4USwappedBytes(byte[] ptr, int index = 0)
         {
-            return Convert.ToUInt32((ptr[MessageHeader + index] << 24)
+            return (uint)((ptr[MessageHeader + index] << 24)
                 | (ptr[MessageHeader + 1 + index] << 16)
                 | (ptr[MessageHeader + 2 + index] << 8)
                 | ptr[MessageHeader + 3 + index]);
@@ -227,14 +227,14 @@ namespace cylaRia.USB
         /// <returns>The string representation</returns>
         public string GetAStringFromPascalStr(int start)
         {
-            // From here start is an absolute array position, yet CheckSize adds the header again,
-            // so both checks measure a larger span than the bytes that are read.
+            // From here start is an absolute array position; CheckSize adds the header itself,
+            // so it is taken back off for each check.
             start += MessageHeader;  // skip the header
-            CheckSize(start);        // verify we will not run off the edge.
+            CheckSize(start - MessageHeader + 1);        // verify we will not run off the edge.
             // The first byte is the count of characters that follow; each byte becomes one char
             // with no encoding, so values 128 to 255 map straight to those code points.
             int length = _mMessageData[start];
-            CheckSize(length);       // verify it is within the bounds
+            CheckSize(start - MessageHeader + 1 + length);       // verify it is within the bounds
             char[] values = new char[length];
             for (int i = 0; i < length; i++)
             {
