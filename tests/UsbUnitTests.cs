@@ -27,6 +27,24 @@ namespace Tests
         readonly ConcurrentQueue<double> _values = new ConcurrentQueue<double>();
         readonly ManualResetEvent _ended = new ManualResetEvent(false);
 
+        /// <summary>
+        /// The stand-in, except that it gives no reply to one action.
+        /// </summary>
+        class Mute : IUsbUnit
+        {
+            readonly IUsbUnit _unit;
+            readonly cylaRia.USB.ActionType _action;
+            public Mute(IUsbUnit unit, cylaRia.USB.ActionType action) { _unit = unit; _action = action; }
+            public UsbUnitInfo Info => _unit.Info;
+            public void Open(Action<byte[]> toHost) { _unit.Open(toHost); }
+            public void Close() { _unit.Close(); }
+            public void Request(byte[] frame)
+            {
+                if ((cylaRia.USB.ActionType)(frame[6] << 8 | frame[7]) != _action)
+                    _unit.Request(frame);
+            }
+        }
+
         public UsbUnitTests()
         {
             UsbDriver.Units.Add(_unit);
@@ -84,6 +102,24 @@ namespace Tests
             Assert.Equal(FrontEndType.C4D, _usb.GetChannelType(_c4d));
             Assert.Equal(FrontEndType.Potentiostat, _usb.GetChannelType(new HardwareClientChannelIndex(1)));
             Assert.Equal(FrontEndType.NoneAssigned, _usb.GetChannelType(new HardwareClientChannelIndex(2)));
+        }
+
+        [Fact]
+        public void InitializeFailsWhenTheUnitGivesNoReplyToTheSetUp()
+        {
+            var mute = new Mute(_unit, cylaRia.USB.ActionType.SGetLastErr);
+            UsbDriver.Units.Remove(_unit);
+            UsbDriver.Units.Add(mute);
+            try
+            {
+                _usb.SelectDevice(Listed());
+                Assert.True(_usb.DeviceInitializeNoDocument().Error());
+            }
+            finally
+            {
+                UsbDriver.Units.Remove(mute);
+                UsbDriver.Units.Add(_unit);
+            }
         }
 
         [Fact]

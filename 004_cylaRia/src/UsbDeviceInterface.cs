@@ -341,8 +341,9 @@ namespace cylaRia
                             NotificationCenterV2.GetNc().RegisterEvent(new PowerLabEventMessage(PowerLabUpdateEvent.PowerlabEventUpdate,
                                                            message, Error.GeneralError, RalvivoThreadsV2.MainRalvivoThreadE));
                         }
-                        // This can return an ErrorMessage that holds no error even though setup
-                        // failed. Callers only see the failure through the notification.
+                        // The returned ErrorMessage carries the setup failure to callers as well
+                        // as the notification.
+                        initutializeError = new ErrorMessage("Hardware Setup", message, "");
                         return initutializeError;
                     }
                     else if (setUpResults == ECorderEngineServices.SetUpState.RestartingE)
