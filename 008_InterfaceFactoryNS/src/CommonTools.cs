@@ -36,8 +36,8 @@ namespace InterfaceFactoryNS
                 return v.ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture);
 
            // Any other count, 0 or 5 and up included, gives a whole number. For example, 0.4 gives
-           // an empty string under "#".
-           return v.ToString("#", System.Globalization.CultureInfo.InvariantCulture);
+           // "0".
+           return v.ToString("0", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
