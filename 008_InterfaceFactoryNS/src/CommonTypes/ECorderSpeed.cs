@@ -224,11 +224,11 @@ namespace InterfaceFactoryNS.CommonTypes
         {
             // find the array entry and calculate the array index, samples is != because of rounding errors
             double[] speedIndexLookup = SpeedIndexLookup();
-            short index = -1;
+            short index = short.MinValue;
             for (short z = 0; z < speedIndexLookup.Length; z++)
             {
-                // A ±0.5% window absorbs floating-point error, so 99.9 matches 100. Only the fast
-                // table is searched, so slow rates are never found.
+                // A ±0.5% window absorbs floating-point error, so 99.9 matches 100. The fast
+                // table is searched first, then the slow table.
                 if (speedIndexLookup[z] * 0.995 < samples &&
                     speedIndexLookup[z] * 1.005 > samples)
                 {
@@ -236,7 +236,15 @@ namespace InterfaceFactoryNS.CommonTypes
                     break;
                 }
             }
-            if (index == -1)
+            for (short z = 0; index == short.MinValue && z < SlowSpeedIndexLookup.Length; z++)
+            {
+                if (SlowSpeedIndexLookup[z] * 0.995 < samples &&
+                    SlowSpeedIndexLookup[z] * 1.005 > samples)
+                {
+                    index = (short)(-z - 1);
+                }
+            }
+            if (index == short.MinValue)
             {
                 DebugAssertError.Assert0("ECorderSpeedFromSPS:Cound not find device speed");
                 // When nothing matches, falls back to index 0, which is 0.1 samples per second.
