@@ -183,7 +183,7 @@ namespace InterfaceFactoryNS.CommonTypes
             
             retVal = retVal && (MaxVScale == (cmp).MaxVScale);
             retVal = retVal && (MinVScale == (cmp).MinVScale);
-            retVal = retVal && (UnitsName.Equals((cmp).UnitsVName));
+            retVal = retVal && (UnitsVName.Equals((cmp).UnitsVName));
 
             return retVal;
         }
