@@ -104,10 +104,10 @@ namespace InterfaceFactoryNS.HardWare
         /// </summary>
         private string DEV = ",";
         /// <summary>
-        /// Four decimals with group separators in the current culture, so 1234.5 becomes
-        /// "1,234.5000" under a culture that uses commas, which clashes with a comma separator.
+        /// Four decimals without group separators in the current culture, so 1234.5 becomes
+        /// "1234.5000".
         /// </summary>
-        private const string FORMAT = "N4";
+        private const string FORMAT = "F4";
 
         private StreamWriter TxtWriter
         {
