@@ -252,13 +252,14 @@ namespace InterfaceFactoryNS
                     try
                     {
                         // Invoke blocks until the UI thread has drained the queue. Exceptions,
-                        // including those from a disposed form, are swallowed, so handler faults
-                        // disappear silently here.
+                        // including those from a disposed form, are reported and the loop
+                        // continues.
                         _callBackFormMainThread.Invoke((ProcessMessagesDel)ProcessMessagesCallBackMainThread, true);
                     }
 
-                    catch (Exception)
+                    catch (Exception eT)
                     {
+                        DebugAssertError.AssertException(IssueLevelE.LevelError, eT);
                     }
                 }
             }
