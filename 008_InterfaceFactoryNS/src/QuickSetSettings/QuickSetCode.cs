@@ -400,7 +400,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
             {
                 Type type = mValue.GetType();
 
-                if (type == typeof(double))
+                if (type == typeof(double) || type == typeof(float))
                 {
                     return Convert.ToDouble(mValue);
                 }
