@@ -161,9 +161,14 @@ public class C4DProfilerFileTests : IDisposable
         {
             Func<string, Control> control = name => (Control)typeof(RunSelection).GetField(name, Private).GetValue(list);
             Action<string, object> handle = (name, e) => typeof(RunSelection).GetMethod(name, Private).Invoke(list, new[] { null, e });
-            foreach (var step in new[] { Tuple.Create(0, "SetButton"), Tuple.Create(1, "SetAButton"), Tuple.Create(2, "DeleteButton"), Tuple.Create(1, "") })
+            var grid = (DataGridView)control("dataGridView1");
+            // Row -1: the Down key moves the highlight on from the row set last.
+            foreach (var step in new[] { Tuple.Create(0, "SetButton"), Tuple.Create(1, "SetAButton"), Tuple.Create(-1, "DeleteButton"), Tuple.Create(1, "") })
             {
-                handle("dataGridView1_CellClick", new DataGridViewCellEventArgs(0, step.Item1));
+                if (step.Item1 < 0)
+                    typeof(DataGridView).GetMethod("ProcessDownKey", Private).Invoke(grid, new object[] { Keys.Down });
+                else
+                    handle("dataGridView1_CellClick", new DataGridViewCellEventArgs(0, step.Item1));
                 if (step.Item2 != "")
                     ((Button)control(step.Item2)).PerformClick();
             }
@@ -197,6 +202,12 @@ public class C4DProfilerFileTests : IDisposable
         Call("ChangeScan", 2);
         Assert.False(Field<CheckBox>("buttonA_B").Enabled);
         Assert.Equal(DataMode.GraphA, Parameters.DataMode);
+
+        // A reading of 10.1 V (a USB unit reads up to 10.24 V) lies inside the Y axis.
+        ProfilerSample first = Profile.GetA().ProfilerData[0];
+        first.SetValues(first.Settings.Frequency, 10.1);
+        Call("ChangeScan", 2);
+        Assert.InRange(10.1, Field<Chart>("chart1").ChartAreas[0].AxisY.Minimum, Field<Chart>("chart1").ChartAreas[0].AxisY.Maximum);
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using cylaRia;
+using cylaRia.Device.FrontEnds.C4D;
 using cylaRia.Device.FrontEnds.Potentiostat;
 using cylaRia.Device.Pods;
 using cylaRia.Factory;
@@ -22,8 +23,8 @@ using StimulatorModeE = InterfaceFactoryNS.QuickSetSettings.OutPut_StimularSetti
 namespace Tests
 {
     /// <summary>
-    /// The other unit jobs of UsbDeviceInterface (potentiostats, isolated pods, analog output and
-    /// stimulator, digital I/O) against the USB unit stand-in; the test is the caller's document.
+    /// The other unit jobs of UsbDeviceInterface (C4D MarkII, potentiostats, isolated pods, analog
+    /// output and stimulator, digital I/O) against the USB unit stand-in; the test is the caller's document.
     /// </summary>
     public class UsbUnitJobsTests : IDisposable, DocumentQuickSetI
     {
@@ -120,6 +121,23 @@ namespace Tests
         }
 
         [Fact]
+        public void C4DMarkII_FrequencyClockedIntoItsGenerator_WhileSampling()
+        {
+            Initialize("C4D:5");
+            var setting = (C4DFrontEndSetting)_usb.C4D_Settings(_first);
+            setting.SetParameters(QuickSetHardWareKey.C4D_HG, true);
+            Func<float, Action> update = hz => () =>
+            {
+                setting.SetParameters(QuickSetHardWareKey.C4D_Freqency, hz);
+                _usb.SamplingInterface.Frontend_Update(_first, true);
+            };
+            // Far below the cell's corner the current follows the frequency: 4 kHz gives twice
+            // the signal of 2 kHz.
+            var means = Sample(300, update(2000), update(4000)).Select(Enumerable.Average).ToArray();
+            Assert.InRange(means[1] / means[0], 1.95, 2.05);
+        }
+
+        [Fact]
         public void PotentiostatOfAnUnsupportedVersion_GetsNoDriver()
         {
             Initialize("Potentiostat:7", "Potentiostat:49");
@@ -162,9 +180,11 @@ namespace Tests
                 Assert.All(wanted.Select((volts, i) => values[25 * i] - volts), error => Assert.InRange(error, -0.1, 0.1));
             settings.SetParameters(QSStimulatorKey.QSStimulator_Output, true);
             settings.SetParameters(QSStimulatorKey.StimPulseLevel, 0.5);
+            settings.SetParameters(QSStimulatorKey.StimPulseOnTime, 0.3);
+            settings.SetParameters(QSStimulatorKey.StimPulseOffTime, 0.7);
             var expected = new Dictionary<StimulatorModeE, double[]>
             {
-                { StimulatorModeE.Pulse, new[] { 5, 0, 0, 0.0 } },
+                { StimulatorModeE.Pulse, new[] { 5, 5, 0, 0.0 } },
                 { StimulatorModeE.Ramp, new[] { 0, 1.25, 2.5, 3.75 } },
                 { StimulatorModeE.Sine, new[] { 0, 2.5, 0, -2.5 } },
                 { StimulatorModeE.Triangle, new[] { -2.5, 0, 2.5, 0 } }
@@ -188,6 +208,9 @@ namespace Tests
             digital.DigitalOutPut_SetBitState(new BitsClass(0x5A));
             Assert.Equal(0x5A, digital.DigitalOutPut_CurrentState().Value);
             Assert.Equal(0x5A, digital.DigitalInPut_GetCurrentValue().Value);
+            // The sampler info asked again describes the bits again: eight inputs, not sixteen.
+            ECorderEngineServices.CreateAndSendMessageV2(cylaRia.USB.ObjectClassId.CInSampler, cylaRia.USB.ActionType.SGetSamplerInfo);
+            Assert.Equal(0xFF, digital.DigitalInPut_GetCurrentConfiguration().DigitalInMask);
         }
 
         [Fact]
@@ -206,6 +229,15 @@ namespace Tests
             var oemh = ((OemhType)records[1].GetResource(out _)).Info;
             Assert.Equal(new object[] { (short)7, (ushort)2, "OEM name" }, new object[] { oemh.OemId, oemh.OemVers, oemh.OemName });
             Assert.True(_usb.GetEcorderResource(ResourceData.OemhValue, 1).NoErrors);
+
+            // A record of a type this program does not read is listed as unknown.
+            var hsdi = new cylaRia.USB.UnmanagedMemory(8);
+            int at = 0;
+            hsdi.AddInt32((int)ResourceData.HsDiValue, ref at);
+            hsdi.AddInt32(0x00010000, ref at);
+            ECorderEngineServices.CreateAndSendMessageV2(cylaRia.USB.ObjectClassId.CObjectServices, cylaRia.USB.ActionType.SNewOemRsrc, new cylaRia.USB.DataPairs(new cylaRia.USB.DataBlock(8, hsdi.PtrToUnmanagedMemory)));
+            ECorderEngineServices.CreateAndSendMessageV2(cylaRia.USB.ObjectClassId.CObjectServices, cylaRia.USB.ActionType.SUpdateOemRsrcs);
+            Assert.Equal("Unknown", _usb.GetAllEcorderResource().Single().GetName());
 
             Assert.Equal(_unit.Info.SerialNumber, _usb.GetOEMInformationFromResource()[2].Value);
             _usb.ClearResources();

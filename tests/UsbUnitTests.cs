@@ -27,6 +27,24 @@ namespace Tests
         readonly ConcurrentQueue<double> _values = new ConcurrentQueue<double>();
         readonly ManualResetEvent _ended = new ManualResetEvent(false);
 
+        /// <summary>
+        /// The stand-in, except that it gives no reply to one action.
+        /// </summary>
+        class Mute : IUsbUnit
+        {
+            readonly IUsbUnit _unit;
+            readonly cylaRia.USB.ActionType _action;
+            public Mute(IUsbUnit unit, cylaRia.USB.ActionType action) { _unit = unit; _action = action; }
+            public UsbUnitInfo Info => _unit.Info;
+            public void Open(Action<byte[]> toHost) { _unit.Open(toHost); }
+            public void Close() { _unit.Close(); }
+            public void Request(byte[] frame)
+            {
+                if ((cylaRia.USB.ActionType)(frame[6] << 8 | frame[7]) != _action)
+                    _unit.Request(frame);
+            }
+        }
+
         public UsbUnitTests()
         {
             UsbDriver.Units.Add(_unit);
@@ -87,6 +105,24 @@ namespace Tests
         }
 
         [Fact]
+        public void InitializeFailsWhenTheUnitGivesNoReplyToTheSetUp()
+        {
+            var mute = new Mute(_unit, cylaRia.USB.ActionType.SGetLastErr);
+            UsbDriver.Units.Remove(_unit);
+            UsbDriver.Units.Add(mute);
+            try
+            {
+                _usb.SelectDevice(Listed());
+                Assert.True(_usb.DeviceInitializeNoDocument().Error());
+            }
+            finally
+            {
+                UsbDriver.Units.Remove(mute);
+                UsbDriver.Units.Add(_unit);
+            }
+        }
+
+        [Fact]
         public void SamplesAtTheSetRateThroughTheCallbackUntilStopped()
         {
             Initialize();
@@ -110,6 +146,35 @@ namespace Tests
             _usb.SamplingInterface.Sampling_StopSampling();
             Assert.True(low > 0.01);
             Assert.InRange(high / low, 1.95, 2.05);
+        }
+
+        [Fact]
+        public void ProfilerZeroStopped_GivesBackTheGainAndFilterOfBefore()
+        {
+            NotificationCenterV2.CreateNotificationCenter(new Form());
+            var dev = new C4DProfilerV2.UsbInterfaceV2(null);
+            dev.DeviceSelected(dev.GetListOfDevices().Single(d => d.MId == Listed().USBDeivceAddress()));
+            dev.ConnectUsb();
+            dev.SaveDeviceState(0);
+            try
+            {
+                dev.SetGain(0, SolmeZa.GainValueE.medium, "");
+                dev.SetOptionFilter(0, 1, "");
+                using (var zero = new C4DProfilerV2.C4DZeroWindow(0, dev))
+                using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+                {
+                    // Stop once the window shows, then Close once it has stopped.
+                    timer.Tick += (s, e) => zero.Controls.OfType<Button>().Where(b => b.Enabled).ToList().ForEach(b => b.PerformClick());
+                    timer.Start();
+                    Assert.Equal(DialogResult.Cancel, zero.ShowDialog());
+                }
+                Assert.Equal(Tuple.Create(SolmeZa.GainValueE.medium, 1), Tuple.Create(dev.GetGain(0), dev.GetOptionFilter(0)));
+            }
+            finally
+            {
+                dev.RestoreState(0);
+                dev.DisConnectUsb();
+            }
         }
 
         [Fact]
