@@ -51,8 +51,7 @@ namespace InterfaceFactoryNS
         {
               lock (LockerQueue)
             {
-                var cnt = _mList.Count;
-                if (cnt <= 0)
+                if (_mList.Count <= 0)
                 {
                     eventMessage = null;
                     return false;
@@ -105,19 +104,17 @@ namespace InterfaceFactoryNS
 
             var evHandler = new ThreadStart(ProcessMessagesHelper);
             var t = new Thread(evHandler) {Name = "Notification BackGround"};
-            var thr = t;
             // The thread is started before IsBackground is set, so it briefly counts as a
             // foreground thread.
-            thr.Start();
-            thr.IsBackground = true;
+            t.Start();
+            t.IsBackground = true;
 
             // Main thread
 
             var evHandlerMain = new ThreadStart(ProcessMessagesHelperMain);
             var tm = new Thread(evHandlerMain) {IsBackground = true};
             tm.Name = "Notification Main";
-            var thm = tm;
-            thm.Start();
+            tm.Start();
         }
 
         /// <summary>
@@ -254,7 +251,7 @@ namespace InterfaceFactoryNS
                         // Invoke blocks until the UI thread has drained the queue. Exceptions,
                         // including those from a disposed form, are reported and the loop
                         // continues.
-                        _callBackFormMainThread.Invoke((ProcessMessagesDel)ProcessMessagesCallBackMainThread, true);
+                        _callBackFormMainThread.Invoke(ProcessMessagesCallBackMainThread, true);
                     }
 
                     catch (Exception eT)
