@@ -81,8 +81,8 @@ namespace InterfaceFactoryNS
             //
             // 1 try the current exe file first
             //
-            bool LoadBool = FindAndloadMyConstructor(assemblyName);
-            if (LoadBool)
+            bool loaded = FindAndloadMyConstructor(assemblyName);
+            if (loaded)
             {
                 return;
             }
@@ -90,12 +90,12 @@ namespace InterfaceFactoryNS
             //
             // try again but with the full path
             //
-            string exeName = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            string path = Path.Combine(exeName, assemblyName);
+            string exeFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string path = Path.Combine(exeFolder, assemblyName);
 
-            LoadBool = FindAndloadMyConstructor(path);
+            loaded = FindAndloadMyConstructor(path);
 
-            if (!LoadBool)
+            if (!loaded)
             {
                 DebugAssertError.LogEvent(EventE.CsContextLibrary, IssueLevelE.Alert, "LoadLibrary: Could not load " + path);
             }
@@ -135,9 +135,7 @@ namespace InterfaceFactoryNS
                 Type[] ifaces = types[i].GetInterfaces();
                 Type type = types[i];
 
-                bool bo1 = ifaces.Contains(typeof(LoadMyConstructor));
-
-                if (bo1 == true)
+                if (ifaces.Contains(typeof(LoadMyConstructor)))
                 {
                     MethodInfo loadMethod = type.GetMethod("Load", BindingFlags.FlattenHierarchy | BindingFlags.Public | BindingFlags.Static);
                     loadMethod.Invoke(null, null);
