@@ -12,7 +12,7 @@ namespace InterfaceFactoryNS
             // Returns -1 on a short or null buffer. A real code can also come out as -1, so the
             // two cannot be told apart.
             if ((input == null) ||
-                (input.Count() < (offset + (int)4)))
+                (input.Count() < (offset + 4)))
             {
                 return (-1);
             }
@@ -24,7 +24,7 @@ namespace InterfaceFactoryNS
         public static Int32 FourCharCode2Int32(Byte[] input)
         {
             if ((input == null) ||
-                (input.Count() != (int)4))
+                (input.Count() != 4))
             {
                 return (-1);
             }
@@ -35,8 +35,7 @@ namespace InterfaceFactoryNS
             {
                 Char c = (Char)x;
                 Int32 i = System.Convert.ToInt32(c);
-                Int32 s = val << 8;
-                val = s + i;
+                val = (val << 8) + i;
             }
             return (val);
         }
@@ -54,8 +53,7 @@ namespace InterfaceFactoryNS
             foreach (Char c in chars)
             {
                 Int32 i = System.Convert.ToInt32(c);
-                Int32 s = val << 8;
-                val = s + i;
+                val = (val << 8) + i;
             }
             return (val);
         }
