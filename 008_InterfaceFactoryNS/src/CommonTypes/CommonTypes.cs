@@ -410,8 +410,7 @@ namespace InterfaceFactoryNS.CommonTypes
         /// </summary>
         public HardwareClientChannelIndex ReturnOne2ZeroIndex()
         {
-            var output = new HardwareClientChannelIndex(this.value - 1);
-            return output;
+            return new HardwareClientChannelIndex(this.value - 1);
         }
     }
 
@@ -445,8 +444,7 @@ namespace InterfaceFactoryNS.CommonTypes
         /// </summary>
         public HardwareServerChannelIndex ReturnZero2OneIndex()
         {
-            var output = new HardwareServerChannelIndex(this.value + 1); // on the server it is one based
-            return output;
+            return new HardwareServerChannelIndex(this.value + 1); // on the server it is one based
         }
 
         /// <summary>
@@ -925,8 +923,7 @@ namespace InterfaceFactoryNS.CommonTypes
         /// </summary>
         public object Clone()
         {
-            var output = new RecordVChannelIndex(this.Record, this.Channel, Flags);
-            return output;
+            return new RecordVChannelIndex(this.Record, this.Channel, Flags);
         }
 
         /// <summary>
@@ -1076,8 +1073,7 @@ namespace InterfaceFactoryNS.CommonTypes
         /// </returns>
         public object Clone()
         {
-            var output = new ChannelScaleValue(this.Record, this.Channel, this.ApplyTo, this.MinValue, this.MaxValue);
-            return output;
+            return new ChannelScaleValue(this.Record, this.Channel, this.ApplyTo, this.MinValue, this.MaxValue);
         }
 
         /// <summary>
@@ -1182,8 +1178,7 @@ namespace InterfaceFactoryNS.CommonTypes
         /// </returns>
         public object Clone()
         {
-            var output = new HardChannelScaleValue(this.Record, this.Channel, this.MinValue, this.MaxValue);
-            return output;
+            return new HardChannelScaleValue(this.Record, this.Channel, this.MinValue, this.MaxValue);
         }
 
         /// <summary>
