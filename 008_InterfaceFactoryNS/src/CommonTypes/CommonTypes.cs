@@ -425,11 +425,11 @@ namespace InterfaceFactoryNS.CommonTypes
         private static readonly HardwareClientChannelIndex mStimulatorFirstChannel = new HardwareClientChannelIndex(0);
 
         /// <summary>
-        /// -10 means not connected and matches HardWareChannelNotSetE. The field is public static
+        /// HardWareChannelNotSetE (-10) means not connected. The field is public static
         /// and not readonly, so assigning to it changes what Valid() and AreWeConnected() test
         /// against.
         /// </summary>
-        public static HardwareClientChannelIndex HWChannelNotConnected = new HardwareClientChannelIndex(-10);
+        public static HardwareClientChannelIndex HWChannelNotConnected = new HardwareClientChannelIndex(HareWareChannelsE.HardWareChannelNotSetE);
 
         public enum HareWareChannelsE
         {
