@@ -39,14 +39,14 @@ namespace InterfaceFactoryNS.CommonTypes
             { 0.5, 
               0.2,
               0.1,
-              ((double)1/ 15.0), 
-              ((double)1/ 30.0), 
-              ((double)1/ 60.0), 
-              ((double)1/ 120.0), 
-              ((double)1/ 300.0), 
-              ((double)1/ 600.0), 
-              ((double)1/ 900.0), 
-              ((double)1/ 1800.0), 
+              (1/ 15.0), 
+              (1/ 30.0), 
+              (1/ 60.0), 
+              (1/ 120.0), 
+              (1/ 300.0), 
+              (1/ 600.0), 
+              (1/ 900.0), 
+              (1/ 1800.0), 
           };
 
         public ECorderSpeed(short index)
@@ -85,8 +85,7 @@ namespace InterfaceFactoryNS.CommonTypes
 
         public object Clone()
         {
-            ECorderSpeed newEcorder = new ECorderSpeed(mSpeedIndex);
-            return newEcorder;
+            return new ECorderSpeed(mSpeedIndex);
         }
 
         /// <summary>
@@ -104,8 +103,7 @@ namespace InterfaceFactoryNS.CommonTypes
 
         public static int NumSpeedIndexEntries()
         {
-            var speeds = SpeedIndexLookup();
-            return speeds.Count();
+            return SpeedIndexLookup().Count();
         }
 
         static private int NumSlowSpeedIndexEntries()
@@ -123,8 +121,7 @@ namespace InterfaceFactoryNS.CommonTypes
             }
             else
             {
-                double[] speedIndexE = SpeedIndexLookup();
-                return speedIndexE[speedIndex];
+                return SpeedIndexLookup()[speedIndex];
             }
         }
 
@@ -157,7 +154,7 @@ namespace InterfaceFactoryNS.CommonTypes
         public UInt32 UsPerSample(int speedIndex)
         {
             // check range.....
-            if ((int)speedIndex >= NumSpeedIndexEntries()
+            if (speedIndex >= NumSpeedIndexEntries()
                 ||
                (speedIndex < 0 && -speedIndex > NumSlowSpeedIndexEntries()))
             {
@@ -167,13 +164,13 @@ namespace InterfaceFactoryNS.CommonTypes
             if (speedIndex < 0)
             {
                 // rounding, 0.5 + floating point discrimination resul. 1e6 * (1/0.5) == 1.9999999
-                return (UInt32)((1.0E6 / (double)SlowSpeedIndexLookup[-speedIndex - 1]) + (double)0.5);// index = -1 = speed 0....
+                return (UInt32)((1.0E6 / SlowSpeedIndexLookup[-speedIndex - 1]) + 0.5);// index = -1 = speed 0....
             }
             else
             {
                 double[] speedIndexE = SpeedIndexLookup();
                 // rounding, 0.5 + floating point discrimination resul. 1e6 * (1/0.5) == 1.9999999
-                return (UInt32)((1.0E6 / (double)speedIndexE[speedIndex]) + (double)0.5);
+                return (UInt32)((1.0E6 / speedIndexE[speedIndex]) + 0.5);
             }
         }
 
@@ -184,34 +181,34 @@ namespace InterfaceFactoryNS.CommonTypes
             if (SpeedIndexLookupA == null)  // we are effectively constant
             {
                 SpeedIndexLookupA = new double[]{
-                        (double)0.1, 
-                        (double)0.2,  
-                        (double)0.4,  
-                        (double)1,  
-                        (double)2,  
-                        (double)4,  
-                        (double)10,  
-                        (double)20,  
-                        (double)40,  
-                        (double)100,  
-                        (double)200,  
-                        (double)400,  
-                        (double)1000,  
-                        (double)2000,  
-                        (double)4000, 
-                        (double)10000, 
-                        (double)20000, 
-                        (double)40000, 
-                        (double)100000, 
-                        (double)200000, 
-                        (double)400000, 
-                        (double)1000000, 
-                        (double)2000000, 
-                        (double)4000000, 
-                        (double)10000000, 
-                        (double)20000000, 
-                        (double)40000000, 
-                        (double)100000000, 
+                        0.1, 
+                        0.2,  
+                        0.4,  
+                        1,  
+                        2,  
+                        4,  
+                        10,  
+                        20,  
+                        40,  
+                        100,  
+                        200,  
+                        400,  
+                        1000,  
+                        2000,  
+                        4000, 
+                        10000, 
+                        20000, 
+                        40000, 
+                        100000, 
+                        200000, 
+                        400000, 
+                        1000000, 
+                        2000000, 
+                        4000000, 
+                        10000000, 
+                        20000000, 
+                        40000000, 
+                        100000000, 
             };
             }
             return SpeedIndexLookupA;
@@ -305,42 +302,22 @@ namespace InterfaceFactoryNS.CommonTypes
 
         public static bool operator >=(ECorderSpeed first, ECorderSpeed second)
         {
-            short firstVal;
-            short secondVal;
-            firstVal = first.SpeedIndex();
-            secondVal = second.SpeedIndex();
-
-            return (firstVal >= secondVal);
+            return (first.SpeedIndex() >= second.SpeedIndex());
         }
 
         public static bool operator <=(ECorderSpeed first, ECorderSpeed second)
         {
-            short firstVal;
-            short secondVal;
-            firstVal = first.SpeedIndex();
-            secondVal = second.SpeedIndex();
-
-            return (firstVal <= secondVal);
+            return (first.SpeedIndex() <= second.SpeedIndex());
         }
 
         public static bool operator >(ECorderSpeed first, ECorderSpeed second)
         {
-            short firstVal;
-            short secondVal;
-            firstVal = first.SpeedIndex();
-            secondVal = second.SpeedIndex();
-
-            return (firstVal > secondVal);
+            return (first.SpeedIndex() > second.SpeedIndex());
         }
 
         public static bool operator <(ECorderSpeed first, ECorderSpeed second)
         {
-            short firstVal;
-            short secondVal;
-            firstVal = first.SpeedIndex();
-            secondVal = second.SpeedIndex();
-
-            return (firstVal < secondVal);
+            return (first.SpeedIndex() < second.SpeedIndex());
         }
 
         // current ECorder max speed
@@ -349,7 +326,7 @@ namespace InterfaceFactoryNS.CommonTypes
         {
             // A max speed of -1 means there is no limit. A request exactly equal to the max still
             // falls through and is recomputed.
-            if ((request.SamplesPerSecond < (int)ecorder_max_speed) || ecorder_max_speed == -1)
+            if ((request.SamplesPerSecond < ecorder_max_speed) || ecorder_max_speed == -1)
             {
                 return request;
             }
@@ -357,7 +334,7 @@ namespace InterfaceFactoryNS.CommonTypes
 
             // Returns the fastest entry not above the maximum. With a max of 150 this is index 9,
             // 100 samples per second.
-            for (short z = (short)1; z < speedIndexLookup.Length; z++)
+            for (short z = 1; z < speedIndexLookup.Length; z++)
             {
                 if (speedIndexLookup[z] > ecorder_max_speed)
                 {
@@ -365,7 +342,7 @@ namespace InterfaceFactoryNS.CommonTypes
                 }
             }
             // default for C4D never speeds up!!
-            return new ECorderSpeed((short)(3));
+            return new ECorderSpeed(3);
         }
 
         public static string[] ArrayOfSpeedsSupportedAsStrings(ECorderSpeed max_speed_supported)
@@ -373,7 +350,7 @@ namespace InterfaceFactoryNS.CommonTypes
             short min = 0;
             short max = max_speed_supported.SpeedIndex();
             // to make sure that we are inside the array index
-            max = (short)Math.Min(NumSpeedIndexEntries() - 1, (int)max);
+            max = (short)Math.Min(NumSpeedIndexEntries() - 1, max);
 
             List<string> l = new List<string>();
             for (short index = min; index <= max; index++)
