@@ -23,7 +23,7 @@ namespace InterfaceFactoryNS.CommonTypes
         {
             get
             {
-                return new RecordVChannelIndex(Record, VChannelFirstSelected, 0);
+                return new RecordVChannelIndex(Record, VChannelFirstSelected, RecordVChannelIndex.ReadWrite);
             }
         }
 
@@ -33,7 +33,7 @@ namespace InterfaceFactoryNS.CommonTypes
         {
             get
             {
-                return new RecordVChannelIndex(Record, VChannelFirstSelected, 0);
+                return new RecordVChannelIndex(Record, VChannelFirstSelected, RecordVChannelIndex.ReadWrite);
             }
         }
 
@@ -152,7 +152,7 @@ namespace InterfaceFactoryNS.CommonTypes
                 {
                     if (count == index)
                     {
-                        record = new RecordVChannelIndex(Record, new VirtualChannelIndex(i), 0);
+                        record = new RecordVChannelIndex(Record, new VirtualChannelIndex(i), RecordVChannelIndex.ReadWrite);
                         break;
                     }
 
@@ -228,7 +228,7 @@ namespace InterfaceFactoryNS.CommonTypes
             {
                 if( ChannelSelected.GetBit( i ))
                 {
-                    yield return new RecordVChannelIndex( Record, new VirtualChannelIndex( i ),0 );
+                    yield return new RecordVChannelIndex( Record, new VirtualChannelIndex( i ),RecordVChannelIndex.ReadWrite );
                 }
             }
         }

@@ -415,7 +415,7 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
             //Send the message to the old channel if one is given
             if (VirtualChannelIndex.UnSetChannel.Value != oldCh && oldCh != currentChannel.Value)
             {
-                var vc = new RecordVChannelIndex(RecordIndex.UnSetRecord, new VirtualChannelIndex(oldCh), 0);
+                var vc = new RecordVChannelIndex(RecordIndex.UnSetRecord, new VirtualChannelIndex(oldCh), RecordVChannelIndex.ReadWrite);
                 var requestMessage = new EventMessageV2(ClassId.ManagementLayerE, ClassId.ManagementLayerE, RalvivoThreadsV2.MainThread, MessageId.MarkerMovedE, PayLoadType.RecordChannel, vc);
                 NotificationCenterV2.GetNc().RegisterEvent(requestMessage);
             }
@@ -424,7 +424,7 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
             //Then the new Channel if any was given
             if (currentChannel.Value >= 0)
             {
-                var vc = new RecordVChannelIndex(RecordIndex.UnSetRecord, currentChannel, 0);
+                var vc = new RecordVChannelIndex(RecordIndex.UnSetRecord, currentChannel, RecordVChannelIndex.ReadWrite);
                 var requestMessage = new EventMessageV2(ClassId.ManagementLayerE, ClassId.ManagementLayerE, RalvivoThreadsV2.MainThread, MessageId.MarkerMovedE, PayLoadType.RecordChannel, vc);
                 NotificationCenterV2.GetNc().RegisterEvent(requestMessage);
             }
