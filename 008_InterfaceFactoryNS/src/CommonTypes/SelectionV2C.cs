@@ -38,13 +38,13 @@ namespace InterfaceFactoryNS.CommonTypes
         }
 
         /// <summary>
-        /// SelectionStart is copied into tmp before Reset. If TimeIndex is a struct only the copy
-        /// is reset, while SelectionEnd.Reset() acts on the property value.
+        /// SelectionStart is copied into startCopy before Reset. If TimeIndex is a struct only the
+        /// copy is reset, while SelectionEnd.Reset() acts on the property value.
         /// </summary>
         public void Reset()
         {
-            var tmp = SelectionStart;
-            tmp.Reset();
+            var startCopy = SelectionStart;
+            startCopy.Reset();
             SelectionEnd.Reset();
             ChannelSelected.Value = 0;
             VChannelFirstSelected = VirtualChannelIndex.UnSetChannel;
