@@ -75,7 +75,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
         /// prototype stays empty. Only instances built through CreateInstance carry the defaults.
         /// </summary>
         protected OutPut_StimularSettings(bool register = false)
-            : base(-99)
+            : base(ObjectValueNotUsed)
         {
             if (register)
             {

@@ -60,7 +60,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
         /// inverse of the flag used in OutPut_StimularSettings.
         /// </summary>
         protected QuickSet_MenuSettings(bool setupObjects)
-            : base(-99)
+            : base(ObjectValueNotUsed)
         {
             if (setupObjects == false)
             {
@@ -111,9 +111,9 @@ namespace InterfaceFactoryNS.QuickSetSettings
         {
             get
             {
-                // Every access goes through the object factory with GUID and -99; whether it
-                // returns the same instance each time depends on ObjectFactoryBank.
-                return ObjectFactoryBank.CreateInstance(GUID_ID.Guid_MenuSettings, -99) as QuickSet_MenuSettings;
+                // Every access goes through the object factory with GUID and ObjectValueNotUsed;
+                // whether it returns the same instance each time depends on ObjectFactoryBank.
+                return ObjectFactoryBank.CreateInstance(GUID_ID.Guid_MenuSettings, ObjectValueNotUsed) as QuickSet_MenuSettings;
             }
         }
 

@@ -75,7 +75,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
 		public static Trigger_Settings Settings
 			{
 			// Returns the instance held by the object factory for this class.
-			get { return ObjectFactoryBank.CreateInstance(GUID_ID.Guid_TriggerSettings, -99) as Trigger_Settings; }
+			get { return ObjectFactoryBank.CreateInstance(GUID_ID.Guid_TriggerSettings, ObjectValueNotUsed) as Trigger_Settings; }
 			}
 		// THIS MEANS THAT THIS STATIC VARIABLE s ONLY INITIALIZED OR SOMETHING ACCESSED ON THE CLASS or MyCustomStaticBase is accessed directly NOT THE factory registry
 		// Register this instance with the ObjectFactory
@@ -105,7 +105,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
 			}
 		//
 		//
-		protected Trigger_Settings(bool register = false) : base(-99)
+		protected Trigger_Settings(bool register = false) : base(ObjectValueNotUsed)
 			{
 			// Prototype instances stop here with an empty settings list.
 			if (register == true)

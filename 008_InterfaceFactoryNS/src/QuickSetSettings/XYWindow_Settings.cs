@@ -91,7 +91,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
         /// you need to change to add new settings variables to this settings class
         /// </summary>
         protected XYWindow_Settings()
-            : base(-99) //Since there is no ObjectID the initial value is -99 or a known value that is checked.. Before Memory allocation 
+            : base(ObjectValueNotUsed) //Since there is no ObjectID the initial value is -99 or a known value that is checked.. Before Memory allocation 
         {
             // These keys carry ZoomWindow_ names but come from QS_XYWindowKey, so they belong to
             // the XY settings list.

@@ -83,7 +83,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
         /// you need to change to add new settings variables to this settings class
         /// </summary>
         protected ZoomWindow_Settings()
-            : base(-99)    //Since there is no ObjectID the initial value is -99 or a known value that is checked.. Before Memory allocation 
+            : base(ObjectValueNotUsed)    //Since there is no ObjectID the initial value is -99 or a known value that is checked.. Before Memory allocation 
         {
             // The setting keys tie these fields to stored data. Changing a key or its default
             // alters what loaded settings map to.

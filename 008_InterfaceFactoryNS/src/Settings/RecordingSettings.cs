@@ -46,7 +46,7 @@ namespace InterfaceFactoryNS.Settings
             SamplingMode = CloverSamplingMode.ScopeModeE;
             InputAmplifierChannelSelection = HardwareClientChannelIndex.HWChannelNotConnected;
             // get the settings from store
-                mScopeQuickSetSettings = ObjectFactoryBank.CreateInstance(Guid_ScopeSettings, -99) as  IScopeQuickSetSettings;
+                mScopeQuickSetSettings = ObjectFactoryBank.CreateInstance(Guid_ScopeSettings, ObjectValueNotUsed) as  IScopeQuickSetSettings;
         }
 
         // file access
@@ -125,13 +125,13 @@ namespace InterfaceFactoryNS.Settings
         {
            set
              {
-                 GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(Guid_GlobalScanSetting, -99) as  GlobalScanSettingI;
+                 GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(Guid_GlobalScanSetting, ObjectValueNotUsed) as  GlobalScanSettingI;
                  DebugAssertError.Assert(null != globalGetdataSetting);
                  globalGetdataSetting.SetParameters(QuickSetGlobalScanSettingKey.CurrentActiveRecord, value.Value, QuickFlags.kQuickNotSetOptionFlag);
             }
             get
             {
-                GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(Guid_GlobalScanSetting, -99) as GlobalScanSettingI;
+                GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(Guid_GlobalScanSetting, ObjectValueNotUsed) as GlobalScanSettingI;
                 DebugAssertError.Assert(null != globalGetdataSetting);
                 int indexValue = (int)(QuickSetCode<QuickSetGlobalScanSettingKey>)globalGetdataSetting.GetParameters(QuickSetGlobalScanSettingKey.CurrentActiveRecord);
                 return new RecordIndex((int)indexValue);
@@ -158,7 +158,7 @@ namespace InterfaceFactoryNS.Settings
         public bool TimeMode_FromStartOfBlock()
         {
             // Start of block or real
-            QuickSet_DisplaySettings displaySettings = ObjectFactoryBank.CreateInstance(Guid_DisplaySettings, -99) as QuickSet_DisplaySettings;
+            QuickSet_DisplaySettings displaySettings = ObjectFactoryBank.CreateInstance(Guid_DisplaySettings, ObjectValueNotUsed) as QuickSet_DisplaySettings;
             TimeFormat timeFormat = (TimeFormat)displaySettings.GetParameters(QuickSetDisplaySettingsKey.Time_Format).GetENUM();
             if (timeFormat == TimeFormat.FromStartOfBlockE)
             {

@@ -36,12 +36,12 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
         public override GUID_ID.MyGuid GUIDForClass() { return GUID_ID.Guid_DataPadSettings; }
 
         /// <summary>
-        /// The factory registers a bare prototype, which has no settings objects, with a -99 column
-        /// index; real instances come from CreateInstance.
+        /// The factory registers a bare prototype, which has no settings objects, with
+        /// ObjectValueNotUsed as its column index; real instances come from CreateInstance.
         /// </summary>
         static QuickSet_DataPad_Settings()
         {
-            Factory.Register(new QuickSet_DataPad_Settings(false, -99));
+            Factory.Register(new QuickSet_DataPad_Settings(false, ObjectValueNotUsed));
             DebugAssertError.LogEvent(EventE.ConstructionEventsBottomEQ, IssueLevelE.VerboseInformationLevelEQ, "QuickSet_DataPad_Settings installed into Factory");
         }
 

@@ -78,9 +78,9 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
         /// </summary>
         public static ScopeQuickSetSettings Settings
         {
-            // Every access goes through the factory bank with the same key and -99, so each helper
-            // call looks the settings object up again rather than caching it.
-            get {return ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, -99) as ScopeQuickSetSettings;}
+            // Every access goes through the factory bank with the same key and ObjectValueNotUsed,
+            // so each helper call looks the settings object up again rather than caching it.
+            get {return ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, ObjectValueNotUsed) as ScopeQuickSetSettings;}
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
         /// you need to change to add new settings variables to this settings class
         /// </summary>
         /// <param name="setupObjects"> true completely setups the object</param>
-        protected ScopeQuickSetSettings( bool setupObjects ) : base(-99)
+        protected ScopeQuickSetSettings( bool setupObjects ) : base(ObjectValueNotUsed)
         {
             // The prototype leaves here, so every field below is null on it; none of its members
             // that touch those fields may be called.
@@ -242,7 +242,7 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
                                 // uses the no-UI flag, so only this outer call can send a redraw.
                                 mSubtractionPageValue.SetValue(quickSetCode.GetRecordIndex().Value);
                                 //other call enables this variable
-                                var enb = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, -99) as IScopeQuickSetSettings;
+                                var enb = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, ObjectValueNotUsed) as IScopeQuickSetSettings;
                                 enb.SetParameters(ScopeSettings_QuickSetKey.SubtractionPageEnabled, mSubtractionPageValue.GetInt32() >= 0, QuickFlags.KOptimization_NoUI_Update );
                                 processed = true;
                             }
@@ -343,7 +343,7 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
                 return; //in this case we do not return info
             
             //Get the managment objecct
-            var ms = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, -99) as IScopeQuickSetSettings;
+            var ms = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, GUID_ID.ObjectValueNotUsed) as IScopeQuickSetSettings;
 
             //Now get the data into the object
             var ch = ms.GetParameters(ScopeSettings_QuickSetKey.MarkerVChannel).GetInt16();
@@ -366,7 +366,7 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
         {
             get
             {
-                var ms = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, -99) as IScopeQuickSetSettings;
+                var ms = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, GUID_ID.ObjectValueNotUsed) as IScopeQuickSetSettings;
                 // This builds the info for whichever channel holds the marker now. If none is set,
                 // it passes -1, which gives disabled info when -1 is the UnSetChannel value.
                 return new ChannelMarkerInfo(new VirtualChannelIndex(ms.GetParameters(ScopeSettings_QuickSetKey.MarkerVChannel).GetInt16()));
@@ -389,7 +389,7 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
         /// <param name="markerSample">the sample number within the channel</param>
         public static void SetMarker(VirtualChannelIndex currentChannel, int markerSample)
         {
-            var ms = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, -99) as IScopeQuickSetSettings;
+            var ms = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, GUID_ID.ObjectValueNotUsed) as IScopeQuickSetSettings;
 
             //Note we don't take limit inputs  We need the presvious state, so read it before we set it.
             var oldCh = ms.GetParameters(ScopeSettings_QuickSetKey.MarkerVChannel).GetInt16();
