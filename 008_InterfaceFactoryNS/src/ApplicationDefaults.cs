@@ -16,9 +16,6 @@ namespace InterfaceFactoryNS
         /// </summary>
         public const short GlobalDefaultNumberOfSamplesToBeRecordedForSettings = 200;
         public const short GlobalDefaultNumberOfSamplesToBeRecordedForSettingsSerialDevice = 60;
-        /// <summary>
-        /// The scope settings constructor hard-codes this same index 9 for the default speed.
-        /// </summary>
         public const short GlobalDefaultSamplingSpeedIndex = 9;            //This needs to be consistent with the scale given in the Corder Contructor
         public const short GlobalDefaultSamplingSpeedIndexSerialDevice = 3;
         /// <summary>

@@ -136,9 +136,7 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
             mMarkerChannel = new DataMType<short>(-1, mSettingsList, ScopeSettings_QuickSetKey.MarkerVChannel);
             mMarkerSample = new DataMType<int>(-1, mSettingsList, ScopeSettings_QuickSetKey.MarkerSample);
             mAverageEnabled = new DataMType<bool>(false, mSettingsList, ScopeSettings_QuickSetKey.AverageEnabled);
-            // Speed index 9 equals ApplicationDefaults.GlobalDefaultSamplingSpeedIndex. Change
-            // both together.
-            mDefaultSpeed = new DataMType<ECorderSpeed>(new ECorderSpeed((short) 9), mSettingsList, ScopeSettings_QuickSetKey.DefaultSpeed); // Full Speed
+            mDefaultSpeed = new DataMType<ECorderSpeed>(new ECorderSpeed(ApplicationDefaults.GlobalDefaultSamplingSpeedIndex), mSettingsList, ScopeSettings_QuickSetKey.DefaultSpeed); // Full Speed
         }
 
         #endregion
