@@ -240,8 +240,8 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
                                 // uses the no-UI flag, so only this outer call can send a redraw.
                                 mSubtractionPageValue.SetValue(quickSetCode.GetRecordIndex().Value);
                                 //other call enables this variable
-                                var enb = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, ObjectValueNotUsed) as IScopeQuickSetSettings;
-                                enb.SetParameters(ScopeSettings_QuickSetKey.SubtractionPageEnabled, mSubtractionPageValue.GetInt32() >= 0, QuickFlags.KOptimization_NoUI_Update );
+                                var scopeSettings = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, ObjectValueNotUsed) as IScopeQuickSetSettings;
+                                scopeSettings.SetParameters(ScopeSettings_QuickSetKey.SubtractionPageEnabled, mSubtractionPageValue.GetInt32() >= 0, QuickFlags.KOptimization_NoUI_Update );
                                 processed = true;
                             }
                     break;
@@ -341,14 +341,14 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
                 return; //in this case we do not return info
             
             //Get the managment objecct
-            var ms = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, GUID_ID.ObjectValueNotUsed) as IScopeQuickSetSettings;
+            var scopeSettings = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, GUID_ID.ObjectValueNotUsed) as IScopeQuickSetSettings;
 
             //Now get the data into the object
-            var ch = ms.GetParameters(ScopeSettings_QuickSetKey.MarkerVChannel).GetInt16();
+            var ch = scopeSettings.GetParameters(ScopeSettings_QuickSetKey.MarkerVChannel).GetInt16();
             // The stored marker counts only if it is on this channel and non-negative. For
             // example, if the stored channel is 2, then for channel 3 MarkerSample is -1.
             if (ch == currentChannel.Value && ch >= 0)
-                MarkerSample = ms.GetParameters(ScopeSettings_QuickSetKey.MarkerSample).GetInt32();
+                MarkerSample = scopeSettings.GetParameters(ScopeSettings_QuickSetKey.MarkerSample).GetInt32();
             else
                 MarkerSample = -1;
 
@@ -364,10 +364,10 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
         {
             get
             {
-                var ms = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, GUID_ID.ObjectValueNotUsed) as IScopeQuickSetSettings;
+                var scopeSettings = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, GUID_ID.ObjectValueNotUsed) as IScopeQuickSetSettings;
                 // This builds the info for whichever channel holds the marker now. If none is set,
                 // it passes -1, which gives disabled info when -1 is the UnSetChannel value.
-                return new ChannelMarkerInfo(new VirtualChannelIndex(ms.GetParameters(ScopeSettings_QuickSetKey.MarkerVChannel).GetInt16()));
+                return new ChannelMarkerInfo(new VirtualChannelIndex(scopeSettings.GetParameters(ScopeSettings_QuickSetKey.MarkerVChannel).GetInt16()));
             }
         }
 
@@ -387,23 +387,23 @@ namespace InterfaceFactoryNS.QuickSetSettings.NeedWork
         /// <param name="markerSample">the sample number within the channel</param>
         public static void SetMarker(VirtualChannelIndex currentChannel, int markerSample)
         {
-            var ms = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, GUID_ID.ObjectValueNotUsed) as IScopeQuickSetSettings;
+            var scopeSettings = ObjectFactoryBank.CreateInstance(GUID_ID.Guid_ScopeSettings, GUID_ID.ObjectValueNotUsed) as IScopeQuickSetSettings;
 
             //Note we don't take limit inputs  We need the presvious state, so read it before we set it.
-            var oldCh = ms.GetParameters(ScopeSettings_QuickSetKey.MarkerVChannel).GetInt16();
+            var oldCh = scopeSettings.GetParameters(ScopeSettings_QuickSetKey.MarkerVChannel).GetInt16();
             // The old values must be read before the sets below, because they decide which
             // channels get notices.
-            var oldMarkerSample = ms.GetParameters(ScopeSettings_QuickSetKey.MarkerSample).GetInt32();
+            var oldMarkerSample = scopeSettings.GetParameters(ScopeSettings_QuickSetKey.MarkerSample).GetInt32();
      
             //If there is no change then nothing to do
             if (oldCh == currentChannel.Value && markerSample == oldMarkerSample)
                 return; //nothing to do
 
             //Change the channel pointer in setting
-            ms.SetParameters(ScopeSettings_QuickSetKey.MarkerVChannel, currentChannel.Value);
+            scopeSettings.SetParameters(ScopeSettings_QuickSetKey.MarkerVChannel, currentChannel.Value);
             // These two sets go through the normal path with no flags, so each change can also
             // raise a GraphInvalid redraw.
-            ms.SetParameters(ScopeSettings_QuickSetKey.MarkerSample, markerSample);
+            scopeSettings.SetParameters(ScopeSettings_QuickSetKey.MarkerSample, markerSample);
 
 
             //fire notification that the marker has moved
