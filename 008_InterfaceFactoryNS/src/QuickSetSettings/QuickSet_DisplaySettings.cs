@@ -58,23 +58,23 @@ namespace InterfaceFactoryNS.QuickSetSettings
 
             // The order here is the order settings are written to file. Reading matches by key, so
             // reordering keeps old files loadable.
-            mSettingsList.Add(new DataMType<TimeFormat>(TimeFormat.FromStartOfBlockE, (Enum)QuickSetDisplaySettingsKey.Time_Format));
-            mSettingsList.Add(new DataMType<ApplicationGlobals.ColorListE>(ApplicationGlobals.ColorListE.LightBlue, (Enum)QuickSetDisplaySettingsKey.Graticule_Color));
-            mSettingsList.Add(new DataMType<bool>(false, (Enum)QuickSetDisplaySettingsKey.Time_AlwaysSeconds));
-            mSettingsList.Add(new DataMType<bool>(true, (Enum)QuickSetDisplaySettingsKey.Time_DisplayDate));
-            mSettingsList.Add(new DataMType<bool>(false, (Enum)QuickSetDisplaySettingsKey.Time_DisplayDateUTCE));
-            mSettingsList.Add(new DataMType<bool>(true, (Enum)QuickSetDisplaySettingsKey.Graticule_Show));
-            mSettingsList.Add(new DataMType<bool>(true, (Enum)QuickSetDisplaySettingsKey.Graticule_LineGraticule));
-            mSettingsList.Add(new DataMType<bool>(true, (Enum)QuickSetDisplaySettingsKey.General_LinesBetweenBlocks));
-            mSettingsList.Add(new DataMType<bool>(true, (Enum)QuickSetDisplaySettingsKey.General_ShowComments));
-            mSettingsList.Add(new DataMType<bool>(true, (Enum)QuickSetDisplaySettingsKey.General_ShowComments_Line));
-            mSettingsList.Add(new DataMType<bool>(true, (Enum)QuickSetDisplaySettingsKey.General_ShowComments_Labels));
-            mSettingsList.Add(new DataMType<ChartSampleE>( ChartSampleE.ScopeMode, (Enum)QuickSetDisplaySettingsKey.Sampling_ChartScrollMode));
-            mSettingsList.Add(new DataMType<bool>(true, (Enum)QuickSetDisplaySettingsKey.WaveformCursorLine_Enable));
-            mSettingsList.Add(new DataMType<ApplicationGlobals.ColorListE>(ApplicationGlobals.ColorListE.Black, (Enum)QuickSetDisplaySettingsKey.WaveformCursorLine_Color));
-            mSettingsList.Add(new DataMType<ApplicationGlobals.MyChartDashStyle>( ApplicationGlobals.MyChartDashStyle.Dot, (Enum)QuickSetDisplaySettingsKey.WaveformCursorLine_Style));
-            mSettingsList.Add(new DataMType<ApplicationGlobals.ColorListE>(ApplicationGlobals.ColorListE.DarkOrange, (Enum)QuickSetDisplaySettingsKey.Overlay_Line_Color));
-            mSettingsList.Add(new DataMType<ApplicationGlobals.MyChartDashStyle>(ApplicationGlobals.MyChartDashStyle.Solid, (Enum)QuickSetDisplaySettingsKey.Overlay_Line_Style));
+            mSettingsList.Add(new DataMType<TimeFormat>(TimeFormat.FromStartOfBlockE, QuickSetDisplaySettingsKey.Time_Format));
+            mSettingsList.Add(new DataMType<ApplicationGlobals.ColorListE>(ApplicationGlobals.ColorListE.LightBlue, QuickSetDisplaySettingsKey.Graticule_Color));
+            mSettingsList.Add(new DataMType<bool>(false, QuickSetDisplaySettingsKey.Time_AlwaysSeconds));
+            mSettingsList.Add(new DataMType<bool>(true, QuickSetDisplaySettingsKey.Time_DisplayDate));
+            mSettingsList.Add(new DataMType<bool>(false, QuickSetDisplaySettingsKey.Time_DisplayDateUTCE));
+            mSettingsList.Add(new DataMType<bool>(true, QuickSetDisplaySettingsKey.Graticule_Show));
+            mSettingsList.Add(new DataMType<bool>(true, QuickSetDisplaySettingsKey.Graticule_LineGraticule));
+            mSettingsList.Add(new DataMType<bool>(true, QuickSetDisplaySettingsKey.General_LinesBetweenBlocks));
+            mSettingsList.Add(new DataMType<bool>(true, QuickSetDisplaySettingsKey.General_ShowComments));
+            mSettingsList.Add(new DataMType<bool>(true, QuickSetDisplaySettingsKey.General_ShowComments_Line));
+            mSettingsList.Add(new DataMType<bool>(true, QuickSetDisplaySettingsKey.General_ShowComments_Labels));
+            mSettingsList.Add(new DataMType<ChartSampleE>( ChartSampleE.ScopeMode, QuickSetDisplaySettingsKey.Sampling_ChartScrollMode));
+            mSettingsList.Add(new DataMType<bool>(true, QuickSetDisplaySettingsKey.WaveformCursorLine_Enable));
+            mSettingsList.Add(new DataMType<ApplicationGlobals.ColorListE>(ApplicationGlobals.ColorListE.Black, QuickSetDisplaySettingsKey.WaveformCursorLine_Color));
+            mSettingsList.Add(new DataMType<ApplicationGlobals.MyChartDashStyle>( ApplicationGlobals.MyChartDashStyle.Dot, QuickSetDisplaySettingsKey.WaveformCursorLine_Style));
+            mSettingsList.Add(new DataMType<ApplicationGlobals.ColorListE>(ApplicationGlobals.ColorListE.DarkOrange, QuickSetDisplaySettingsKey.Overlay_Line_Color));
+            mSettingsList.Add(new DataMType<ApplicationGlobals.MyChartDashStyle>(ApplicationGlobals.MyChartDashStyle.Solid, QuickSetDisplaySettingsKey.Overlay_Line_Style));
 
         }
         /// <summary>
@@ -87,15 +87,14 @@ namespace InterfaceFactoryNS.QuickSetSettings
 
         public void SetParameters(QuickSetDisplaySettingsCode quickSetCode)
         {
-            FindParameters(quickSetCode as QuickSetDisplaySettingsCode, QuickSetModeE.SetE);
+            FindParameters(quickSetCode, QuickSetModeE.SetE);
         }
 
         // helper
         public QuickSetDisplaySettingsCode GetParameters(QuickSetDisplaySettingsKey command)
         {
-            QuickSetDisplaySettingsCode codeCode = new QuickSetDisplaySettingsCode(command, null, QuickFlags.kQuickNotSetOptionFlag);
-            var found = FindParameters(codeCode, QuickSetModeE.ReadE);
-            return found;
+            QuickSetDisplaySettingsCode code = new QuickSetDisplaySettingsCode(command, null, QuickFlags.kQuickNotSetOptionFlag);
+            return FindParameters(code, QuickSetModeE.ReadE);
         }
 
         #region Helpers
@@ -106,8 +105,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
             {
                 // Casts via the implicit bool operator. A key not in the list gives null from
                 // GetParameters and throws here.
-                var result = (bool)Settings.GetParameters(QuickSetDisplaySettingsKey.General_ShowComments);
-                return result;
+                return (bool)Settings.GetParameters(QuickSetDisplaySettingsKey.General_ShowComments);
             }
             set
             {
