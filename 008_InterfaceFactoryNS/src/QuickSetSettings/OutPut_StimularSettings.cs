@@ -107,7 +107,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
                 new DataMType<Range_RangeType>(Range_RangeType.Range_HZ, QSStimulatorKey.Range_RangeType));
             mSettingsList.Add(new DataMType<float>(1F, QSStimulatorKey.Range_FreqencyRateHZ));
             mSettingsList.Add(new DataMType<float>(50f, QSStimulatorKey.Pulse_Duration));
-            mSettingsList.Add(new DataMType<short>((short)0, QSStimulatorKey.Pulse_Interval));
+            mSettingsList.Add(new DataMType<short>(0, QSStimulatorKey.Pulse_Interval));
             mSettingsList.Add(
                 new DataMType<StimulatorSourceType>(StimulatorSourceType.FromProc, QSStimulatorKey.Stimulator_Type));
             mSettingsList.Add(
