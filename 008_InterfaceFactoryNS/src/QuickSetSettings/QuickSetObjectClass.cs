@@ -44,9 +44,9 @@ namespace InterfaceFactoryNS.QuickSetSettings
 
         public void ResetSettings()
         {
-            foreach( var type in mSettingsList )
+            foreach( var setting in mSettingsList )
             {
-                type.Reset();
+                setting.Reset();
             }
         }
 

@@ -130,11 +130,11 @@ namespace InterfaceFactoryNS.QuickSetSettings
 			mSettingsList.Add(new DataMType<short>(0, QSTriggerSettingsKey.Stop_Cycling));
 
 			// -1 is the default and means no marker channel.
-			mSettingsList.Add(new DataMType<Int16>((short)-1, QSTriggerSettingsKey.TriggerMarkerChannel)); //-1= not used, 0= A1, 1= A2, 2=B1, 3= B2
+			mSettingsList.Add(new DataMType<Int16>(-1, QSTriggerSettingsKey.TriggerMarkerChannel)); //-1= not used, 0= A1, 1= A2, 2=B1, 3= B2
 
 			mSettingsList.Add(new DataMType<SamplingMode>(SamplingMode.Single, QSTriggerSettingsKey.SamplingMode));
 			// The comment gives 2 to 20 for the sweep count, but nothing here enforces it.
-			mSettingsList.Add(new DataMType<short>((short)2,	QSTriggerSettingsKey.SamplingSweepRuns ));// Number of sweeps to superimpose (2..20
+			mSettingsList.Add(new DataMType<short>(2,	QSTriggerSettingsKey.SamplingSweepRuns ));// Number of sweeps to superimpose (2..20
 			mSettingsList.Add(new DataMType<float>( 100, QSTriggerSettingsKey.SamplingDelayMilSecondsBetweenSweeps )); // Delay time in milliseconds
 			//
 			}
@@ -144,9 +144,9 @@ namespace InterfaceFactoryNS.QuickSetSettings
 		public void Reset()
 			{
 			// Returns every setting to its default; the dirty flags are not touched.
-			foreach (IDataMType i1 in mSettingsList)
+			foreach (IDataMType setting in mSettingsList)
 				{
-				i1.Reset();
+				setting.Reset();
 				}
 			}
 
