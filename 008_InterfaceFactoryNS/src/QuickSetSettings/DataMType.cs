@@ -93,14 +93,14 @@ namespace InterfaceFactoryNS.QuickSetSettings
             // ICloneable or a fatal event is raised and default(T) is returned.
             if (object2Clone != null && object2Clone.GetType().IsPrimitive == false && !(object2Clone is System.Enum))
                 {
-                ICloneable cC = null;
+                ICloneable cloneable = null;
                 if (object2Clone != null)
                     {
-                    cC = object2Clone as ICloneable;
+                    cloneable = object2Clone as ICloneable;
                     }
-                if (cC != null)
+                if (cloneable != null)
                     {
-                    newObject = (T)cC.Clone();
+                    newObject = (T)cloneable.Clone();
                     }
                 else
                     {
@@ -141,8 +141,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
 				catch	// do we worry about exception document
 					{
 					Type type4Convert = typeof(T);
-					var d1 = Convert.ChangeType(GetPropValue(quicSet, "Value"), type4Convert);
-					_mCurrentValue = (T)d1;
+					_mCurrentValue = (T)Convert.ChangeType(GetPropValue(quicSet, "Value"), type4Convert);
 					Dirty = true;
 					}
 
