@@ -92,9 +92,9 @@ namespace InterfaceFactoryNS.QuickSetSettings
                 {
                     // A copy is returned so the instance number does not overwrite Index on the
                     // registered entry.
-                    var dummy = new MyGuid(guid); 
-                    dummy.Index = objectIdOut; 
-                    return dummy;
+                    var copy = new MyGuid(guid); 
+                    copy.Index = objectIdOut; 
+                    return copy;
                 }
             }
 
