@@ -64,8 +64,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
         // helper
         public virtual QS_Class GetParameters(QS_Class quickSetCode)
         {
-            QS_Class found = FindParameters(quickSetCode, QuickSetModeE.ReadE);
-            return found;
+            return FindParameters(quickSetCode, QuickSetModeE.ReadE);
         }
 
         public virtual QS_Class GetParameters( KEY command, bool ignoringFailure = false )
@@ -74,9 +73,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
                                                                                                 null, 
                                                                                                 QuickFlags.kQuickNotSetOptionFlag });
             
-            QS_Class found = FindParameters(qc, QuickSetModeE.ReadE, ignoringFailure);
-
-            return found;
+            return FindParameters(qc, QuickSetModeE.ReadE, ignoringFailure);
         }
 
         /// <summary>

@@ -121,9 +121,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
                                                 IssueLevelE.kError,
                                                 "GetRecordIndex");
 
-            RecordIndex record = new RecordIndex();
-
-            return record;
+            return new RecordIndex();
         }
         /// <summary>
         /// Lets a code be assigned straight to an ECorderSpeed. It carries the same null-value and
