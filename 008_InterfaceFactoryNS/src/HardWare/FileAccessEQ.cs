@@ -529,13 +529,13 @@ namespace InterfaceFactoryNS.HardWare
             {
                 if (AreWeWriting)
                 {
-                    string num = Convert.ToString(Convert.ChangeType(newData, type));
-                    WriteDataString(num);
+                    string text = Convert.ToString(Convert.ChangeType(newData, type));
+                    WriteDataString(text);
                 }
                 else
                 {
-                    string num = ReadDataString();
-                    return (T)Convert.ChangeType(num, Type.GetTypeCode(typeof(T)));
+                    string text = ReadDataString();
+                    return (T)Convert.ChangeType(text, Type.GetTypeCode(typeof(T)));
                 }
             } // else if string
             else if (type == typeof(GainValue))
