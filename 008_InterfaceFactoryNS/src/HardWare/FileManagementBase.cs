@@ -123,11 +123,11 @@ namespace InterfaceFactoryNS.HardWare
 
                 if (MyDataSType.Count > 0)
                 {
-                    foreach (IDataSType ddd in MyDataSType)
+                    foreach (IDataSType field in MyDataSType)
                     {
-                        if (ddd.Supported(fileLoadingVersion))
+                        if (field.Supported(fileLoadingVersion))
                         {
-                            ddd.FileAction(file);
+                            field.FileAction(file);
                         }
                     }
                 }
@@ -179,8 +179,7 @@ namespace InterfaceFactoryNS.HardWare
 
         public virtual bool ImportOrExportTextWithVersion(ITxtAccessEQ file)
         {
-            bool good = ImportOrExportTextV2(file);
-            return good;
+            return ImportOrExportTextV2(file);
         }
 
         /// <summary>
