@@ -46,8 +46,7 @@ namespace InterfaceFactoryNS.HardWare
 			string Space = " ";
 			// Fields are joined with single spaces; a null field adds nothing, so the result keeps
 			// its adjacent spaces.
-			string info = mRalviVoName + Space + mManufacturer + Space + mSerialNumber + Space + mDevicePathNameOrComPort;
-			return info;
+			return mRalviVoName + Space + mManufacturer + Space + mSerialNumber + Space + mDevicePathNameOrComPort;
 			}
 		//
 		public string Name()
@@ -68,8 +67,7 @@ namespace InterfaceFactoryNS.HardWare
 		//
 		public bool AreWeConnectedToHardWare()
 			{
-			bool Connected = (mHardWare == HardWareE.USBDeviceE) || (mHardWare == HardWareE.ComPortE);
-			return Connected;
+			return (mHardWare == HardWareE.USBDeviceE) || (mHardWare == HardWareE.ComPortE);
 			}
 		//
 		public string DeviceName()
