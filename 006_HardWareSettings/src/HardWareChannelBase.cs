@@ -107,8 +107,7 @@ namespace HardWareSettings
                 // Overrides the unit on the found gain info with this channel's UnitName, so
                 // subclasses change units by overriding UnitName alone.
                 info.UnitType = this.UnitName;
-                InterfaceFactoryNS.CommonTypes.HardWareUnits hwUnit1 = new HardWareUnits(info);
-                return hwUnit1;
+                return new HardWareUnits(info);
 
         }
 
