@@ -134,7 +134,7 @@ namespace InterfaceFactoryNS.Settings
                 GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(Guid_GlobalScanSetting, ObjectValueNotUsed) as GlobalScanSettingI;
                 DebugAssertError.Assert(null != globalGetdataSetting);
                 int indexValue = (int)(QuickSetCode<QuickSetGlobalScanSettingKey>)globalGetdataSetting.GetParameters(QuickSetGlobalScanSettingKey.CurrentActiveRecord);
-                return new RecordIndex((int)indexValue);
+                return new RecordIndex(indexValue);
             }
         }
 
