@@ -43,15 +43,15 @@ namespace InterfaceFactoryNS.Settings
             // also no threat issues as the app is a singelton pattern
 
 
-            currentHardware = new HardWare.FrontEndType[8];
-            for (int z = 0; z < 8; z++)
+            currentHardware = new HardWare.FrontEndType[ApplicationDefaults.GlobalDefaultMaxNumberOfHardWareChannels];
+            for (int z = 0; z < ApplicationDefaults.GlobalDefaultMaxNumberOfHardWareChannels; z++)
             {
                 currentHardware[z] = HardWare.FrontEndType.NotConected;
             }
 
             //
-            currentHardwareOutPut = new HardWare.FrontEndType[1];
-            for (int z = 0; z < 1; z++)
+            currentHardwareOutPut = new HardWare.FrontEndType[ApplicationDefaults.GlobalDefaultMaxNumberOfOutPutHardWareChannels];
+            for (int z = 0; z < ApplicationDefaults.GlobalDefaultMaxNumberOfOutPutHardWareChannels; z++)
             {
                 currentHardwareOutPut[z] = HardWare.FrontEndType.NotConected;
             }
@@ -65,13 +65,13 @@ namespace InterfaceFactoryNS.Settings
         {
             if (GetDirection(deviceType) == SettingDirection.Input)
             {
-                if (hChan.Value < 0 || hChan.Value >= 8)
+                if (hChan.Value < 0 || hChan.Value >= ApplicationDefaults.GlobalDefaultMaxNumberOfHardWareChannels)
                 {
                     DebugAssertError.Assert0("Bad range - HardwareManager !!!");
                     return false;
                 }
             }
-            else if (hChan.Value < 0 || hChan.Value >= 1) // output
+            else if (hChan.Value < 0 || hChan.Value >= ApplicationDefaults.GlobalDefaultMaxNumberOfOutPutHardWareChannels) // output
             {
                 DebugAssertError.Assert0("Bad range - HardwareManager !!!");
                 return false;
