@@ -51,14 +51,14 @@ namespace InterfaceFactoryNS
 
         public static List<string> StyleString()
         {
-            var rtns = new List<string>();
+            var styles = new List<string>();
             // The list follows enum order, so index i names the style with value i.
-            foreach (MyChartDashStyle color in (Enum.GetValues(typeof(MyChartDashStyle))))
+            foreach (MyChartDashStyle style in (Enum.GetValues(typeof(MyChartDashStyle))))
             {
-                rtns.Add(GetStylesString(color));
+                styles.Add(GetStylesString(style));
             }
 
-            return rtns;
+            return styles;
         }
 
 
@@ -192,15 +192,15 @@ namespace InterfaceFactoryNS
         /// </summary>
         public static List<Color> ChartColourList()
         {
-            var rtns = new List<Color>();
+            var colours = new List<Color>();
             // Enum.GetValues returns values sorted by value, so list position equals the enum
             // value.
             foreach (ColorListE color in (Enum.GetValues(typeof(ColorListE))))
             {
-                rtns.Add(GetColor(color));
+                colours.Add(GetColor(color));
             }
 
-            return rtns;
+            return colours;
         }
 
         /// <summary>
@@ -209,13 +209,13 @@ namespace InterfaceFactoryNS
         /// </summary>
         public static List<string> ChartColourString()
         {
-            var rtns = new List<string>();
+            var names = new List<string>();
             foreach (ColorListE color in (Enum.GetValues(typeof(ColorListE))))
             {
-                rtns.Add(GetColorString(color));
+                names.Add(GetColorString(color));
             }
 
-            return rtns;
+            return names;
         }
 
 
