@@ -12,10 +12,10 @@ namespace InterfaceFactoryNS
         {
             // The decimal conversion keeps about 15 significant digits, which clears binary noise
             // before rounding.
-            var dd = new decimal(v);
+            var asDecimal = new decimal(v);
             // Midpoints round away from zero, so 2.5 gives 3 rather than 2 under banker's
             // rounding.
-            return decimal.Round(dd, numberOfDecimalPlaces, MidpointRounding.AwayFromZero);
+            return decimal.Round(asDecimal, numberOfDecimalPlaces, MidpointRounding.AwayFromZero);
         }
 
         /// <summary>
