@@ -297,9 +297,7 @@ namespace InterfaceFactoryNS.Interfaces
         {
             get
             {
-                var value = (float)base.Current;
-
-                return  value;
+                return (float)base.Current;
             }
         }
     }
