@@ -21,8 +21,8 @@ namespace Tests
         public void SamplingSettingsUsb_GivesTheIntervalsOfEachChannelAndQuantaOfTheFastest()
         {
             var channels = new HardwareChannelArray();
-            channels.AddChannel(new HardwareClientChannelIndex(0), (ObjectInstanceId)5, new ECorderSpeed((short)9), true);    // 100/s
-            channels.AddChannel(new HardwareClientChannelIndex(1), (ObjectInstanceId)6, new ECorderSpeed((short)12), true);   // 1000/s
+            channels.AddChannel(new HardwareClientChannelIndex(0), (ObjectInstanceId)5, new ECorderSpeed(ECorderSpeed.Speed100Index), true);    // 100/s
+            channels.AddChannel(new HardwareClientChannelIndex(1), (ObjectInstanceId)6, new ECorderSpeed(12), true);   // 1000/s
             var settings = new SamplingSettingsUsb(channels, 0);
 
             Assert.Equal(new uint[] { 10000, 1000 }, channels.InRates());

@@ -32,7 +32,7 @@ namespace Tests
             settings.SetParameters(QuickSetHardWareKey.LowPassFilter, 50u);
             settings.SetGain(new GainValue(GainValueE.GAINN3), GainSelector.UIGain);
             settings.SetGain(new GainValue(GainValueE.GAINP3), GainSelector.HardwareGainE);
-            settings.Speed = new ECorderSpeed((short)3);
+            settings.Speed = new ECorderSpeed(3);
 
             Assert.Equal(50u, settings.GetParameters(QuickSetHardWareKey.LowPassFilter).GetUInt32());
             Assert.Equal(GainValueE.GAINN3, settings.GetUIGain().CurrentValue);

@@ -72,7 +72,7 @@ namespace Tests
         /// </summary>
         DeviceSamplingState Prepare()
         {
-            ((C4DFrontEndSetting)_usb.C4D_Settings(_c4d)).Speed = new ECorderSpeed((short)12);
+            ((C4DFrontEndSetting)_usb.C4D_Settings(_c4d)).Speed = new ECorderSpeed(12);
             _usb.SamplingInterface.Sampling_Prepare2Sample_ActivateHardWareChannels(
                 Enumerable.Range(0, _usb.InputAnalogCount()).Select(i => i == _c4d.Value).ToArray());
             var settings = new RecordingSettings(null) { SamplingMode = CloverSamplingMode.TimeAverageMode, InputAmplifierChannelSelection = _c4d };
