@@ -64,7 +64,7 @@ namespace InterfaceFactoryNS.Settings
                 // even after a value is set.
                 if (SamplingMode == CloverSamplingMode.ScopeModeE || SamplingMode == CloverSamplingMode.ZeroModeE)
                 {
-                    return (int)(QuickSetCode<ScopeSettings_QuickSetKey>)mScopeQuickSetSettings.GetParameters(ScopeSettings_QuickSetKey.DefaultNumberOfSamplesToBeRecorded);
+                    return (int)mScopeQuickSetSettings.GetParameters(ScopeSettings_QuickSetKey.DefaultNumberOfSamplesToBeRecorded);
                 }
                 else
                 {
@@ -133,7 +133,7 @@ namespace InterfaceFactoryNS.Settings
             {
                 GlobalScanSettingI globalGetdataSetting = ObjectFactoryBank.CreateInstance(Guid_GlobalScanSetting, ObjectValueNotUsed) as GlobalScanSettingI;
                 DebugAssertError.Assert(null != globalGetdataSetting);
-                int indexValue = (int)(QuickSetCode<QuickSetGlobalScanSettingKey>)globalGetdataSetting.GetParameters(QuickSetGlobalScanSettingKey.CurrentActiveRecord);
+                int indexValue = (int)globalGetdataSetting.GetParameters(QuickSetGlobalScanSettingKey.CurrentActiveRecord);
                 return new RecordIndex(indexValue);
             }
         }
