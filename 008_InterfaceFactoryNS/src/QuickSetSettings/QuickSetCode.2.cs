@@ -35,7 +35,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
         /// </summary>
         public QuickSetCodeWithIndex(RecordVChannelIndex index, KEY command, object value = null, 
             QuickFlags flags = QuickFlags.kQuickNotSetOptionFlag)
-            : this ((int)index.Channel.Value,command, value, flags)
+            : this (index.Channel.Value,command, value, flags)
         {
         }
 
