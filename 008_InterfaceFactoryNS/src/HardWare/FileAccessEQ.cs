@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.IO;
 using SolmeZa;
-using UACType = InterfaceFactoryNS.CommonTypes;
 
 
 namespace InterfaceFactoryNS.HardWare
@@ -16,7 +15,7 @@ namespace InterfaceFactoryNS.HardWare
     public class FileAccessEQ : TxtAccessEQ, IFileAccessEQ
     {
         List<byte[]> mUnloadedSettings;
-        public UACType.RecordIndex ExportTextSettings { get; set; }
+        public CommonTypes.RecordIndex ExportTextSettings { get; set; }
 
         /// <summary>
         /// Only the reader or writer for the given mode is created, and the Writer and Reader
@@ -556,38 +555,38 @@ namespace InterfaceFactoryNS.HardWare
                     return (T)Convert.ChangeType(g, Type.GetTypeCode(typeof(T)));
                 }
             } // else if GainValue
-            else if (type == typeof(UACType.ECorderSpeed))
+            else if (type == typeof(CommonTypes.ECorderSpeed))
             {
                 if (AreWeWriting)
                 {
-                    Int16 num = (newData as UACType.ECorderSpeed).SpeedIndex();
+                    Int16 num = (newData as CommonTypes.ECorderSpeed).SpeedIndex();
                     Data16(ref num);
                 }
                 else
                 {
                     Int16 num = 0;
                     Data16(ref num);
-                    UACType.ECorderSpeed e = new UACType.ECorderSpeed(num);
+                    CommonTypes.ECorderSpeed e = new CommonTypes.ECorderSpeed(num);
                     return (T)Convert.ChangeType(e, Type.GetTypeCode(typeof(T)));
                 }
-            } // else if UACType.ECorderSpeed
-            else if (type == typeof(UACType.HardwareClientChannelIndex) || type == typeof(UACType.VirtualChannelIndex))
+            } // else if CommonTypes.ECorderSpeed
+            else if (type == typeof(CommonTypes.HardwareClientChannelIndex) || type == typeof(CommonTypes.VirtualChannelIndex))
             {
                 // Both index kinds are stored as an Int16 value; which type to rebuild comes only
                 // from T, so the file itself does not record the kind.
-                bool isHardwareIndexType = type == typeof(UACType.HardwareClientChannelIndex);
+                bool isHardwareIndexType = type == typeof(CommonTypes.HardwareClientChannelIndex);
                 
                 Int16 num = 0;
                 if (AreWeWriting)
                 {
                     if (isHardwareIndexType)
                     {
-                        UACType.HardwareClientChannelIndex index = (UACType.HardwareClientChannelIndex)Convert.ChangeType(newData, typeof(UACType.HardwareClientChannelIndex));
+                        CommonTypes.HardwareClientChannelIndex index = (CommonTypes.HardwareClientChannelIndex)Convert.ChangeType(newData, typeof(CommonTypes.HardwareClientChannelIndex));
                         num = index.Value;
                     }
                     else
                     {
-                        UACType.VirtualChannelIndex index = (UACType.VirtualChannelIndex)Convert.ChangeType(newData, typeof(UACType.VirtualChannelIndex));
+                        CommonTypes.VirtualChannelIndex index = (CommonTypes.VirtualChannelIndex)Convert.ChangeType(newData, typeof(CommonTypes.VirtualChannelIndex));
                         num = index.Value;
                     }
 
@@ -599,15 +598,15 @@ namespace InterfaceFactoryNS.HardWare
 
                     if (isHardwareIndexType)
                     {
-                        UACType.HardwareClientChannelIndex index = new UACType.HardwareClientChannelIndex(num);
+                        CommonTypes.HardwareClientChannelIndex index = new CommonTypes.HardwareClientChannelIndex(num);
 
                         return (T)Convert.ChangeType(index, Type.GetTypeCode(typeof(T)));
                     }
                     
-                    UACType.VirtualChannelIndex i = new UACType.VirtualChannelIndex(num);
+                    CommonTypes.VirtualChannelIndex i = new CommonTypes.VirtualChannelIndex(num);
                     return (T)Convert.ChangeType(i, Type.GetTypeCode(typeof(T)));
                 }
-            } // else if UACType.HardwareClientChannelIndex, UACType.VirtualChannelIndex
+            } // else if CommonTypes.HardwareClientChannelIndex, CommonTypes.VirtualChannelIndex
             else if (type == typeof(DateTime))
             {
                 if (AreWeWriting)
@@ -620,7 +619,7 @@ namespace InterfaceFactoryNS.HardWare
                 }
                 else
                 {
-                    DateTime time = UACType.DataTimes.GetMin;
+                    DateTime time = CommonTypes.DataTimes.GetMin;
                     Int64 num = 0;
                     Data64(ref num);
                     time = DateTime.FromBinary(num);
