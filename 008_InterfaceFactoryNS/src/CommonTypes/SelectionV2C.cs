@@ -23,7 +23,7 @@ namespace InterfaceFactoryNS.CommonTypes
         {
             get
             {
-                return new RecordVChannelIndex(Record, VChannelFirstSelected, 0);
+                return new RecordVChannelIndex(Record, VChannelFirstSelected, RecordVChannelIndex.ReadWrite);
             }
         }
 
@@ -33,18 +33,18 @@ namespace InterfaceFactoryNS.CommonTypes
         {
             get
             {
-                return new RecordVChannelIndex(Record, VChannelFirstSelected, 0);
+                return new RecordVChannelIndex(Record, VChannelFirstSelected, RecordVChannelIndex.ReadWrite);
             }
         }
 
         /// <summary>
-        /// SelectionStart is copied into tmp before Reset. If TimeIndex is a struct only the copy
-        /// is reset, while SelectionEnd.Reset() acts on the property value.
+        /// SelectionStart is copied into startCopy before Reset. If TimeIndex is a struct only the
+        /// copy is reset, while SelectionEnd.Reset() acts on the property value.
         /// </summary>
         public void Reset()
         {
-            var tmp = SelectionStart;
-            tmp.Reset();
+            var startCopy = SelectionStart;
+            startCopy.Reset();
             SelectionEnd.Reset();
             ChannelSelected.Value = 0;
             VChannelFirstSelected = VirtualChannelIndex.UnSetChannel;
@@ -152,7 +152,7 @@ namespace InterfaceFactoryNS.CommonTypes
                 {
                     if (count == index)
                     {
-                        record = new RecordVChannelIndex(Record, new VirtualChannelIndex(i), 0);
+                        record = new RecordVChannelIndex(Record, new VirtualChannelIndex(i), RecordVChannelIndex.ReadWrite);
                         break;
                     }
 
@@ -228,7 +228,7 @@ namespace InterfaceFactoryNS.CommonTypes
             {
                 if( ChannelSelected.GetBit( i ))
                 {
-                    yield return new RecordVChannelIndex( Record, new VirtualChannelIndex( i ),0 );
+                    yield return new RecordVChannelIndex( Record, new VirtualChannelIndex( i ),RecordVChannelIndex.ReadWrite );
                 }
             }
         }

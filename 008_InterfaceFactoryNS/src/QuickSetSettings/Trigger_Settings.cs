@@ -75,7 +75,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
 		public static Trigger_Settings Settings
 			{
 			// Returns the instance held by the object factory for this class.
-			get { return ObjectFactoryBank.CreateInstance(GUID_ID.Guid_TriggerSettings, -99) as Trigger_Settings; }
+			get { return ObjectFactoryBank.CreateInstance(GUID_ID.Guid_TriggerSettings, ObjectValueNotUsed) as Trigger_Settings; }
 			}
 		// THIS MEANS THAT THIS STATIC VARIABLE s ONLY INITIALIZED OR SOMETHING ACCESSED ON THE CLASS or MyCustomStaticBase is accessed directly NOT THE factory registry
 		// Register this instance with the ObjectFactory
@@ -105,7 +105,7 @@ namespace InterfaceFactoryNS.QuickSetSettings
 			}
 		//
 		//
-		protected Trigger_Settings(bool register = false) : base(-99)
+		protected Trigger_Settings(bool register = false) : base(ObjectValueNotUsed)
 			{
 			// Prototype instances stop here with an empty settings list.
 			if (register == true)
@@ -130,11 +130,11 @@ namespace InterfaceFactoryNS.QuickSetSettings
 			mSettingsList.Add(new DataMType<short>(0, QSTriggerSettingsKey.Stop_Cycling));
 
 			// -1 is the default and means no marker channel.
-			mSettingsList.Add(new DataMType<Int16>((short)-1, QSTriggerSettingsKey.TriggerMarkerChannel)); //-1= not used, 0= A1, 1= A2, 2=B1, 3= B2
+			mSettingsList.Add(new DataMType<Int16>(-1, QSTriggerSettingsKey.TriggerMarkerChannel)); //-1= not used, 0= A1, 1= A2, 2=B1, 3= B2
 
 			mSettingsList.Add(new DataMType<SamplingMode>(SamplingMode.Single, QSTriggerSettingsKey.SamplingMode));
 			// The comment gives 2 to 20 for the sweep count, but nothing here enforces it.
-			mSettingsList.Add(new DataMType<short>((short)2,	QSTriggerSettingsKey.SamplingSweepRuns ));// Number of sweeps to superimpose (2..20
+			mSettingsList.Add(new DataMType<short>(2,	QSTriggerSettingsKey.SamplingSweepRuns ));// Number of sweeps to superimpose (2..20
 			mSettingsList.Add(new DataMType<float>( 100, QSTriggerSettingsKey.SamplingDelayMilSecondsBetweenSweeps )); // Delay time in milliseconds
 			//
 			}
@@ -144,9 +144,9 @@ namespace InterfaceFactoryNS.QuickSetSettings
 		public void Reset()
 			{
 			// Returns every setting to its default; the dirty flags are not touched.
-			foreach (IDataMType i1 in mSettingsList)
+			foreach (IDataMType setting in mSettingsList)
 				{
-				i1.Reset();
+				setting.Reset();
 				}
 			}
 
