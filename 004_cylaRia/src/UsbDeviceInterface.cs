@@ -81,8 +81,8 @@ namespace cylaRia
         }
 
         /// <summary>
-        /// With ralviVoDevicesOnly true the USB scan is narrowed by the controller. Each UsbInfo
-        /// is converted to HardWareDevicePortInfo through its cast operator, in scan order.
+        /// With ralviVoDevicesOnly true the USB scan is narrowed by the controller. The units are
+        /// listed in scan order.
         /// </summary>
         public List<HardWareDevicePortInfo> GetListOfAttachedDevices(bool ralviVoDevicesOnly)
         {
@@ -95,8 +95,7 @@ namespace cylaRia
 
             foreach( UsbInfo info in  allDevices)
             {
-                HardWareDevicePortInfo add = (HardWareDevicePortInfo)info;
-                res.Add(add);
+                res.Add(info);
             }
 
             return res;

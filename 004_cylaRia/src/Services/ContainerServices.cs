@@ -269,7 +269,7 @@ namespace cylaRia.Services
                             // and the limit below does not touch it.
                             IicCount--;		// n device servers 0 through n - 1
 
-                            DebugLogging.DebugWriteLine(IssueLevelE.Info, " {0}: Last IIC device ID = {1}", MObjectName, (int) IicCount);
+                            DebugLogging.DebugWriteLine(IssueLevelE.Info, " {0}: Last IIC device ID = {1}", MObjectName, IicCount);
 
                             // The last ID is capped at MxPossibleDrvrNum. For example, a count of
                             // 30 gives 29, which is then limited to 24.

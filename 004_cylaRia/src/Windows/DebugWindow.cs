@@ -274,9 +274,9 @@ namespace cylaRia.Windows
             MemorytoolStripStatusLabel.Text = (health.FreeMemory / 1000).ToString() + "KB";
             if (CPUtoolStripProgressBar.ProgressBar != null)
             {
-                // The cast binds before the division, so this is integer division. 735 gives 73.
-                // The result must stay within the bar's range, which is 0 to 100 by default.
-                CPUtoolStripProgressBar.ProgressBar.Value = (int)health.HowBusy / 10;
+                // Integer division, so 735 gives 73. The result must stay within the bar's range,
+                // which is 0 to 100 by default.
+                CPUtoolStripProgressBar.ProgressBar.Value = health.HowBusy / 10;
             }
 
         }

@@ -212,7 +212,7 @@ namespace cylaRia.Services.InputServices
             // Valid only after GetObjectForChannel has created a DigitalInput for this channel.
             DebugAssertError.Assert(_mOutPutType == OutPutTypeE.DigitalE, "Assert()");
             DebugAssertError.Assert(null != _cDigitalInput, "Assert()");
-            return _cDigitalInput as DigitalInput;
+            return _cDigitalInput;
         }
     }
 }

@@ -873,10 +873,10 @@ namespace cylaRia.Services.InputServices
 
             cylaRia.Sampling.Status allOk = new cylaRia.Sampling.Status();
             // Index -1 selects the single digital input slot.
-            HardwareClientChannelIndex hChan = new HardwareClientChannelIndex((int)-1);
+            HardwareClientChannelIndex hChan = new HardwareClientChannelIndex(-1);
 
             // now setup all the chained amplifiers. etc..
-            HardwareServerChannelIndex[] inputChan = new HardwareServerChannelIndex[] { new HardwareServerChannelIndex((int)-1) };
+            HardwareServerChannelIndex[] inputChan = new HardwareServerChannelIndex[] { new HardwareServerChannelIndex(-1) };
 
             if (adjustSpeed)
             {

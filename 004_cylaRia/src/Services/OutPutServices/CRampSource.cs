@@ -140,7 +140,7 @@ namespace cylaRia.Services.OutPutServices
             // only after both. The log line below shows the cycle length alone.
             SendMessagePulse(ActionType.SSetPeriod,
                                 new DataPairs(
-                                (int)(GetCycleSamples(data, samplingRate) + initialRampSamples)),
+                                GetCycleSamples(data, samplingRate) + initialRampSamples),
                                 notify, writeAGlance);
             DebugAssertError.LogEvent(EventE.Init, IssueLevelE.Debug, "sSetPeriod :" + GetCycleSamples(data, samplingRate).ToString());
 

@@ -175,7 +175,7 @@ namespace cylaRia.Services.OutPutServices
 			// Computed while dheightantiTransitionTime is still 1000, so the step length is 1000
 			// seconds of samples: 1,000,000 at 1000 samples/s. Rounds by adding 0.5 before
 			// truncating.
-			stepSamples = (uint)((double)(dheightantiTransitionTime) * samplingRate + 0.5);
+			stepSamples = (uint)(dheightantiTransitionTime * samplingRate + 0.5);
 			dheightantiTransitionTime = 0;				 // No antitransition until we have a bug free on/off message
 			// Pretrigger starts at zero, so this gives 0.5, which is below 1 and passes 0.
 			dPretriggerSamples = (dPretriggerSamples * samplingRate) + 0.5;
@@ -183,12 +183,12 @@ namespace cylaRia.Services.OutPutServices
 			SetPretriggerSamples((long)((dPretriggerSamples >= 1) ? dPretriggerSamples : 0));
 
 			// Once the time is zeroed this test is never true, so SetPulseWidth is never called.
-			if ((double)dheightantiTransitionTime > (UInt32)stepSamples)
+			if (dheightantiTransitionTime > stepSamples)
 			{ /* For 16 bit table entries */
 				SetPulseWidth(stepSamples);
 			}
 			// Always zero because the anti-transition time was zeroed above.
-			uint cPulseWidth = (uint)((double)(dheightantiTransitionTime) * samplingRate + 0.5);
+			uint cPulseWidth = (uint)(dheightantiTransitionTime * samplingRate + 0.5);
 
 			/*******************************************************
 			 * Start time
@@ -223,7 +223,7 @@ namespace cylaRia.Services.OutPutServices
 			/*******************************************************
 			 * Waveform Specific sSetSetp
 			 *******************************************************/
-			int dPulseTickBase = (int)0;
+			int dPulseTickBase = 0;
 			// The amplitude is split evenly over two steps: 1000 gives a step size of 500.
 			double StepInc = (double)StimulatorSource.GetAmplitudeMlv(settings, outputGain) / (double)iMaxStepsPerPeriod;
 

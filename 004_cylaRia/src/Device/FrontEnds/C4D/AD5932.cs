@@ -70,7 +70,7 @@ namespace cylaRia.Device.FrontEnds.C4D
 			}
 			// mask away the current value
 			byte clearBitMask = (byte) (~dataMask);
-			data &= (byte) (clearBitMask);
+			data &= clearBitMask;
 
 			if(value)
 			{

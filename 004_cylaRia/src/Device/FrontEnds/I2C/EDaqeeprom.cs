@@ -135,7 +135,7 @@ namespace cylaRia.Device.FrontEnds.I2C
 
 		public bool GetDeviceVersion(out byte ver)
 		{
-			ver = (byte) 0;
+			ver = 0;
 			int position = FindBlock(BlockType.KDeviceVersion);
 			if(position == -1)
 			{

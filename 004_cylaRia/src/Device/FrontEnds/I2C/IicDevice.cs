@@ -174,7 +174,7 @@ namespace cylaRia.Device.FrontEnds.I2C
         {
             // Keeps the high nibble and moves the low three bits up one place, leaving bit 0
             // clear; port 0x25 becomes 0x2A and bit 3 is dropped.
-            _port = (UInt32)((port & 0xF0) | ((port & 0x07) << 1));
+            _port = (port & 0xF0) | ((port & 0x07) << 1);
         }
         UInt32 _port;
         readonly UInt32 _eeAddr;

@@ -37,7 +37,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
         dirty_t Dirty;
 
-        public AD5593_ER467(DeviceNumberType device, byte version)  : base((DeviceNumberType)device, version, Name, InterfaceFactoryNS.HardWare.FrontEndType.feER467, InterfaceFactoryNS.CommonTypes.HardwareClientChannelIndex.HWChannelNotConnected)
+        public AD5593_ER467(DeviceNumberType device, byte version)  : base(device, version, Name, InterfaceFactoryNS.HardWare.FrontEndType.feER467, InterfaceFactoryNS.CommonTypes.HardwareClientChannelIndex.HWChannelNotConnected)
         {
             // Only the low address is used, which is 0x20.
             Addr = (byte)Address.Addr_A0Low;
