@@ -39,8 +39,7 @@ namespace cylaRia.Device
             // Settings() can return null, and this line then throws. The parameter is unboxed to
             // int before narrowing to short, since unboxing an object straight to short fails on a
             // boxed int.
-            short channel = (short)(int)Settings().GetParameters(QSStimulatorKey.MarkerChannel, false);
-            return channel;
+            return (short)(int)Settings().GetParameters(QSStimulatorKey.MarkerChannel, false);
         }
 
         /// <summary>

@@ -29,8 +29,7 @@ namespace cylaRia.Device
 		public override PodHardwareI Pod_Device_GetDevice(HardwareClientChannelIndex hChan)
 		{
 			// The PodHardware result is returned through the PodHardwareI interface.
-			PodHardwareI pod = Pod_Get(hChan);
-			return pod;
+			return Pod_Get(hChan);
 		}
 
 		public PodHardware Pod_Get(HardwareClientChannelIndex channel)

@@ -121,8 +121,7 @@ namespace cylaRia.Device.FrontEnds.C4D
 
         private HardWareChannelBaseSettings GetC4DSettings()
         {
-            HardWareChannelBaseSettings q = ChannelSettings.GetC4DSettings().GetSettings(_mChannel);
-            return q;
+            return ChannelSettings.GetC4DSettings().GetSettings(_mChannel);
         }
 
         private void SetToDefaults()

@@ -106,8 +106,7 @@ namespace cylaRia.Device.FrontEnds.I2C
 
     public int FindChannelAttached(DeviceNumberType deviceNumber)
     {
-      var chanFound = FindConnectedChannel(deviceNumber);
-      return chanFound;
+      return FindConnectedChannel(deviceNumber);
     }
   }
 }

@@ -138,22 +138,18 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
         private PotentiostatSetting GetSettings()
         {
-            var instance =
-                 ObjectFactoryBank.CreateInstance(
+            return ObjectFactoryBank.CreateInstance(
                      GUID_ID.Guid_PotentiostatEndKeySettings, 
                      (int)HwChannel.Value, 
                      new object[]{this.HwChannel, this.MyVersion}) as PotentiostatSetting;
-            return instance;
         }
 
         private OutPut_StimularSettings GetStimularSettings()
         {
-            var instance =
-                 ObjectFactoryBank.CreateInstance(
+            return ObjectFactoryBank.CreateInstance(
                      GUID_ID.Guid_StimulatorOutPutSettings, 
                      -99, 
                      new object[]{ }) as OutPut_StimularSettings;
-            return instance;
         }
         readonly PSA_t mPSA_t = new PSA_t();
         PotentiostatMode mTheMode = PotentiostatMode.ConnectDummyG;
@@ -607,8 +603,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
             }
             if (!SetHardware(true))
             {
-                string st = "IDS_MESSAGE_POTENTIOSTATUPDATEFAILED";
-                failReason = st;
+                failReason = "IDS_MESSAGE_POTENTIOSTATUPDATEFAILED";
                 return PlStartFailMode.KPlStartFailure;
             }
             if (!areWeSampling)
@@ -764,8 +759,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
         PotentiostatMode CurrentMode()
         {
             var theSettings = PotentiostatSetting.Settings(this.HwChannel);
-            PotentiostatMode mode = (PotentiostatMode)theSettings.GetParameters(QuickSetHardWareKey.PotentiostatMode, false).GetENUM();
-            return mode;
+            return (PotentiostatMode)theSettings.GetParameters(QuickSetHardWareKey.PotentiostatMode, false).GetENUM();
         }
 
         /// <summary>
@@ -1055,8 +1049,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
                     // Calibrates with the cell disconnected (dummy or standby), keeping the
                     // original voltage/current family.
                     mTheMode = (CanDisconnect()) ? PotentiostatMode.ConnectDummyZra : PotentiostatMode.StandbyZra;
-                    int _sta = HighPowerDCOK() ? kPot2MinGainHP : KPot2MinGain;
-                    mFirstGain = _sta;
+                    mFirstGain = HighPowerDCOK() ? kPot2MinGainHP : KPot2MinGain;
                     // The range is stepped by 3 below, so from 11 the codes are 11, 14 … 29, and
                     // from 8 they are 8 … 29.
                     mLastGain = 29;

@@ -86,8 +86,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 		{
 			// Returns null if no settings were created yet for this channel or the stored object
 			// is of another type.
-			var set = ObjectFactoryBank.GetInstance(GUID_ID.Guid_PotentiostatEndKeySettings, hwChannel.Value) as PotentiostatSetting;
-			return set;
+			return ObjectFactoryBank.GetInstance(GUID_ID.Guid_PotentiostatEndKeySettings, hwChannel.Value) as PotentiostatSetting;
 		}
 
 		/// <summary>
@@ -103,8 +102,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 			DebugAssertError.Assert(args.Length == 2, "Assert()");
 			var chanNum = (HardwareClientChannelIndex) args[0];
 			var version = (byte) args[1];
-			var newMem = new PotentiostatSetting(chanNum.Value, version);
-			return newMem;
+			return new PotentiostatSetting(chanNum.Value, version);
 		}
 
 		/// <summary>
@@ -151,9 +149,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
 			GetUIGain();
 
-			IHardwareUnits units = new HardWareUnits();
-
-			return units;
+			return new HardWareUnits();
 		}
 
 		/// <summary>
@@ -447,11 +443,9 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 			uint eGain = gainValue.IndexValue();
 			if (version == PotentiostatVersion.kZStat)
 			{
-				uint e = eGain;
-
 				// Only the first index of each three-step group is accepted. Any other index
 				// asserts and falls back to the 1 uA range.
-				switch (e)
+				switch (eGain)
 				{
 					case 8:
 						feCode = ChipStates.KGain100mA;
@@ -493,9 +487,8 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 					|| version == PotentiostatVersion.kHighSpeedPot2
 					|| version == PotentiostatVersion.kEA163v2				
 					|| version == PotentiostatVersion.kEA165, "Assert()");
-				uint eg = eGain;
 				// The same rule applies as above, but shifted one range up from the kZStat table.
-				switch (eg) // eGain found ok is used for error reporting
+				switch (eGain) // eGain found ok is used for error reporting
 				{
 					case 8:
 						feCode = ChipStates.kGain1A;

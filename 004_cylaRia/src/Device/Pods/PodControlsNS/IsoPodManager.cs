@@ -74,8 +74,7 @@ namespace cylaRia.Device.Pods.PodControlsNS
         {
             if (_mDataLoaded == null)
                 return null;
-            var header = _mDataLoaded.GetPodChunkType(PodConstants.PodChunkType.KeDaqHeader);
-            return header as Header;
+            return _mDataLoaded.GetPodChunkType(PodConstants.PodChunkType.KeDaqHeader) as Header;
         }
 
         /// <summary>

@@ -47,8 +47,7 @@ namespace cylaRia.Device.Pods.PodControlsNS
       if (mPodDeviceControls.CurrentUnits != null && mPodDeviceControls.CurrentUnits.ConversionOn)
         return mPodDeviceControls.CurrentUnits;
 
-      IHardwareUnits units = base.ChannelHardWareUnits();
-      return units;
+      return base.ChannelHardWareUnits();
     }
 
     public override void InitializeNewDocument()

@@ -43,8 +43,7 @@ namespace cylaRia.Device.Pods.PodControlsNS
 
     public override GainValue GetECorderGainValue()
     {
-      GainValue gain = GetEcorderGain();
-      return gain;
+      return GetEcorderGain();
     }
 
     public sealed override GUID_ID.MyGuid GUIDForClass()

@@ -137,8 +137,6 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
       {
         kSetDaqOptions.SetUpGains(isoPodDataLoaderParentClass, uiDialog);
       }
-
-      PodDetails kPd = isoPodDataLoaderParentClass.PodDetailSetting;
     }
 
     private void EventTriggered(object sender, EventArgs e)

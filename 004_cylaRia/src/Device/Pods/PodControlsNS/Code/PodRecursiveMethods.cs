@@ -88,9 +88,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code {
 			if (podItems == null) {
 				return false;
 			}
-			var t = IsoPodDataLoader.LookUpPodDataItem(podItems, PodConstants.PodChunkType.KDefaultItem);
-
-			return (t != null);
+			return IsoPodDataLoader.LookUpPodDataItem(podItems, PodConstants.PodChunkType.KDefaultItem) != null;
 		}
 
     /// <summary>

@@ -14,7 +14,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
       base(podControlsI, PodConstants.PodChunkType.KUnitsConversion, length)
     {
       DecimalPlaces = data.GetByte();
-      byte tmp = data.GetByte();
+      data.GetByte();
       // The second byte is read so the string after it starts in the right place; its value is not
       // used.
       Byte kNumberOfCharacters = data.GetByte();

@@ -221,9 +221,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.UICode
 
         public static Control AddTextField(ControlSettingInfo conInfo, System.EventHandler restartEcorderEvent)
         {
-            TextFieldControl textField = new TextFieldControl(conInfo);
-
-            return (textField);
+            return new TextFieldControl(conInfo);
         }
     }
 }
