@@ -62,8 +62,7 @@ namespace cylaRia.Factory
                 DebugAssertError.Assert0("Assert0()");
                 return null;
             }
-            SamplerOut samplerLookUp = obj as SamplerOut;
-            return samplerLookUp;
+            return obj as SamplerOut;
         }
 
         //************************
@@ -681,8 +680,7 @@ namespace cylaRia.Factory
             {
                 return new DeviceSamplingState();
             }
-            DeviceSamplingState deviceState = new DeviceSamplingState(block.ErrorString);
-            return deviceState;
+            return new DeviceSamplingState(block.ErrorString);
         }
 
         public void Sampling_StopSampling()
@@ -883,9 +881,7 @@ namespace cylaRia.Factory
 
         public SamplerIn GetSamplerIn()
         {
-            ServicesBase obj = LookUpObject(ObjectClassId.CInSampler);
-            SamplerIn samplerIn = obj as SamplerIn;
-            return samplerIn;
+            return LookUpObject(ObjectClassId.CInSampler) as SamplerIn;
         }
 
 
@@ -903,9 +899,7 @@ namespace cylaRia.Factory
 
         public SamplerOut GetOutPutHardWareChannelStateBase()
         {
-            
-            SamplerOut ouputServices = GetOutPutSamplerServices();
-            return ouputServices;
+            return GetOutPutSamplerServices();
         }
 
         public DriverCapabilities GetDriverCapabilities(HardwareClientChannelIndex chan)

@@ -78,10 +78,9 @@ namespace cylaRia.Sampling
         {
             if (enable && allOk)
             {
-                ObjectInstanceId[] targetList = new ObjectInstanceId[] { target };
                 ObjectInstanceId id = samplerIn.GetAnalogObjectId(objectClass, hwChan);
 
-                DataPairs pairs = new DataPairs(targetList[0]);
+                DataPairs pairs = new DataPairs(target);
                 MessageDataBlock msgB = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(objectClass, ActionType.SSetTarget, pairs);
                 target = id;
                 allOk = (msgB != null && msgB.NoErrors && (id != ObjectInstanceId.KNoObject));

@@ -24,8 +24,7 @@ namespace cylaRia.Services
             ObjectClassId owner = ObjectClassId.CInverter;
             // The inverter class is registered as the owner, with CMessageHandler as the handling
             // class.
-            MessageClassDetails md = new MessageClassDetails(owner, ObjectClassId.CMessageHandler);
-            return md;
+            return new MessageClassDetails(owner, ObjectClassId.CMessageHandler);
         }
 
         protected override MessageH CreateMessage(MessageDataBlock messageDataBlock)

@@ -286,15 +286,13 @@ namespace cylaRia.Services
             // straight to the subclass.
             if (ownId == ObjectInstanceId.KObjectServices)
                 {
-                message = ProcessReply(data);
-                return message;
+                return ProcessReply(data);
                 }
 
             if (FirstLookProcessMessage(data, out message))
                 return message;
 
-            message = ProcessReply(data);
-            return message;
+            return ProcessReply(data);
             }
 
         bool FirstLookProcessMessage(MessageBuffer message, out MessageDataBlock returnData)

@@ -17,10 +17,7 @@ namespace cylaRia.Services.FrontEnds
 
 		public static MessageClassDetails AddLoPassIi4Filter()
 		{
-			var c = ObjectClassId.CLoPassIi4Filter;
-
-			var d = new MessageClassDetails(c, ObjectClassId.CDigitalFilter);
-			return d;
+			return new MessageClassDetails(ObjectClassId.CLoPassIi4Filter, ObjectClassId.CDigitalFilter);
 		}
 
 		protected override MessageH CreateMessage(MessageDataBlock messageDataBlock)

@@ -90,8 +90,6 @@ namespace cylaRia.Services.InputServices
         /// <param name="newTargetId">DO NOT pass the ObjectInstanceId.KNoObject   unless you know what you are doing</param>
         public ObjectInstanceId GetObjectForChannel(ObjectClassId pick, ObjectInstanceId newTargetId = ObjectInstanceId.KNoObject)
         {
-            // Stays KNoObject unless a stage is found or created below.
-            ObjectInstanceId retVal = ObjectInstanceId.KNoObject;
             Boolean newAdded = false;
             ServicesBase foundObj = null;
 
@@ -197,8 +195,7 @@ namespace cylaRia.Services.InputServices
                 // up under that id.
                 ECorderEngineServices.EngineFactory().AddServiceAndSetUp(foundObj);
             }
-            retVal = foundObj.ServiceClassId;
-            return retVal;
+            return foundObj.ServiceClassId;
         }
         public CDiffAmp AnalogChannel()
         {

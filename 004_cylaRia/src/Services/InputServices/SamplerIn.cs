@@ -242,8 +242,7 @@ namespace cylaRia.Services.InputServices
                 return ObjectInstanceId.KNoObject;
             }
 
-            var obj = outPutObject.GetAnalogTarget(oId);
-            return obj;
+            return outPutObject.GetAnalogTarget(oId);
         }
 
         public ObjectInstanceId GetAnalogRemoteChannelId(HardwareClientChannelIndex index)
@@ -263,8 +262,7 @@ namespace cylaRia.Services.InputServices
             {
                 return null;
             }
-            var channelObject = chanInfo.AnalogChannel();
-            return channelObject;
+            return chanInfo.AnalogChannel();
         }
 
         public ObjectInstanceId GetDigtialRemoteChannelId(HardwareClientChannelIndex index)
@@ -284,8 +282,7 @@ namespace cylaRia.Services.InputServices
             {
                 return null;
             }
-            var channelObject = chanInfo.GetDigitalInputChannel();
-            return channelObject;
+            return chanInfo.GetDigitalInputChannel();
         }
 
         void ProcessSamplerInfo(MessageBuffer message)
@@ -379,8 +376,7 @@ namespace cylaRia.Services.InputServices
             double gain = settings.GetUIGain();
 
             {
-                double volts = ((rawValue) * K16BitTo1Volt) * gain;
-                return volts;
+                return ((rawValue) * K16BitTo1Volt) * gain;
             }
         }
 
@@ -597,11 +593,10 @@ namespace cylaRia.Services.InputServices
         {
             if (enable && allOk.Ok)
             {
-                ObjectInstanceId[] targets = new ObjectInstanceId[] { target };
                 var analogObjectId = GetAnalogObjectId(objectClass, hwChan);
 
-                var statusMessage = analogObjectId == ObjectInstanceId.KNoObject ? null : ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(analogObjectId, ActionType.SSetTarget, new DataPairs(targets[0]));
-                logger(objectClass + ":sSetTarget -> " + targets[0]);
+                var statusMessage = analogObjectId == ObjectInstanceId.KNoObject ? null : ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(analogObjectId, ActionType.SSetTarget, new DataPairs(target));
+                logger(objectClass + ":sSetTarget -> " + target);
 
                 target = analogObjectId;
                 // The setup only counts as successful if the target message succeeded and the
@@ -930,13 +925,11 @@ namespace cylaRia.Services.InputServices
             ObjectInstanceId objectInstanceId = GetADigitalChannelInServices(0).GetObjectForChannel(ObjectClassId.CDigitalInput);
             var status = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(objectInstanceId, ActionType.SGetBits);
 
-            BitsClass value = new BitsClass()
+            return new BitsClass()
             {
                 Value = status.GetDataPairs().GetElementOneInt32(),
                 ActiveBits = 16
             };
-
-            return value;
 
         }
 

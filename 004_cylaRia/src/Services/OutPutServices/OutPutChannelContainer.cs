@@ -130,7 +130,6 @@ namespace cylaRia.Services.OutPutServices
         {
             ServicesBase cExtent = null;
             var  cNewObject = false;
-            var setId = ObjectInstanceId.KNoObject;
 
             switch(pick)
             {
@@ -259,8 +258,7 @@ namespace cylaRia.Services.OutPutServices
 
             // On an unknown class id cExtent stays null, so the caller gets 0 and nothing is
             // created or registered.
-            setId = (cExtent != null) ? cExtent.ServiceClassId : 0;
-            return setId;
+            return (cExtent != null) ? cExtent.ServiceClassId : 0;
         }
         #endregion Methods
     }

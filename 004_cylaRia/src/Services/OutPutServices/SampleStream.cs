@@ -83,8 +83,7 @@ namespace cylaRia.Services.OutPutServices
 
       // The length is cast to short, so a buffer over 32767 bytes (more than 16379 samples) does
       // not fit.
-      DataBlock db = new DataBlock((short)mlen, buffer.PtrToUnmanagedMemory);
-      return db;
+      return new DataBlock((short)mlen, buffer.PtrToUnmanagedMemory);
     }
 
 

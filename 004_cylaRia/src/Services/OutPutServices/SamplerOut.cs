@@ -228,10 +228,8 @@ namespace cylaRia.Services.OutPutServices
 
         public ObjectInstanceId GetAnalogTarget(ObjectClassId oId)
         {
-            ObjectInstanceId target = GetAnalogOutPutChannelContainer(0).GetObjectForChannel(oId,
+            return GetAnalogOutPutChannelContainer(0).GetObjectForChannel(oId,
                 ObjectInstanceId.KNoObject);
-
-            return target;
         }
 
         public OutPutChannelContainer GetAnalogOutPutChannelContainer(int index)

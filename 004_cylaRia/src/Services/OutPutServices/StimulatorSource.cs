@@ -58,16 +58,14 @@ namespace cylaRia.Services.OutPutServices
         public uint NumberOfSamplesToWaitBeforeStarting(OutPut_StimularSettings settings, double samplingRate)
         {
             // InitialDelay is read as milliseconds here. Below 0.1 it counts as no delay.
-            const QSStimulatorKey defaultParams = QSStimulatorKey.InitialDelay;
-            float seconds = (float)settings.GetParameters(defaultParams);
+            float seconds = (float)settings.GetParameters(QSStimulatorKey.InitialDelay);
 
             if (Math.Abs(seconds) < 1E-4)
                 return 0;
 
             // The delay is turned into seconds, multiplied by the sampling rate and truncated to
             // uint, so 2500 at 1000 samples/s gives 2500.
-            uint length = (uint)(seconds / 1E3 * samplingRate);
-            return length;
+            return (uint)(seconds / 1E3 * samplingRate);
         }
 
         public uint NumberOfSamplesToRecordFor(OutPut_StimularSettings settings, double samplingRate)
@@ -175,9 +173,7 @@ namespace cylaRia.Services.OutPutServices
     {
         bool dirty = true;
        
-        const QSStimulatorKey genericBaselevelZ = QSStimulatorKey.BaseLevelZ;
-
-        float baseLevel = (float)data.GetParameters(genericBaselevelZ);
+        float baseLevel = (float)data.GetParameters(QSStimulatorKey.BaseLevelZ);
 
         bool ok = true;
 
@@ -197,12 +193,9 @@ namespace cylaRia.Services.OutPutServices
     /// <param name="samplingRate"></param>
     protected int GetCycleSamples(OutPut_StimularSettings data, double samplingRate)
     {
-        const QSStimulatorKey genericParameter8 = QSStimulatorKey.Frequency;
-
         // Samples per cycle, rounded to nearest. Example: 1 Hz at 1000 samples/s gives 1000. A
         // frequency of zero gives infinity before the int cast.
-        int cycleSamples = (int)((1f / (float)data.GetParameters(genericParameter8) * samplingRate) + 0.5);
-        return cycleSamples;
+        return (int)((1f / (float)data.GetParameters(QSStimulatorKey.Frequency) * samplingRate) + 0.5);
     }
 
     /// <summary>
@@ -215,17 +208,14 @@ namespace cylaRia.Services.OutPutServices
 
         protected static float GetInitialDelaySeconds(OutPut_StimularSettings settings)
         {
-            const QSStimulatorKey defaultParams = QSStimulatorKey.InitialDelay;
-            float seconds = (float)settings.GetParameters(defaultParams);
+            float seconds = (float)settings.GetParameters(QSStimulatorKey.InitialDelay);
             // The stored delay is in milliseconds. Example: 250 returns 0.25 s.
             return seconds / 1000;
         }
 
         protected static int GetAmplitudeMlv(OutPut_StimularSettings settings, GainValue outputGain)
         {
-            const QSStimulatorKey defaultParams = QSStimulatorKey.AmplitudeV;
-
-            float stepHeightInUnits = (float)settings.GetParameters(defaultParams);
+            float stepHeightInUnits = (float)settings.GetParameters(QSStimulatorKey.AmplitudeV);
             // As with the base level, the gain cancels out in ScaleUnitsToMlv, so the amplitude
             // scales by K1VoltTo16Bit alone.
             double units = stepHeightInUnits * outputGain.GainDoubleValue();
