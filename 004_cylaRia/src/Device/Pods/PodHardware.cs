@@ -155,7 +155,7 @@ namespace cylaRia.Device.Pods
 
 
       
-      bool retVal = retVal = ReadData(dataInBlock.Length, ref dataInBlock);
+      bool retVal = ReadData(dataInBlock.Length, ref dataInBlock);
       if (retVal == false)
       {
         return false;

@@ -443,7 +443,6 @@ namespace cylaRia.Services.InputServices
                 if (numberOfSummedBytes > 0)
                 {
                     dataReceivedEventArgs.Values = new double[numberOfSummedBytes];
-                    dataReceivedEventArgs.Values = new double[numberOfSummedBytes];
                     // Each iteration writes only its own slot i of the preallocated array, so the
                     // parallel loop shares no state beyond the read-only message.
                     Parallel.For(0, numberOfSummedBytes, (i) =>
@@ -456,7 +455,6 @@ namespace cylaRia.Services.InputServices
                         {
                             Int16 rawValue = message.GetInt16(2 + i * 2);
                             int testValue = rawValue;
-                            testValue = rawValue;
                             // A value already held in an Int16 can never exceed SHRT_MAX, so this
                             // branch does not change testValue.
                             if (testValue > Defs.SHRT_MAX)

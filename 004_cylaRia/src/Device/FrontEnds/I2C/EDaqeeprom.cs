@@ -259,7 +259,6 @@ namespace cylaRia.Device.FrontEnds.I2C
 			newdata[_mActualLength + 1] = dataLen;
 			Array.Copy(data, 0, newdata, _mActualLength + 2, dataLen);
 			_mActualLength += dataLen + 2;
-			_mEeprom = null;
 			_mEeprom = newdata;
 			UpdateLengthBytes();
 			FixChecksum();

@@ -349,10 +349,9 @@ namespace cylaRia.Device.FrontEnds.I2C
         return false;
       }
 
-      var eeprom = new EDaqeeprom(null, 0);
       frontEnd = null;
 
-      eeprom = new EDaqeeprom(data, 255);
+      var eeprom = new EDaqeeprom(data, 255);
 
       var checksumOk = eeprom.CheckTheChecksum();
       // A bad checksum on a non-blank EEPROM is reported, but the check goes on; no driver is made

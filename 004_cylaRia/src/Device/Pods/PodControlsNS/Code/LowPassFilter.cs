@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using cylaRia.Device.Pods.PodControlsNS.UICode;
-using cylaRia.Device.Pods.PodControlsNS.UICode;
 using InterfaceFactoryNS.QuickSetSettings;
 
 namespace cylaRia.Device.Pods.PodControlsNS.Code {
