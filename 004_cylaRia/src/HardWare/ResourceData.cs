@@ -151,9 +151,8 @@ namespace cylaRia.HardWare
       UsbProductId = Convert.ToInt16(a);
       TypeString = Convert.ToString(b);
       UniString = Convert.ToString(c);
-      // The four characters are packed big-endian into one 32-bit tag, first character in the top
-      // byte; it must match OemiValue so ResourceData can dispatch on it.
-      RsrcType = 'O' * 256 * 256 * 256 + 'E' * 256 * 256 + 'M' * 256 + 'I';
+      // The type tag ResourceData dispatches on.
+      RsrcType = ResourceData.OemiValue;
       RsrcId = 1;
       // 34 is the two-byte product id plus the 32-byte type field; the text is UTF-16 with a
       // terminator, so "AB" adds 6 bytes for a size of 40.
@@ -230,7 +229,7 @@ namespace cylaRia.HardWare
     {
       Info = new OemInfo(a, b, c);
 
-      RsrcType = 'O' * 256 * 256 * 256 + 'E' * 256 * 256 + 'M' * 256 + 'H';
+      RsrcType = ResourceData.OemhValue;
       RsrcId = 1;
       RsrcSize = Info.MySize();
     }
@@ -370,7 +369,7 @@ namespace cylaRia.HardWare
 
       byte[] messageData = new byte[(int)data.DataSize];
       Marshal.Copy(data.DataPtr, messageData, 0, (int)data.DataSize);
-      MessageBuffer message = new MessageBuffer(messageData, (int)data.DataSize  - 2*4);
+      MessageBuffer message = new MessageBuffer(messageData, (int)data.DataSize - offset);
       Check(message);
     }
 
