@@ -56,7 +56,7 @@ namespace cylaRia.Device.FrontEnds.C4D
         }
 
         /// <summary>
-        /// Created but not used by the code shown.
+        /// Created but never used.
         /// </summary>
         private AutoResetEvent _waitForSample = new AutoResetEvent(false);
 

@@ -129,8 +129,8 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
 
     /// <summary>
-    /// This list is not referenced by any member shown here. The input side only ever picks between
-    /// the two _pot2InCurrentRanges lists.
+    /// This list is not referenced. The input side only ever picks between the two
+    /// _pot2InCurrentRanges lists.
     /// </summary>
     private List<KeyValuePair<string, GainValue>> _ZStatInCurrentRanges = new List<KeyValuePair<string, GainValue>>()
                                                                                     {

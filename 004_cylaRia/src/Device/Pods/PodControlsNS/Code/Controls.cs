@@ -11,7 +11,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code {
     internal class Controls : BaseInput {
         /// <summary>
         /// Bit masks tested against the byte-swapped setup word. KShowDiffControlsFlag, KShowOffset
-        /// and the generic CheckFlag are not used by any shown member.
+        /// and the generic CheckFlag are not used.
         /// </summary>
         private const ushort KShowDiffControlsFlag = 0x100;
         private const ushort KDoesSoftMains = 0x200;
