@@ -34,16 +34,16 @@ namespace cylaRia.Device.FrontEnds.C4D
 		public static int VToLevelDAC_v1and2(double v)
 		{
 			// Maps 0-100 V onto 0-4095, e.g. 40 V gives 1638, clamped at both ends.
-			int liveDataMax = (int) (v * KLevelSteps / KVMax);
-			if(liveDataMax > KLevelSteps)
+			int level = (int) (v * KLevelSteps / KVMax);
+			if(level > KLevelSteps)
 			{
-				liveDataMax = KLevelSteps;
+				level = KLevelSteps;
 			}
-			if(liveDataMax < 0)
+			if(level < 0)
 			{
-				liveDataMax = 0;
+				level = 0;
 			}
-			return liveDataMax;
+			return level;
 		}
 		private void output_bit(OutPutBit port, bool value)
 		{

@@ -197,10 +197,10 @@ namespace cylaRia.Device.FrontEnds.C4D
                     _mLookingGood = false;
 
                     // set the gain to its max value then filter the signal, 
-                    GainValueE maxXXGainValue = GainValueE.MaxGain;
-                    if (_mGainBeforeZero != maxXXGainValue)
+                    GainValueE maxGainValue = GainValueE.MaxGain;
+                    if (_mGainBeforeZero != maxGainValue)
                     {
-                        mSettings.SetGainValue(_mChannel, (GainValue)maxXXGainValue);
+                        mSettings.SetGainValue(_mChannel, (GainValue)maxGainValue);
                     }
                     // electrodes that are way off can make the slew of the current read out too high
                     // and can crash the machine

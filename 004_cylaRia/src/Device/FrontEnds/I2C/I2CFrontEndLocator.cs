@@ -35,9 +35,9 @@ namespace cylaRia.Device.FrontEnds.I2C
         // already marked current.
         FeDeselect();
 
-        var tu = FeSelect(device);
+        var selected = FeSelect(device);
 
-        if (tu == false)
+        if (selected == false)
         {
           continue; // (empty slot)
         }

@@ -114,9 +114,9 @@ namespace cylaRia.Device.FrontEnds.I2C
       Marshal.WriteByte(mem.PtrToUnmanagedMemory, (byte) chipAddr);
       Marshal.WriteByte(mem.PtrToUnmanagedMemory, 1, (byte) dataAddr);
 
-      var baddr = IPAddress.HostToNetworkOrder(howMuch);
+      var howMuchBigEndian = IPAddress.HostToNetworkOrder(howMuch);
 
-      Marshal.WriteInt16(mem.PtrToUnmanagedMemory, 2, baddr);
+      Marshal.WriteInt16(mem.PtrToUnmanagedMemory, 2, howMuchBigEndian);
 
       return mem;
     }

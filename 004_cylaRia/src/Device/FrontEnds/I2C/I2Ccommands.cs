@@ -73,7 +73,7 @@ namespace cylaRia.Device.FrontEnds.I2C
 
       SetDeviceState(device, setHigh);
 
-      int mFoundAt = HardwareClientChannelIndex.HWChannelNotConnected.Value;
+      int foundAt = HardwareClientChannelIndex.HWChannelNotConnected.Value;
       // Server channel numbers start at 1, while the returned index starts at 0.
       for (var idx = 0; idx < numAnalogIn; idx++)
       {
@@ -87,7 +87,7 @@ namespace cylaRia.Device.FrontEnds.I2C
           data = MECorderEngineServices.GetASample(new HardwareServerChannelIndex(idx + 1));
           if ((data > -1.0) && (data < 1.0))
           {
-            mFoundAt = idx;
+            foundAt = idx;
             break;
 
           }
@@ -100,7 +100,7 @@ namespace cylaRia.Device.FrontEnds.I2C
       // The output is always left low, whether a channel was found or not.
       setHigh = false;
       SetDeviceState(device, setHigh);
-      return mFoundAt;
+      return foundAt;
     }
 
     public bool GetFeeeprom(DeviceNumberType device, uint chipAddress, uint dataAddress, ref byte[] data, ushort bytes)
@@ -212,7 +212,7 @@ namespace cylaRia.Device.FrontEnds.I2C
     protected FrontEndDriverBaseClass LoadFrontEnd(DeviceNumberType device, byte[] dataIn,
                                              HardwareClientChannelIndex hwChan)
     {
-      FrontEndDriverBaseClass device1 = null;
+      FrontEndDriverBaseClass frontEnd = null;
 
       /* since we last looked for them, some devices don't have eeproms so we 
        * use the version byte to determine the front end type */
@@ -257,15 +257,15 @@ namespace cylaRia.Device.FrontEnds.I2C
                   case PotentiostatVersion.kPotentiostat2:
                   case PotentiostatVersion.kHighSpeedPot2:
                   case PotentiostatVersion.kPicostatRevC:
-                    device1 = new PotentiostatFrontEndDriver(device, (PotentiostatVersion)picVers, @"Potentiostat", hwChan);
+                    frontEnd = new PotentiostatFrontEndDriver(device, (PotentiostatVersion)picVers, @"Potentiostat", hwChan);
 
                     var tempCapabilities =
                       new PotentiostatCapabilities(FrontEndType.KPotentiostat, picVers, hwChan);
 
                     var feTemp =
-                      new PotentiostatFrontEnd(device1, MECorderEngineServices, hwChan, tempCapabilities);
+                      new PotentiostatFrontEnd(frontEnd, MECorderEngineServices, hwChan, tempCapabilities);
 
-                    device1.FrontEndController = feTemp;
+                    frontEnd.FrontEndController = feTemp;
                     // The driver needs its controller attached before the device is initialised.
                     feTemp.DeviceInitialization();
                     break;
@@ -282,7 +282,7 @@ namespace cylaRia.Device.FrontEnds.I2C
                 switch ((PotentiostatVersion)picVers)
                 {
                   case PotentiostatVersion.kPicostatV2:
-                    device1 = new QuadStat(device, picVers);
+                    frontEnd = new QuadStat(device, picVers);
                     break;
 
                   default:
@@ -311,16 +311,16 @@ namespace cylaRia.Device.FrontEnds.I2C
 
           case 8: // Triplex
             var deviceName = @"ralviVo";
-            EDaqeepromCheck(device, ref device1, false, out deviceName, hwChan);
+            EDaqeepromCheck(device, ref frontEnd, false, out deviceName, hwChan);
             break;
         }
       }
       catch
       {
-        device1 = null;
+        frontEnd = null;
       }
 
-      return device1;
+      return frontEnd;
     }
 
     /*******************************************************************
