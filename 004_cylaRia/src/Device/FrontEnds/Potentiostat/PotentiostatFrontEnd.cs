@@ -42,9 +42,9 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
         public PotentiostatSetting Settings()
         {
-            PotentiostatSetting qso =ObjectFactoryBank.GetInstance(GUID_ID.Guid_PotentiostatEndKeySettings, (int)this.HardwareChannelNumber.Value) as PotentiostatSetting;
-            DebugAssertError.Assert(qso != null, "Assert()");
-            return qso;
+            PotentiostatSetting settings =ObjectFactoryBank.GetInstance(GUID_ID.Guid_PotentiostatEndKeySettings, (int)this.HardwareChannelNumber.Value) as PotentiostatSetting;
+            DebugAssertError.Assert(settings != null, "Assert()");
+            return settings;
         }
 
         public override bool PrepareToSample()
@@ -89,17 +89,17 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
         {
             get
             {
-                HardWareChannelBaseSettings QSH = HardwareChannelManager.GetInputSettings(HardwareChannelNumber) as HardWareChannelBaseSettings;
+                HardWareChannelBaseSettings settings = HardwareChannelManager.GetInputSettings(HardwareChannelNumber) as HardWareChannelBaseSettings;
                 // With no settings for the channel the unit defaults to volts.
-                if (QSH == null)
+                if (settings == null)
                     return ("V");
-                PotentiostatMode patMode = (PotentiostatMode)QSH.GetParameters(QuickSetHardWareKey.PotentiostatFrontEndMode).GetENUM();
+                PotentiostatMode mode = (PotentiostatMode)settings.GetParameters(QuickSetHardWareKey.PotentiostatFrontEndMode).GetENUM();
                 // ZRA and potentiostat modes measure current, so they report amps.
-                bool isCurrent = PotentiostatSetting.IsZra(patMode) || PotentiostatSetting.IsPot(patMode);
-                string UnitName = "V";
+                bool isCurrent = PotentiostatSetting.IsZra(mode) || PotentiostatSetting.IsPot(mode);
+                string unitName = "V";
                 if (isCurrent)
-                    UnitName = "A";
-                return (UnitName);
+                    unitName = "A";
+                return (unitName);
             }
         }
     }

@@ -400,10 +400,10 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
         /// Configures the AD5593 for EA165 and drives DAC outputs 0, 2, 4 and 7 to full scale
         /// (0xFFF, 12 bits).
         /// </summary>
-        void InitialiseAD5593(FrontEndChannelBase _FrontEndController)
+        void InitialiseAD5593(FrontEndChannelBase frontEndController)
         {
             mAD5593 = new AD5593_ER467(DeviceNumber, MyVersion);
-            mAD5593.FrontEndController = _FrontEndController;
+            mAD5593.FrontEndController = frontEndController;
             mAD5593.Reference(true);//enable internal reference
             mAD5593.DACRange(false);
             mAD5593.DACOutSelect(0xD5);
@@ -549,9 +549,9 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
                     // The low three bits of ctrl3 select the cell connection: 0x02 for a four-pole
                     // cell, otherwise 0x01.
                     _ctrl3Save &= ~0x07;
-                    int _R = theSettings != null && (bool)theSettings.GetParameters(QuickSetHardWareKey.Enable4PCell, false) ? 0x02 : 0x01;
+                    int cellBits = theSettings != null && (bool)theSettings.GetParameters(QuickSetHardWareKey.Enable4PCell, false) ? 0x02 : 0x01;
 
-                    _ctrl3Save |= _R;
+                    _ctrl3Save |= cellBits;
                 }
             }
         }
@@ -659,13 +659,13 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
                 bool Zra = PotentiostatSetting.IsZra(curMode);
                 bool HighZ = PotentiostatSetting.IsHighZ(curMode);
 
-                bool KBSM = (PotentiostatSetting.IsZra(curMode) || PotentiostatSetting.IsPot(curMode));
+                bool voltageControlled = (PotentiostatSetting.IsZra(curMode) || PotentiostatSetting.IsPot(curMode));
 
                 DebugAssertError.LogEvent(EventE.kMisc, "P2::SetHardware(willsamp=" + willSample + ") " + _ctrl0Save + " " + _ctrl1Save + " " + ctrl2);
 
                 // Outside Pot/Zra, the byte sent first has its low (gain) nibble forced to 3,
                 // while _ctrl1Save keeps the real gain.
-                byte ctrl1 = (byte) ((KBSM) ? _ctrl1Save : ((_ctrl1Save &~0x0F) | 0x03));
+                byte ctrl1 = (byte) ((voltageControlled) ? _ctrl1Save : ((_ctrl1Save &~0x0F) | 0x03));
                 FrontEndChannelBase theController = FrontEndController;
                 if (HavePSA())
                 {
@@ -674,23 +674,23 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
                     bool runningPSA = PSARunning;
                     if (runningPSA) PSARun(false);
                     int count;
-                    byte[] count1 = mPSA_t.getBytes(out count);
+                    byte[] psaBytes = mPSA_t.getBytes(out count);
 
-                    theController.Send_I2C_Bytes(DeviceAddressType.Potentiostat_kPSAAddress, count1, count);
+                    theController.Send_I2C_Bytes(DeviceAddressType.Potentiostat_kPSAAddress, psaBytes, count);
                     if (runningPSA) PSARun(true);
                 }
 
                 if (IsER467())
                 {
-                    bool _EnableBoosterStage = (bool)theSettings.GetParameters(QuickSetHardWareKey.EnableHighCurrentBooster, false);
+                    bool enableBoosterStage = (bool)theSettings.GetParameters(QuickSetHardWareKey.EnableHighCurrentBooster, false);
                     // On ER467, ctrl3 0x10 enables the booster stage. On EA165 the same bit is the
                     // current limit, and the booster is 0x80 instead.
-                    _ctrl3Save = (_ctrl3Save & ~0x10) | (_EnableBoosterStage ? 0x10 : 0);
+                    _ctrl3Save = (_ctrl3Save & ~0x10) | (enableBoosterStage ? 0x10 : 0);
                 }
                 if (IsEA165())
                 {
-                    bool _EnableBooster = (bool)theSettings.GetParameters(QuickSetHardWareKey.EnableAD5593, false);
-                    _ctrl3Save = (_ctrl3Save & ~0x080) | (_EnableBooster ? 0x080 : 0);
+                    bool enableBooster = (bool)theSettings.GetParameters(QuickSetHardWareKey.EnableAD5593, false);
+                    _ctrl3Save = (_ctrl3Save & ~0x080) | (enableBooster ? 0x080 : 0);
                 }
                 UpdateMode();
 
@@ -719,7 +719,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
                 // ctrl2 and ctrl3. The && chain stops at the first failed write, and later
                 // registers keep their old contents.
                 success = success &&
-                          (!KBSM || theController.Send_I2C_Byte((DeviceAddressType)_ctrl1Address, ctrl1)) &&
+                          (!voltageControlled || theController.Send_I2C_Byte((DeviceAddressType)_ctrl1Address, ctrl1)) &&
                           theController.Send_I2C_Byte((DeviceAddressType)_ctrl1Address, (byte)_ctrl1Save) &&
                           theController.Send_I2C_Byte((DeviceAddressType)_ctrl2Address, (byte)ctrl2);
 
@@ -823,10 +823,10 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
         /// </summary>
         void ResetOverload()
         {
-            FrontEndChannelBase theController1 = FrontEndController;
-            theController1.SelectDevice();		// fix for "miscellaneous checks"
-            theController1.Send_I2C_Byte((DeviceAddressType)_ctrl1Address, (byte)(_ctrl1Save & ~0x20)); // overload bit goes high because circuit disabled
-            theController1.Send_I2C_Byte((DeviceAddressType)_ctrl1Address, (byte)_ctrl1Save); // overload bit goes low because circuit enabled
+            FrontEndChannelBase theController = FrontEndController;
+            theController.SelectDevice();		// fix for "miscellaneous checks"
+            theController.Send_I2C_Byte((DeviceAddressType)_ctrl1Address, (byte)(_ctrl1Save & ~0x20)); // overload bit goes high because circuit disabled
+            theController.Send_I2C_Byte((DeviceAddressType)_ctrl1Address, (byte)_ctrl1Save); // overload bit goes low because circuit enabled
         }
         /// <summary>
         /// Overload is active-low on ctrl0 bit 0x20. If the read fails, the result depends on what
@@ -957,10 +957,10 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
             average = 0;
 
-            float Measured = 0.5f;
+            float measureSeconds = 0.5f;
 
             // Timeout = 1.1 × 0.5 s = 550 ms.
-            int interfaceTimeOutDelay = (int)(1.1 * Measured * 1000.0);
+            int interfaceTimeOutDelay = (int)(1.1 * measureSeconds * 1000.0);
 
             samplerController.GetAverageConSampling(ref average, interfaceTimeOutDelay);
             samplerController.StopSampling();
@@ -982,16 +982,16 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
             if (isVoltageSetting)
             {
-                byte _range;
-                GainValue _gainval;
+                byte range;
+                GainValue gainVal;
                 PotentiostatVersion version = (PotentiostatVersion)MyVersion;
                 PotentiostatSetting theSettings = PotentiostatSetting.Settings(this.HwChannel);
 
-                theSettings.GetGains2(new GainValue(gainIndex), version, out _range, out _gainval);
+                theSettings.GetGains2(new GainValue(gainIndex), version, out range, out gainVal);
 
                 // GetGains2 must return an index of 5-7 here, or mult is indexed out of range.
-                multIndex = (int)_gainval.IndexValue() - 5;
-                gainGroupIndex = _range;
+                multIndex = (int)gainVal.IndexValue() - 5;
+                gainGroupIndex = range;
             }
             else
             {
@@ -1092,11 +1092,11 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
                     Thread.Sleep(250);
 
                     DebugAssertError.LogEvent(EventE.kMisc, "  for gain setting " + mCurrentGainValue);
-                    int nextBest = 1;
+                    int pages = 1;
 
-                    int KIndex = 12;
+                    int speedIndex = 12;
 
-                    double lastnum = 0;
+                    double totalOffset = 0;
                     // Up to five readings per gain. Each in-range reading adds to the running
                     // offset and is applied immediately, so each reading measures what remains.
                     for (int i = 0; i < 5; i++)
@@ -1104,7 +1104,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
                         double num;
 
                         uint gainValue = (uint)mCurrentGainValue;
-                        GetAverageNPages(this.HwChannel, out num, nextBest, KIndex);
+                        GetAverageNPages(this.HwChannel, out num, pages, speedIndex);
 
                         // Scales the reading to counts at this gain (full scale 32000). Readings
                         // outside ±32000 count as saturated and are ignored.
@@ -1112,25 +1112,25 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
                         if (num > -32000.0 && num < 32000.0)
                         {
-                            lastnum += num;
-                            GetSetOffsetForGainInMLV(mTheMode, mCurrentGainValue, true, lastnum);
+                            totalOffset += num;
+                            GetSetOffsetForGainInMLV(mTheMode, mCurrentGainValue, true, totalOffset);
                         }
                         //callback percentage
                         double percent = 5 + 90.0 * (i + 5 * (mCurrentGainValue - mFirstGain)) / (5 * (mLastGain - mFirstGain));
-                        bool bGot = callBack(Delegates.Status.kProcessing, (int)percent);
+                        bool cancel = callBack(Delegates.Status.kProcessing, (int)percent);
 
                         // jump out once it's less than a certain level, thus saving time
                         if (num > -15.0 && num < 15.0)
                             break;
 
-                        if (bGot)
+                        if (cancel)
                         {
                             callBack(Delegates.Status.kOnlyErr, 0);
                             return;
                         }
                     }
 
-                    DebugAssertError.LogEvent(EventE.kMisc, "pot2 cal offset for gain " + mCurrentGainValue + " is " + lastnum + " mlv");
+                    DebugAssertError.LogEvent(EventE.kMisc, "pot2 cal offset for gain " + mCurrentGainValue + " is " + totalOffset + " mlv");
                     mCurrentGainValue += 3;
                     if (mCurrentGainValue > mLastGain)
                     {

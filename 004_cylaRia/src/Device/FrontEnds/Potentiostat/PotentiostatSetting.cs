@@ -203,13 +203,13 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 				// The 0.1 guards against a value such as 99.9999 truncating to 99. With val 500
 				// the bits become 0x40, with 50 they become 0x80, and with 5 they become 0xC0.
 				// Zero or anything over 1000 leaves both bits clear.
-				var instances = (int) (val + 0.1);
+				var filterValue = (int) (val + 0.1);
 
-				if (instances <= 1000 && instances != 0)
+				if (filterValue <= 1000 && filterValue != 0)
 				{
-					if (instances > 100)
+					if (filterValue > 100)
 						ctrl1Save = ctrl1Save | 0x40;
-					else if (instances > 10)
+					else if (filterValue > 10)
 						ctrl1Save = ctrl1Save | 0x80;
 					else
 						ctrl1Save = ctrl1Save | 0xC0;
@@ -217,7 +217,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 				;
 				// When the filter is 10, 100, 1000 or 10000 and above, the recorder filter is 0;
 				// for any other value it is passed on unchanged.
-				if (instances >= 10000 || instances == 10 || instances == 100 || instances == 1000 || instances == 10000)
+				if (filterValue >= 10000 || filterValue == 10 || filterValue == 100 || filterValue == 1000 || filterValue == 10000)
 				{
 					// POT hardware can not handle these, so set the E-corder filter to zero.
 					eCorderFilter = 0;
