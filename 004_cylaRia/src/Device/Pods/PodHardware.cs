@@ -56,9 +56,9 @@ namespace cylaRia.Device.Pods
 
     public PodState PodChanged(PodHardware currentPod = null)
     {
-      int t = Environment.TickCount;
+      int now = Environment.TickCount;
       // Calls less than 100 ms apart are skipped, which limits how often the pod memory is read.
-      if (unchecked(t - _lastChangeTick) < 100)
+      if (unchecked(now - _lastChangeTick) < 100)
       {
         return PodState.NotChecked;
       }

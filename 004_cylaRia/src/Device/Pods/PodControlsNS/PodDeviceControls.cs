@@ -159,10 +159,10 @@ namespace cylaRia.Device.Pods.PodControlsNS
     /// </summary>
     public void TurnOffUnitConvertion()
     {
-        GainValue g = Settings().GetUIGain();
-        GainNumInfo g2 = GainNumInfo.FindGainInfo(g);
-        g2.UnitType = "V";
-        IHardwareUnits units = new HardWareUnits(g2);
+        GainValue gain = Settings().GetUIGain();
+        GainNumInfo gainInfo = GainNumInfo.FindGainInfo(gain);
+        gainInfo.UnitType = "V";
+        IHardwareUnits units = new HardWareUnits(gainInfo);
        
         CurrentUnits = units;
         _mDocumentQuickSet.SetUnitsForHardWareChannel(_mChan, units);

@@ -19,12 +19,12 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
       // count byte and that many characters follow.
       if (length > 0)
       {
-        byte getFlags = data.GetByte();
-        if (getFlags > 0)
+        byte labelLength = data.GetByte();
+        if (labelLength > 0)
         {
-          char[] data1 = data.GetNChar(getFlags);
-          if (data1 != null)
-            Separator = new string(data1);
+          char[] text = data.GetNChar(labelLength);
+          if (text != null)
+            Separator = new string(text);
         }
       }
 

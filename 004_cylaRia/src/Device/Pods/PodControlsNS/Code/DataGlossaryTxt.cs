@@ -13,10 +13,10 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
     {
       // Only when text is present is it added to the importer's glossary while reading.
       byte kNumberOfCharacters = data.GetByte();
-      char[] data1 = data.GetNChar(kNumberOfCharacters);
-      if (data1 != null)
+      char[] text = data.GetNChar(kNumberOfCharacters);
+      if (text != null)
       {
-        _mGlossaryTxt = new string(data1);
+        _mGlossaryTxt = new string(text);
         data.AppendGlossary(_mGlossaryTxt);
       }
     }

@@ -31,8 +31,8 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code {
 		}
 
 		public override void PrintType(int level) {
-			var t = "Port:" + Port.ToString("x")+" Mask:"+Mask.ToString("x")+" Data:"+Data.ToString("x");
-			DebugAssertError.LogEvent(EventE.HardWare, ChuckName() + t);
+			var details = "Port:" + Port.ToString("x")+" Mask:"+Mask.ToString("x")+" Data:"+Data.ToString("x");
+			DebugAssertError.LogEvent(EventE.HardWare, ChuckName() + details);
 		}
 	}
 }

@@ -25,8 +25,8 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
 
       // Name is a length-prefixed string: one count byte, then that many characters.
       Byte kNumberOfCharacters = data.GetByte();
-      char[] data1 = data.GetNChar(kNumberOfCharacters);
-      _mName = data1 != null ? new string(data1) : "";
+      char[] text = data.GetNChar(kNumberOfCharacters);
+      _mName = text != null ? new string(text) : "";
 
       RunRecursiveMethod(data);
     }

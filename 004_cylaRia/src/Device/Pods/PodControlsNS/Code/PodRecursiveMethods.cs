@@ -49,12 +49,12 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code {
 			while ((keepGoing) && (chuckTest != PodConstants.PodChunkType.KCompoundEnd)) {
 				// When ResetCount is set, children are parsed as top-level items at depth 0, so
 				// each child consumes its own compound trailer.
-				var t = IsoPodDataLoader.ReadNextItemFromRom(MPodControlsI, data, ResetCount ? 0 : (_mDepth + 1));
-        if (t != null) { 
+				var item = IsoPodDataLoader.ReadNextItemFromRom(MPodControlsI, data, ResetCount ? 0 : (_mDepth + 1));
+        if (item != null) { 
           // Child lengths are added to this compound's length so that the parent's total covers
           // the whole nested block.
-          Length += t.Length;
-          podItems.Add(t);
+          Length += item.Length;
+          podItems.Add(item);
         }
         // Running out of data ends the loop without a trailer being read, because some ROMs never
         // close their compound.

@@ -35,18 +35,18 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
 
       Title = Units = "";
       Byte kNumberOfCharacters = data.GetByte();
-      char[] data1 = data.GetNChar(kNumberOfCharacters);
-      if (data1 != null)
-        Title = new string(data1);
+      char[] titleText = data.GetNChar(kNumberOfCharacters);
+      if (titleText != null)
+        Title = new string(titleText);
 
       // Limits are stored byte-swapped in the data and are converted to signed values here.
       LowerLimit = BaseInput.Get2SwappedBytesSigned(data.Get2Bytes());
       UpperLimit = BaseInput.Get2SwappedBytesSigned(data.Get2Bytes());
 
       kNumberOfCharacters = data.GetByte();
-      char[] data2 = data.GetNChar(kNumberOfCharacters);
-      if (data2 != null)
-        Units = new string(data2);
+      char[] unitsText = data.GetNChar(kNumberOfCharacters);
+      if (unitsText != null)
+        Units = new string(unitsText);
 
       RunRecursiveMethod(data);
     }

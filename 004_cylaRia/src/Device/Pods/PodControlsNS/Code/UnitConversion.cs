@@ -18,12 +18,12 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
       // The second byte is read so the string after it starts in the right place; its value is not
       // used.
       Byte kNumberOfCharacters = data.GetByte();
-      char[] data1 = data.GetNChar(kNumberOfCharacters);
-      if (data1 != null)
+      char[] text = data.GetNChar(kNumberOfCharacters);
+      if (text != null)
       {
 
-        String mUnits = new string(data1);
-        Units = mUnits.Split(MDelimiterChars);
+        String unitsText = new string(text);
+        Units = unitsText.Split(MDelimiterChars);
 
         // Four parts are expected. Part 2 keeps its first digit run, and part 3 is split into
         // digits and unit text, for example "10mV" gives "10" and "mV".

@@ -41,44 +41,44 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
                         var varIndex = (byte)(_chunk3 & 31);
                         var varOp = (byte)(_chunk3 >> 5);
 
-                        var readIndex = dataRm.GetVariable(varIndex);
+                        var readValue = dataRm.GetVariable(varIndex);
                         switch (varOp)
                         {
                             case 0:
                                 {
-                                    dataRm.SetVariable(variableId, readIndex);
+                                    dataRm.SetVariable(variableId, readValue);
                                     break;
                                 }
                             case 1:
                                 {
-                                    dataRm.SetVariable(variableId, (byte)(~readIndex));
+                                    dataRm.SetVariable(variableId, (byte)(~readValue));
                                     break;
                                 }
                             case 2:
                                 {
-                                    dataRm.SetVariable(variableId, (byte)(leftValue | readIndex));
+                                    dataRm.SetVariable(variableId, (byte)(leftValue | readValue));
                                     break;
                                 }
                             case 3:
                                 {
-                                    dataRm.SetVariable(variableId, (byte)((uint)leftValue & readIndex));
+                                    dataRm.SetVariable(variableId, (byte)((uint)leftValue & readValue));
                                     break;
                                 }
                             case 4:
                                 {
-                                    dataRm.SetVariable(variableId, (byte)((uint)leftValue ^ readIndex));
+                                    dataRm.SetVariable(variableId, (byte)((uint)leftValue ^ readValue));
                                     break;
                                 }
                             case 5:
                                 {
                                     // The sum is truncated to a byte, so 200 + 100 stores 44.
-                                    dataRm.SetVariable(variableId, (byte)((uint)leftValue + readIndex));
+                                    dataRm.SetVariable(variableId, (byte)((uint)leftValue + readValue));
                                     break;
                                 }
                             case 6:
                                 {
                                     // The difference wraps as a byte, so 3 - 5 stores 254.
-                                    dataRm.SetVariable(variableId, (byte)(leftValue - readIndex));
+                                    dataRm.SetVariable(variableId, (byte)(leftValue - readValue));
                                     break;
                                 }
                         }
@@ -116,7 +116,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
                 case 7:
                     {
                         //rotate
-                        var data2 = dataRm.GetVariable(variableId);
+                        var current = dataRm.GetVariable(variableId);
                         //these can be negative numbers check DOC file. prime example is OPA 59 7e.
                         if (rightValue < 0)
                         {
@@ -124,7 +124,7 @@ namespace cylaRia.Device.Pods.PodControlsNS.Code
                         }
                         // This limits the rotate count to the range 0 to 7.
                         rightValue &= 7;
-                        dataRm.SetVariable(variableId, (byte)((data2 << rightValue) | (data2 >> (8 - rightValue))));
+                        dataRm.SetVariable(variableId, (byte)((current << rightValue) | (current >> (8 - rightValue))));
                         break;
                     }
                 default:
