@@ -561,24 +561,24 @@ namespace cylaRia.Factory
             // The input sampler is acquired with the target id reported for KGeneralSenderId. On
             // failure the device is sent SRestart with no reply awaited, and the caller gets
             // RestartingE instead of FailedE.
-            MessageDataBlock getLastErr = CreateAndSendMessageV2Local(ObjectClassId.CInSampler, ActionType.SAcquire,
+            MessageDataBlock acquireReply = CreateAndSendMessageV2Local(ObjectClassId.CInSampler, ActionType.SAcquire,
                                     new DataPairs((Int32)inSampler.GetDataPairs().GetObjectTargetType()));
 
-            if (getLastErr == null || getLastErr.Errors())
+            if (acquireReply == null || acquireReply.Errors())
             {
-                errorBlock = getLastErr;
+                errorBlock = acquireReply;
                 CreateAndSend_NoReplyV2_Local(ObjectClassId.CObjectServices, ActionType.SRestart);
                 return SetUpState.RestartingE;
             }
 
     // We can't version check the output since we need to load a driver
 
-            getLastErr = CreateAndSendMessageV2Local(ObjectClassId.COutSampler, ActionType.SAcquire,
+            acquireReply = CreateAndSendMessageV2Local(ObjectClassId.COutSampler, ActionType.SAcquire,
                         new DataPairs((Int32)inSampler.GetDataPairs().GetObjectTargetType()));
 
-            if (getLastErr == null || getLastErr.Errors())
+            if (acquireReply == null || acquireReply.Errors())
             {
-                errorBlock = getLastErr;
+                errorBlock = acquireReply;
                 return SetUpState.FailedE;
             }
 
@@ -734,13 +734,13 @@ namespace cylaRia.Factory
         private void FeEnableErrorRecover(bool recoverOn)
         {
             // A retry count of 2 when recovery is on, and 0 when it is off.
-            short tmpRetryVal = 0;
+            short retryCount = 0;
 
             if (recoverOn)
-                tmpRetryVal = 2;
+                retryCount = 2;
 
             this.CreateAndSendMessageV2Local(ObjectClassId.ClContainer, ActionType.SSetIicRetries,
-                    new DataPairs(tmpRetryVal));
+                    new DataPairs(retryCount));
     
         }
 
@@ -752,10 +752,10 @@ namespace cylaRia.Factory
             {
                 // Sends 0 for contact closure mode and 1 otherwise. It is skipped entirely when
                 // the device has no digital input object.
-                int tmpVal = contactClosureMode ? 0 : 1;
+                int enable = contactClosureMode ? 0 : 1;
 
                 this.CreateAndSendMessageV2Local(ObjectClassId.CDigitalInput, ActionType.STrigContactEnable,
-                        new DataPairs(tmpVal));
+                        new DataPairs(enable));
             }
         }
 
@@ -766,11 +766,11 @@ namespace cylaRia.Factory
             // Channel index -1 makes the byte apply to the whole output port rather than one
             // channel. With 0, every output is off.
             HardwareServerChannelIndex[] tempIndex = { new HardwareServerChannelIndex((short)(-1)) };
-            MessageDataBlock getLastErr = CreateAndSendMessageV2Local(ObjectClassId.COutSampler, ActionType.SSetOutput, 
+            MessageDataBlock reply = CreateAndSendMessageV2Local(ObjectClassId.COutSampler, ActionType.SSetOutput, 
                                                                         new DataPairs(valueToSend, tempIndex));
 
             // Returns false if no reply comes back.
-            return getLastErr != null && getLastErr.NoErrors;
+            return reply != null && reply.NoErrors;
         }
 
         //******************************************

@@ -184,7 +184,7 @@ namespace cylaRia.Sampling
             inSampler.PrepareToSample();
             // -1 stays only if the mode matches none of the five branches. In that case
             // _mHardwareSettings is still null and the Count() call below throws.
-            int babySittingSamples = -1; //Default to -1
+            int samplesToRecord = -1; //Default to -1
 
             if (recordingSettings.SamplingMode == CloverSamplingMode.Real_Scope)
             {
@@ -192,13 +192,13 @@ namespace cylaRia.Sampling
                 _mHardwareSettings = inSampler.GetHarwareChannelArray(this.Device);
                 // 0 samples means continuous sampling. Only the zero and time-average modes ask
                 // for a fixed sample count.
-                babySittingSamples = 0;
+                samplesToRecord = 0;
             }
             else if (recordingSettings.SamplingMode == CloverSamplingMode.Real_Chart)
             {
                 SamplingSetupLog("Using Chart Mode");
                 _mHardwareSettings = inSampler.GetHarwareChannelArray(this.Device);
-                babySittingSamples = 0;
+                samplesToRecord = 0;
             }
             else if (recordingSettings.SamplingMode == CloverSamplingMode.InputAmplifierMode)
             {
@@ -207,20 +207,20 @@ namespace cylaRia.Sampling
                 // The single-channel modes force their own fixed speed index and ignore the
                 // per-channel rates from the settings.
                 _mHardwareSettings.SetSpeed(new ECorderSpeed((short)SpeedIndexForInputAmp));
-                babySittingSamples = 0;
+                samplesToRecord = 0;
             }
             else if (recordingSettings.SamplingMode == CloverSamplingMode.ZeroMode)
             {
                 SamplingSetupLog("Using ZeroMode Mode");
                 _mHardwareSettings = inSampler.GetSingleChannelArray(this.Device, recordingSettings.InputAmplifierChannelSelection);
                 _mHardwareSettings.SetSpeed(new ECorderSpeed((short)SpeedIndexForZeroInput));
-                babySittingSamples = recordingSettings.Recording4HowManySamples;
+                samplesToRecord = recordingSettings.Recording4HowManySamples;
             }
             else if (recordingSettings.SamplingMode == CloverSamplingMode.TimeAverageMode)
             {
                 SamplingSetupLog("Using Time Average Mode");
                 _mHardwareSettings = inSampler.GetSingleChannelArray(this.Device, recordingSettings.InputAmplifierChannelSelection);
-                babySittingSamples = recordingSettings.Recording4HowManySamples;
+                samplesToRecord = recordingSettings.Recording4HowManySamples;
             }
 
 
@@ -228,7 +228,7 @@ namespace cylaRia.Sampling
           
 
             SamplingSetupLog("Number of channels: " + numberOfNeadedChannels);
-            SamplingSetupLog("Number of Samples: " + babySittingSamples);
+            SamplingSetupLog("Number of Samples: " + samplesToRecord);
             // The assert flags an empty channel list in debug builds, and the check below still
             // returns false in release. No error is set on deviceSamplingState for this case.
             DebugAssertError.Assert(!(numberOfNeadedChannels == 0), "Assert()");
@@ -238,7 +238,7 @@ namespace cylaRia.Sampling
                 return false;
             }
 
-            MSamplingSettings = new cylaRia.Sampling.SamplingSettingsUsb(_mHardwareSettings, babySittingSamples);
+            MSamplingSettings = new cylaRia.Sampling.SamplingSettingsUsb(_mHardwareSettings, samplesToRecord);
             int targetListCount = MSamplingSettings.MTargetList.Length;
 
             if (targetListCount < 1)
@@ -474,12 +474,12 @@ namespace cylaRia.Sampling
             {
                 // A fixed sample count passed to sCanSample for the digital channel, while the
                 // analog setup uses MNumberOfSamples instead.
-                int canSampleState = 10;
+                int digitalSampleCount = 10;
 
                 msgB = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(
                 ObjectClassId.CInSampler,
                 ActionType.SCanSample,
-                new DataPairs(canSampleState, hwChanList));
+                new DataPairs(digitalSampleCount, hwChanList));
 
                 if (msgB != null && msgB.Errors())
                 {

@@ -407,8 +407,8 @@ namespace cylaRia.Services
                     {
                         uint x3high = message.GetUInt32(offset + 2);
                         uint x3low = message.GetUInt32(offset + 6);
-                        int lenb = 16;
-                        char[] sb = new char[16];
+                        int textLength = 16;
+                        char[] chars = new char[16];
                         // The text bytes are read in swapped pairs: even i takes byte i+1 and odd
                         // i takes byte i-1. For example, stored bytes "BA" come out as "AB". The
                         // text ends at the first zero char, or after 16 chars if there is none.
@@ -416,19 +416,19 @@ namespace cylaRia.Services
                         {
                             if ((i % 2) == 0)
                             {
-                                sb[i] = (char)message.GetByte(offset + 10 + i + 1);
+                                chars[i] = (char)message.GetByte(offset + 10 + i + 1);
                             }
                             else
                             {
-                                sb[i] = (char)message.GetByte(offset + 10 + i - 1);
+                                chars[i] = (char)message.GetByte(offset + 10 + i - 1);
                             }
-                            if (sb[i] == 0)
+                            if (chars[i] == 0)
                             {
-                                lenb = i;
+                                textLength = i;
                                 break;
                             }
                         }
-                        string s = new string(sb, 0, lenb);
+                        string text = new string(chars, 0, textLength);
                         int extra = message.GetInt32(offset + 30);
                         if (first)
                         {
@@ -447,7 +447,7 @@ namespace cylaRia.Services
                             // epoch has an unspecified Kind, and ToLocalTime treats that as UTC.
                             DateTime d = new DateTime(1970, 1, 1) + TimeSpan.FromTicks(t * 10);
                             d = d.ToLocalTime(); // convert from UTC to local time
-                            DebugLogging.DebugWriteLine(IssueLevelE.Info, "  {0}, Code {1}, \"{2}\", {3:x8}", d, code, s, extra);
+                            DebugLogging.DebugWriteLine(IssueLevelE.Info, "  {0}, Code {1}, \"{2}\", {3:x8}", d, code, text, extra);
                         }
                         else
                         {
@@ -463,7 +463,7 @@ namespace cylaRia.Services
                             secs %= 60 * 60;
                             int mins = (int)(secs / 60);
                             secs %= 60;
-                            DebugLogging.DebugWriteLine(IssueLevelE.Info, "  {0}:{1:00}:{2:00}:{3:00}.{4:000000}, Code {5}, \"{6}\", {7:x8}", days, hours, mins, (int)secs, (int)t, code, s, extra);
+                            DebugLogging.DebugWriteLine(IssueLevelE.Info, "  {0}:{1:00}:{2:00}:{3:00}.{4:000000}, Code {5}, \"{6}\", {7:x8}", days, hours, mins, (int)secs, (int)t, code, text, extra);
                         }
                     }
                     at++;

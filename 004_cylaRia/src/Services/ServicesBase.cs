@@ -133,10 +133,10 @@ namespace cylaRia.Services
                 MessageIdentifierType sender = MessageIdentifierType.KInvalidSenderId;
                 if (clientId != ObjectInstanceId.KNoObject)
                     {
-                    MessageH iam = new MessageH(clientId, _mSenderMessage, ActionType.SGetCreator);
-                    MessageDataBlock sdata = newEnginePtr.SendAndProcessMessage(iam);
-                    if (sdata != null)
-                        sender = (MessageIdentifierType)sdata.GetDataPairs().GetElementOneInt32();
+                    MessageH creatorRequest = new MessageH(clientId, _mSenderMessage, ActionType.SGetCreator);
+                    MessageDataBlock creatorReply = newEnginePtr.SendAndProcessMessage(creatorRequest);
+                    if (creatorReply != null)
+                        sender = (MessageIdentifierType)creatorReply.GetDataPairs().GetElementOneInt32();
                     // The creator reply can come back negative, so it is compared by absolute
                     // value. Creators below 2010 are accepted whatever their sender.
                     if ((Math.Abs((int)sender) == (int)_mSenderMessage) || ( Math.Abs((int)sender) < 2010))
@@ -298,7 +298,7 @@ namespace cylaRia.Services
         bool FirstLookProcessMessage(MessageBuffer message, out MessageDataBlock returnData)
 			{
 			returnData = null;
-			int ms = message.DataLength();
+			int dataLength = message.DataLength();
 			int n;
             ActionType actionReply = message.GetAction();
             switch (actionReply)
@@ -316,7 +316,7 @@ namespace cylaRia.Services
                 case ActionType.SNoErrors:
                     // A no-errors reply with any payload is not treated as plain success; it falls
                     // through to the subclass.
-                    if (ms != 0)
+                    if (dataLength != 0)
                         {
                         returnData = null;
                         return false;
@@ -328,7 +328,7 @@ namespace cylaRia.Services
                     var code = PowerLabErrorCode.ENoErr;
                     // The error code is read only from a 2-byte payload; otherwise the reply is
                     // logged as ENoErr but still marked as failed.
-                    if (ms == 2)
+                    if (dataLength == 2)
                         {
                         // error value returned...
                         code = (PowerLabErrorCode)message.GetInt16(0);

@@ -20,22 +20,22 @@ namespace cylaRia.Services.Data_stream_manipulation
 
 		public static MessageClassDetails AddServicesAvimator()
 		{
-			var s = ObjectClassId.CAvimator;
+			var classId = ObjectClassId.CAvimator;
 
-			var d = new MessageClassDetails(s, ObjectClassId.CMessageHandler);
+			var messageTable = new MessageClassDetails(classId, ObjectClassId.CMessageHandler);
 
-			d.Add(new MessageDetails(s, ActionType.SSetRatio, DataSignature.ParamInt16, ActionType.SNoErrors, DataSignature.ParamInt16, HardWareSupportE.All,
+			messageTable.Add(new MessageDetails(classId, ActionType.SSetRatio, DataSignature.ParamInt16, ActionType.SNoErrors, DataSignature.ParamInt16, HardWareSupportE.All,
 									 "Set the decimation ratio.", MessageIdentifierType.KGeneralSenderId));
 
-			d.Add(new MessageDetails(s, ActionType.SSetAvMode, DataSignature.ParamInt16, ActionType.SChannelNum, DataSignature.ParamInt16, HardWareSupportE.All,
+			messageTable.Add(new MessageDetails(classId, ActionType.SSetAvMode, DataSignature.ParamInt16, ActionType.SChannelNum, DataSignature.ParamInt16, HardWareSupportE.All,
 									 "Set the output mode: 0 = 16-bit integer, 1 = 16-bit " + "integer part of Fixed, 2 = 16-bit fractional part of Fixed,  3 = 32-bit Fixed.", MessageIdentifierType.KGeneralSenderId));
-			d.Add(new MessageDetails(s, ActionType.SSetAvLength, DataSignature.ParamInt16, ActionType.SChannelNum, DataSignature.ParamInt16, HardWareSupportE.All,
+			messageTable.Add(new MessageDetails(classId, ActionType.SSetAvLength, DataSignature.ParamInt16, ActionType.SChannelNum, DataSignature.ParamInt16, HardWareSupportE.All,
 									 "Set the averaging window in samples. " +
 									 " Must be a power of two in the range 1 – 16384. " + " Defaults to 64, higher values get very expensive.", MessageIdentifierType.KGeneralSenderId));
-			d.Add(new MessageDetails(s, ActionType.SSetAvDigital, DataSignature.ParamInt16, ActionType.SChannelNum, DataSignature.ParamInt16, HardWareSupportE.All,
+			messageTable.Add(new MessageDetails(classId, ActionType.SSetAvDigital, DataSignature.ParamInt16, ActionType.SChannelNum, DataSignature.ParamInt16, HardWareSupportE.All,
 									 "Returns the channel number of this instance. " + "Analog channels start at 1 and increase, digital channels start at -1 and decrease.", MessageIdentifierType.KGeneralSenderId));
 
-			return d;
+			return messageTable;
 		}
 
 		protected override MessageH CreateMessage(MessageDataBlock messageDataBlock)

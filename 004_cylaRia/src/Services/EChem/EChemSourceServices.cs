@@ -6,17 +6,17 @@ namespace cylaRia.Services.EChem
 	{
 		public static MessageClassDetails AddServicesEChemSourceServices()
 		{
-			var s = ObjectClassId.CPulseSource;
+			var classId = ObjectClassId.CPulseSource;
 
-			var d = new MessageClassDetails(s, ObjectClassId.COutSource);
+			var messageTable = new MessageClassDetails(classId, ObjectClassId.COutSource);
 
 			// Registered under the CPulseSource class id while the instance itself uses
 			// CEChemSource.
-			d.Add(new MessageDetails(s, ActionType.SSetGenerator, DataSignature.ParamInt16, ActionType.SNoErrors, DataSignature.ParamInt16, HardWareSupportE.All,
+			messageTable.Add(new MessageDetails(classId, ActionType.SSetGenerator, DataSignature.ParamInt16, ActionType.SNoErrors, DataSignature.ParamInt16, HardWareSupportE.All,
 									 "Sets the pulse height relative to the base level. Limited to ½ full scale swing. To obtain full scale swing use sSetLHeight.",
 									 MessageIdentifierType.KGeneralSenderId));
 
-			return d;
+			return messageTable;
 		}
 
 		public EChemSourceServices()

@@ -70,11 +70,11 @@ namespace cylaRia.Services.FrontEnds
 
 		public static MessageClassDetails AddLoPassCi2Filter()
 		{
-			var c = ObjectClassId.CLoPassCi2Filter;
-			var d = new MessageClassDetails(c, ObjectClassId.CDigitalFilter);
-			d.Add(new MessageDetails(c, ActionType.SSetCi2Params, DataSignature.ParamsTwoLong32, ActionType.SNoErrors, DataSignature.ParamInt16, HardWareSupportE.All,
+			var classId = ObjectClassId.CLoPassCi2Filter;
+			var messageTable = new MessageClassDetails(classId, ObjectClassId.CDigitalFilter);
+			messageTable.Add(new MessageDetails(classId, ActionType.SSetCi2Params, DataSignature.ParamsTwoLong32, ActionType.SNoErrors, DataSignature.ParamInt16, HardWareSupportE.All,
 									 "Sets the cut-off frequency in Hz and the sampling interval in µs.", MessageIdentifierType.KGeneralSenderId));
-			return d;
+			return messageTable;
 		}
 	}
 

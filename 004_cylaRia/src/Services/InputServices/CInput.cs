@@ -44,12 +44,12 @@ namespace cylaRia.Services.InputServices
 		{
 			if (RemoteTInputObjectIDs == ObjectInstanceId.KNoObject)
 			{
-				MessageDataBlock m = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(
+				MessageDataBlock reply = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(
 																						ObjectClassId.CObjectServices,
 																						ActionType.SGetMyId,
 																						new DataPairs(MessageIdentifierType.KDigChanTargetId));
 				// The reply is read without a null check, so a failed request throws here.
-				RemoteTInputObjectIDs = m.GetDataPairs() .GetObjectTargetType();
+				RemoteTInputObjectIDs = reply.GetDataPairs() .GetObjectTargetType();
 			}
 			return RemoteTInputObjectIDs;
 		}

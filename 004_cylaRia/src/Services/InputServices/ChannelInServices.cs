@@ -46,11 +46,11 @@ namespace cylaRia.Services.InputServices
         /// Unregisters a stage from the engine factory; a null stage is skipped. The result is
         /// always null.
         /// </summary>
-        private Object FreeObject(ServicesBase obj2)
+        private Object FreeObject(ServicesBase service)
         {
-            if (null != obj2)
+            if (null != service)
             {
-                ECorderEngineServices.EngineFactory().RemoveService(obj2);
+                ECorderEngineServices.EngineFactory().RemoveService(service);
             }
             return null;
         }

@@ -23,21 +23,21 @@ namespace cylaRia.Services.InputServices
 
 		public static MessageClassDetails AddServicesDigitalInput()
 		{
-			var s = ObjectClassId.CDigitalInput;
+			var classId = ObjectClassId.CDigitalInput;
 
-			var d = new MessageClassDetails(s, ObjectClassId.CInput);
+			var messageTable = new MessageClassDetails(classId, ObjectClassId.CInput);
 
-			d.Add(new MessageDetails(s, ActionType.SDescribeBits, DataSignature.ParamNoParams, ActionType.SBitSrcDesc, DataSignature.ParamBitSrcDesc, HardWareSupportE.All,
+			messageTable.Add(new MessageDetails(classId, ActionType.SDescribeBits, DataSignature.ParamNoParams, ActionType.SBitSrcDesc, DataSignature.ParamBitSrcDesc, HardWareSupportE.All,
 									 "Return a description record indicating what the various bits are actually connected to, if anything.", MessageIdentifierType.KGeneralSenderId));
 
-			d.Add(new MessageDetails(s, ActionType.SGetBits, DataSignature.ParamNoParams, ActionType.SBitWord, DataSignature.ParamInt16, HardWareSupportE.All,
+			messageTable.Add(new MessageDetails(classId, ActionType.SGetBits, DataSignature.ParamNoParams, ActionType.SBitWord, DataSignature.ParamInt16, HardWareSupportE.All,
 									 "Read a nominal 16 bits from a digital input directly, " + "bypassing the sampler.", MessageIdentifierType.KGeneralSenderId));
 
-			d.Add(new MessageDetails(s, ActionType.STrigContactEnable, DataSignature.ParamInt16, ActionType.SNoErrors, DataSignature.ParamInt16, HardWareSupportE.All,
+			messageTable.Add(new MessageDetails(classId, ActionType.STrigContactEnable, DataSignature.ParamInt16, ActionType.SNoErrors, DataSignature.ParamInt16, HardWareSupportE.All,
 									 "Enables or disables the external trigger contact power " +
 									 "feature of the PowerLab/20. Pass 0 to disable or 1 to enable the " + "trigger input bias.", MessageIdentifierType.STrigContactEnableId));
 
-			return d;
+			return messageTable;
 		}
 
 		protected override MessageH CreateMessage(MessageDataBlock messageDataBlock)

@@ -324,8 +324,8 @@ namespace cylaRia.Services.InputServices
                 var idValue = (ObjectInstanceId)message.GetInt16(index);
                 // This creates the channel's service slot on first use, so the AnalogChannel
                 // lookup on the next lines always finds a non-null entry for i.
-                var data = GetAnalogChannelInServices(new HardwareClientChannelIndex(i));
-                var objectInstanceId = data.GetObjectForChannel(ObjectClassId.CDiffAmp, idValue);
+                var chanInfo = GetAnalogChannelInServices(new HardwareClientChannelIndex(i));
+                var objectInstanceId = chanInfo.GetObjectForChannel(ObjectClassId.CDiffAmp, idValue);
                 var item = _mChannelAnalogServices[i].AnalogChannel();
                 if (item != null)
                     item.SetUpInput();
@@ -346,8 +346,8 @@ namespace cylaRia.Services.InputServices
                 // read at offset 8 + 2 = 10. The analog loop steps over these same slots.
                 int index = AnaChannelsIndex + DigHeaderInfo + i * DigHeaderInfo;
                 var idValue = (ObjectInstanceId)message.GetInt16(index);
-                var data = GetADigitalChannelInServices(i);
-                data.GetObjectForChannel(ObjectClassId.CDigitalInput, idValue);
+                var chanInfo = GetADigitalChannelInServices(i);
+                chanInfo.GetObjectForChannel(ObjectClassId.CDigitalInput, idValue);
             }
 
             DebugLogging.DebugWriteLine(IssueLevelE.Log, " {0}: InSamplerInfo = [{1} nsec, {2} bits, {3} digital ({5}), {4} analog ({6})]",
@@ -503,15 +503,15 @@ namespace cylaRia.Services.InputServices
             {
                 HardwareClientChannelIndex hwChan = new HardwareClientChannelIndex(x);
 
-                CDiffAmp _mSourceAmplifier = GetAnalogChannelObject(hwChan);
+                CDiffAmp sourceAmplifier = GetAnalogChannelObject(hwChan);
                 var item = ChannelSettings.Settings(ralviVoDevice.GetFrontEndType(hwChan));
 
-                if (_mSourceAmplifier != null && item.GetChannelEnabled(hwChan))
+                if (sourceAmplifier != null && item.GetChannelEnabled(hwChan))
                 {
 
-                    HardWareChannelBaseSettings settings = _mSourceAmplifier.GetSettings();
+                    HardWareChannelBaseSettings settings = sourceAmplifier.GetSettings();
 
-                    retVal.AddChannel(new HardwareClientChannelIndex(x), _mSourceAmplifier.RemoteObjectId(), new ECorderSpeed(settings.Speed), true);
+                    retVal.AddChannel(new HardwareClientChannelIndex(x), sourceAmplifier.RemoteObjectId(), new ECorderSpeed(settings.Speed), true);
 
                 }
             }
@@ -530,15 +530,15 @@ namespace cylaRia.Services.InputServices
             {
                 HardwareClientChannelIndex hwChan = new HardwareClientChannelIndex(x);
 
-                CDiffAmp _mSourceAmplifier = GetAnalogChannelObject(hwChan);
+                CDiffAmp sourceAmplifier = GetAnalogChannelObject(hwChan);
                 var item = ChannelSettings.Settings(ralviVoDevice.GetFrontEndType(hwChan));
-                if (_mSourceAmplifier != null && item.GetChannelEnabled(hwChan) &&
+                if (sourceAmplifier != null && item.GetChannelEnabled(hwChan) &&
                     chan.Value == x)
                 {
 
-                    HardWareChannelBaseSettings settings = _mSourceAmplifier.GetSettings();
+                    HardWareChannelBaseSettings settings = sourceAmplifier.GetSettings();
 
-                    retVal.AddChannel(hwChan, _mSourceAmplifier.RemoteObjectId(), new ECorderSpeed(settings.Speed), true);
+                    retVal.AddChannel(hwChan, sourceAmplifier.RemoteObjectId(), new ECorderSpeed(settings.Speed), true);
 
                 }
             }
@@ -548,23 +548,23 @@ namespace cylaRia.Services.InputServices
 
         public HardWareSettings.HardWareChannelBase GetHarwareChannel(HardwareClientChannelIndex index)
         {
-            CDiffAmp _mSourceAmplifier = this.GetAnalogChannelObject(index);
-            if (_mSourceAmplifier == null)
+            CDiffAmp sourceAmplifier = this.GetAnalogChannelObject(index);
+            if (sourceAmplifier == null)
             {
                 return null;
             }
-            return _mSourceAmplifier.HardWareChannel;
+            return sourceAmplifier.HardWareChannel;
 
         }
 
         public HardWareSettings.DriverCapabilities GetDriverCapabilities(HardwareClientChannelIndex index)
         {
-            CDiffAmp _mSourceAmplifier = this.GetAnalogChannelObject(index);
-            if (_mSourceAmplifier == null)
+            CDiffAmp sourceAmplifier = this.GetAnalogChannelObject(index);
+            if (sourceAmplifier == null)
             {
                 return null;
             }
-            return _mSourceAmplifier.GetDriverCapabilities();
+            return sourceAmplifier.GetDriverCapabilities();
         }
 
         public List<KeyValuePair<HardwareClientChannelIndex, MyGuid>> GetHardWareInfo()
@@ -572,12 +572,12 @@ namespace cylaRia.Services.InputServices
             List<KeyValuePair<HardwareClientChannelIndex, MyGuid>> retVal = new List<KeyValuePair<HardwareClientChannelIndex, MyGuid>>();
             for (int x = 0; x < this._numberAnalogOfOutputs; ++x)
             {
-                CDiffAmp _mSourceAmplifier = this.GetAnalogChannelObject(new HardwareClientChannelIndex(x));
+                CDiffAmp sourceAmplifier = this.GetAnalogChannelObject(new HardwareClientChannelIndex(x));
 
-                if (_mSourceAmplifier != null)
+                if (sourceAmplifier != null)
                 {
                     retVal.Add(new KeyValuePair<HardwareClientChannelIndex, MyGuid>
-                        (new HardwareClientChannelIndex(x), ((FileManagementBase)_mSourceAmplifier.GetSettings()).GUIDForClass()));
+                        (new HardwareClientChannelIndex(x), ((FileManagementBase)sourceAmplifier.GetSettings()).GUIDForClass()));
                 }
 
             }
@@ -765,7 +765,7 @@ namespace cylaRia.Services.InputServices
                 }
             }
             // last object in the chain
-            ObjectInstanceId val = GetAnalogRemoteChannelId(hChan);
+            ObjectInstanceId lastObject = GetAnalogRemoteChannelId(hChan);
             // first object in the chain
             ObjectInstanceId first = GetAnalogObjectId(ObjectClassId.CDiffAmp, hChan);
             HardwareServerChannelIndex[] inputChan = new HardwareServerChannelIndex[] { hChan.ReturnZero2OneIndex() };
@@ -784,7 +784,7 @@ namespace cylaRia.Services.InputServices
             allOk.Ok = status != null && status.NoErrors;
 
             // Each following channel we input (forms our output as last object, and view to be first in the processing chain.
-            ObjectInstanceId target = val;
+            ObjectInstanceId target = lastObject;
             if (fesSettings.AntiAliasEnabled(hChan))
             {
                 status = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(ObjectClassId.CInSampler,
@@ -835,7 +835,7 @@ namespace cylaRia.Services.InputServices
             // Adding the alternate data view objects
             // Adding the last object to send data to.
             // This checking that the target isn't a part of the chain
-            ObjectInstanceId lastTarget = val;
+            ObjectInstanceId lastTarget = lastObject;
 
             // Each enabled service is linked in this order: marker, averager, filter, inverter,
             // mains. Each one targets the object set by the previous call, so lastTarget walks the
@@ -895,7 +895,7 @@ namespace cylaRia.Services.InputServices
 
             ObjectInstanceId target = GetDigtialRemoteChannelId(hChan);
 
-            ObjectInstanceId val = target;
+            ObjectInstanceId lastObject = target;
 
             if (adjustSpeed)
             {
@@ -907,7 +907,7 @@ namespace cylaRia.Services.InputServices
                ActionType.SSetChansTarget,
                new DataPairs(inputChan, targets));
 
-            ObjectInstanceId valToCheck = val;
+            ObjectInstanceId valToCheck = lastObject;
             AddService(ObjectClassId.CAvimator, adjustSpeed, hChan, ref valToCheck, ref allOk, logger);
 
             logger("sSetChansTarget, cInSampler: Input channel =" + inputChan[0].ReturnOne2ZeroIndex().Value +

@@ -172,10 +172,10 @@ namespace cylaRia.Services.OutPutServices
 
 			// The start setting is divided by 1000 before scaling, so it is read in milliseconds:
 			// 50 at 1000 samples/s gives 50 samples.
-			Int32 tempStart = (int)((dStartTimeOffsetInSecs / 1000) * samplingRate);
+			Int32 startSamples = (int)((dStartTimeOffsetInSecs / 1000) * samplingRate);
 			SendMessagePulse(ActionType.SSetStartPoint,
-					  new DataPairs((object)tempStart), bWaitForNextScan, bLastSampleInterval);
-			DebugAssertError.LogEvent(EventE.MessageSent, IssueLevelE.Debug, ("sSetStartPoint:" + (tempStart).ToString()));
+					  new DataPairs((object)startSamples), bWaitForNextScan, bLastSampleInterval);
+			DebugAssertError.LogEvent(EventE.MessageSent, IssueLevelE.Debug, ("sSetStartPoint:" + (startSamples).ToString()));
 
 			/*******************************************************
 			 * Waveform Specific sSetLHeight

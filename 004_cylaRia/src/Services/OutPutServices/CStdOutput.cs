@@ -111,13 +111,13 @@ namespace cylaRia.Services.OutPutServices
                 {
                 int numGains = message.GetInt16(0);
                 gains = new GainValue[numGains];
-                string dud = "";
+                string gainText = "";
                 for (int i = 0; i < numGains; i++)
                     {
                     gains[i] = (GainValue)((message.GetInt32(2 + i*4))/1000000.0);
-                    dud = dud.Insert(dud.Length , string.Format("{0}, " , gains[i].GetGainValue() ));
+                    gainText = gainText.Insert(gainText.Length , string.Format("{0}, " , gains[i].GetGainValue() ));
                     }
-                DebugLogging.DebugWriteLine(IssueLevelE.Debug, " {0}: GainList for output: {1}" , MObjectName , dud );
+                DebugLogging.DebugWriteLine(IssueLevelE.Debug, " {0}: GainList for output: {1}" , MObjectName , gainText );
                 }
             return gains;
             }

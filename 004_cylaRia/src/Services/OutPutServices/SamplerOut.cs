@@ -103,11 +103,11 @@ namespace cylaRia.Services.OutPutServices
 
         public static MessageClassDetails AddSamplerOutServices()
         {
-            var serviceId = ObjectClassId.COutSampler;
+            var classId = ObjectClassId.COutSampler;
 
-            var md = new MessageClassDetails(serviceId, ObjectClassId.CMessageHandler);
+            var messageTable = new MessageClassDetails(classId, ObjectClassId.CMessageHandler);
 
-            md.Add(new MessageDetails(serviceId, ActionType.SSetOutput,
+            messageTable.Add(new MessageDetails(classId, ActionType.SSetOutput,
                                       DataSignature.ParamsLChannelList,
                                       ActionType.SNoErrors, DataSignature.ParamInt16,
                                       HardWareSupportE.All,
@@ -115,7 +115,7 @@ namespace cylaRia.Services.OutPutServices
                                       MessageIdentifierType.KGeneralSenderId));
 
 
-            md.Add(new MessageDetails(serviceId, ActionType.SStopSampling,
+            messageTable.Add(new MessageDetails(classId, ActionType.SStopSampling,
                                       DataSignature.ParamsLChannelList,
                                       ActionType.SNoErrors, DataSignature.ParamInt16,
                                       HardWareSupportE.All,
@@ -123,7 +123,7 @@ namespace cylaRia.Services.OutPutServices
                                       MessageIdentifierType.KGeneralSenderId));
 
 
-            md.Add(new MessageDetails(serviceId, ActionType.SGetOSamplerInfo,
+            messageTable.Add(new MessageDetails(classId, ActionType.SGetOSamplerInfo,
                                       DataSignature.ParamNoParams,
                                       ActionType.SNoErrors, DataSignature.ParamOutSamplerInfo,
                                       HardWareSupportE.All,
@@ -131,7 +131,7 @@ namespace cylaRia.Services.OutPutServices
                                       MessageIdentifierType.KGeneralSenderId));
 
 
-            md.Add(new MessageDetails(serviceId, ActionType.SUsingRestValue,
+            messageTable.Add(new MessageDetails(classId, ActionType.SUsingRestValue,
                             DataSignature.ParamNoParams,
                             ActionType.SNoErrors, DataSignature.ParamInt16,
                             HardWareSupportE.All,
@@ -139,7 +139,7 @@ namespace cylaRia.Services.OutPutServices
                             MessageIdentifierType.KGeneralSenderId));
 
 
-            md.Add(new MessageDetails(serviceId, ActionType.SSetRate,
+            messageTable.Add(new MessageDetails(classId, ActionType.SSetRate,
                                       DataSignature.ParamsLChannelList,
                                       ActionType.SNoErrors, DataSignature.ParamInt16,
                                       HardWareSupportE.All,
@@ -147,14 +147,14 @@ namespace cylaRia.Services.OutPutServices
                                       MessageIdentifierType.SSetRateId));
 
 
-            md.Add(new MessageDetails(serviceId, ActionType.SInstallSamples,
+            messageTable.Add(new MessageDetails(classId, ActionType.SInstallSamples,
                                       DataSignature.ParamsOneMemoryBlockV2,
                                       ActionType.SNoErrors, DataSignature.ParamInt16,
                                       HardWareSupportE.All,
                                       "Installs a sample block of n samples, or defines an object or another channel as a source of samples for a channel.",
                                       MessageIdentifierType.SInstallSamplesId));
 
-            return md;
+            return messageTable;
         }
 
         protected override MessageH CreateMessage(MessageDataBlock messageDataBlock)
@@ -286,8 +286,8 @@ namespace cylaRia.Services.OutPutServices
                 // Analog output ids follow the digital ids in the reply: a 6-byte fixed header,
                 // then one 16-bit id per digital channel, then one per analog output. With 2
                 // digital channels, analog output 0 is read at offset 6 + 4 + 0 = 10.
-                int offSET = ProcessOSamplerInfoSize + _mNumberOfDigChannels*2 + (i*2);
-                ObjectInstanceId outId = (ObjectInstanceId) message.GetInt16(offSET);
+                int offset = ProcessOSamplerInfoSize + _mNumberOfDigChannels*2 + (i*2);
+                ObjectInstanceId outId = (ObjectInstanceId) message.GetInt16(offset);
 
                 aOutputs = string.Format("{0}{1},", aOutputs, (int) outId);
 
@@ -312,8 +312,8 @@ namespace cylaRia.Services.OutPutServices
             {
                 // Digital channel ids start straight after the 6-byte fixed header, 2 bytes each,
                 // so digital channel 1 is read at offset 8.
-                int offSet = ProcessOSamplerInfoSize + ik*2;
-                var outId = (ObjectInstanceId) message.GetInt16(offSet);
+                int offset = ProcessOSamplerInfoSize + ik*2;
+                var outId = (ObjectInstanceId) message.GetInt16(offset);
 
                 GetADigitalOutPutChannelContainer(ik).GetObjectForChannel(ObjectClassId.CDigitalOutput,
                                                                           outId);
@@ -342,7 +342,7 @@ namespace cylaRia.Services.OutPutServices
                     ObjectClassId.CDigitalOutput, ObjectInstanceId.KNoObject);
                 GetADigitalOutPutChannelContainer(0).GetDigitalOutput();
 
-                MessageDataBlock messageDataBlockX = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local
+                MessageDataBlock describeBitsReply = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local
                     (
                         objectInstanceId,
                         ActionType.SDescribeBits,
@@ -350,9 +350,9 @@ namespace cylaRia.Services.OutPutServices
 
                 // The bits-per-channel count and the pull-up enable are only applied when the
                 // device reports at least one bit. Otherwise the count keeps its earlier value.
-                if (messageDataBlockX != null && messageDataBlockX.GetDataPairs().GetElementOneInt32() > 0)
+                if (describeBitsReply != null && describeBitsReply.GetDataPairs().GetElementOneInt32() > 0)
                 {
-                    _mNumberOfDigBitsPerChannel = messageDataBlockX.GetDataPairs().GetElementOneInt32();
+                    _mNumberOfDigBitsPerChannel = describeBitsReply.GetDataPairs().GetElementOneInt32();
                     // The mask 0x0f enables pull-ups on the low four digital output bits.
                     ECorderEngineServices.CreateAndSendMessageV2(ObjectClassId.CDigitalOutput,
                                                                  ActionType.SDigitalOutPullupEnable,
@@ -663,7 +663,7 @@ namespace cylaRia.Services.OutPutServices
 
         public MessageDataBlock SetUpAnalogOutput(IRecordingSettings recordingSettings)
         {
-            MessageDataBlock r = null;
+            MessageDataBlock reply = null;
 
             // The gain and rest voltage are pushed first, so the gain read below is the one the
             // stimulator source is prepared with.
@@ -677,11 +677,11 @@ namespace cylaRia.Services.OutPutServices
             // 0.
             if (channelInstanceId == ObjectInstanceId.KNoObject)
             {
-                r = new MessageDataBlock(null, null, false)
+                reply = new MessageDataBlock(null, null, false)
                     {
                         ErrorString = "No Instance cStdOutput"
                     };
-                return r;
+                return reply;
             }
 
             HardwareServerChannelIndex[] ct = new HardwareServerChannelIndex[1];
@@ -689,17 +689,17 @@ namespace cylaRia.Services.OutPutServices
             // which matches container 0.
             ct[0] = new HardwareServerChannelIndex(1);
 
-            r = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local
+            reply = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local
                     (
                         ClassId,
                         ActionType.SSetRate,
                         new DataPairs((int)(SampleDev / OutPutRate.SamplesPerSecond), ct, null, null, null, null)
                     );
 
-            if (r == null || r.Errors())
+            if (reply == null || reply.Errors())
             {
                 DebugAssertError.Assert0();
-                return r;
+                return reply;
             }
 
 
@@ -710,16 +710,16 @@ namespace cylaRia.Services.OutPutServices
                 var sampleStream = new SampleStream(StimulatorSourceType.Internal, OutputInstance, new HardwareClientChannelIndex(1), null);
                 // The sample stream is installed before the source is prepared, so the source's
                 // parameters apply to the installed stream.
-                r = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local
+                reply = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local
                     (
                         ClassId,
                         ActionType.SInstallSamples,
                         new DataPairs(sampleStream.GetDataBlock(), null, null, null, null, null)
                     );
 
-                if (r == null || r.Errors())
+                if (reply == null || reply.Errors())
                 {
-                    return r;
+                    return reply;
                 }
 
                 if (OutputInstance != ObjectInstanceId.KNoObject)
@@ -740,7 +740,7 @@ namespace cylaRia.Services.OutPutServices
                 var sw = swSource.CreatePowerLab();
                 recordingSettings.Stimulator_Recording4HowManySamples = sw.TotalSamples;
                 var sampleStream = new SampleStream(StimulatorSourceType.UserSourced, ObjectInstanceId.KNoObject, new HardwareClientChannelIndex(1), sw);
-                r = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local
+                reply = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local
                 (
                     ClassId,
                     ActionType.SInstallSamples,
@@ -753,7 +753,7 @@ namespace cylaRia.Services.OutPutServices
             {
                 DebugAssertError.Assert0("Unsupported mode");
             }
-            return r;
+            return reply;
         }
 
         #endregion

@@ -158,11 +158,11 @@ namespace cylaRia.Services.OutPutServices
         /// </summary>
         protected bool SendMessagePulse(ActionType action, DataPairs data, bool dirty, bool ok)
         {
-            MessageDataBlock d = null;
+            MessageDataBlock reply = null;
             if (!ok)
                 return dirty;
-            d = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(ServiceId, action, data);
-            if (!ok || d == null || d.Errors())
+            reply = ECorderEngineServices.EngineFactory().CreateAndSendMessageV2Local(ServiceId, action, data);
+            if (!ok || reply == null || reply.Errors())
                 ok = false;
             else
                 dirty = false;

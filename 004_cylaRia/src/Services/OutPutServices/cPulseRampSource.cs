@@ -229,9 +229,9 @@ namespace cylaRia.Services.OutPutServices
 
 			// Sent as the raw Fixed representation, in line with the 16.16 fixed-point help text
 			// for sSetStepSize.
-			Fixed ftemp = new Fixed((float)StepInc);
+			Fixed stepSize = new Fixed((float)StepInc);
 			SendMessagePulse(ActionType.SSetStepSize,
-					  new DataPairs((object)ftemp.Data), bWaitForNextScan, bLastSampleInterval);
+					  new DataPairs((object)stepSize.Data), bWaitForNextScan, bLastSampleInterval);
 
 			// The extra 32-bit accumulator increment is always zero, so only the fractional step
 			// size drives the ramp.
