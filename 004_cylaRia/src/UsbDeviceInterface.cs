@@ -141,10 +141,10 @@ namespace cylaRia
                             // When the front end has a controller and a stimulator output channel
                             // exists, that output gets potentiostat output capabilities built from
                             // the front end's version, channel and high gain.
-                            SamplerOut epout = ECorderEngineServices.EngineFactory().GetOutPutHardWareChannelStateBase();
-                            if (epout.GetAnalogOutPutChannelContainer(HardwareClientChannelIndex.StimulatorFirstChannel.Value) != null)
+                            SamplerOut outputSampler = ECorderEngineServices.EngineFactory().GetOutPutHardWareChannelStateBase();
+                            if (outputSampler.GetAnalogOutPutChannelContainer(HardwareClientChannelIndex.StimulatorFirstChannel.Value) != null)
                             {
-                                epout.GetAnalogOutPutChannelContainer(HardwareClientChannelIndex.StimulatorFirstChannel.Value).AnalogChannel().OutPutDriverCapabilities = new PotentiostatOutPutCapabilities(front.FrontEndController.MyVersion, front.FrontEndController.HardwareChannelNumber, front.FrontEndController.FrontEndCapabilities.HG_Gain);
+                                outputSampler.GetAnalogOutPutChannelContainer(HardwareClientChannelIndex.StimulatorFirstChannel.Value).AnalogChannel().OutPutDriverCapabilities = new PotentiostatOutPutCapabilities(front.FrontEndController.MyVersion, front.FrontEndController.HardwareChannelNumber, front.FrontEndController.FrontEndCapabilities.HG_Gain);
                             }
                         }
                         else if (front.FrontEndType == FrontEndType.C4DType)
@@ -189,9 +189,9 @@ namespace cylaRia
             for( int chan = 0; chan < chanMax; chan++)
             {
                 HardwareClientChannelIndex hChan = new HardwareClientChannelIndex(chan);
-                HardWareChannelBase test = ECorderEngineServices.EngineFactory().GetHardWareChannelStateBase(hChan);
+                HardWareChannelBase channelBase = ECorderEngineServices.EngineFactory().GetHardWareChannelStateBase(hChan);
                 // A plain input has no channel object, and no front end either.
-                if (test == null || test.DoIHaveAFrontEnd() == false)
+                if (channelBase == null || channelBase.DoIHaveAFrontEnd() == false)
                 {
                     // found stays null unless the channel is already an IsoTone pod port. A null
                     // value lets FindChangedPods treat any pod it sees as new.
@@ -200,9 +200,9 @@ namespace cylaRia
                     DeviceNumberType channel = (DeviceNumberType)chan;
                 
                     
-                    if (test != null && test.FrontEndType == FrontEndType.IsoTonePortType)
+                    if (channelBase != null && channelBase.FrontEndType == FrontEndType.IsoTonePortType)
                     {
-                        PodInputFrontEnds pods = test as PodInputFrontEnds;
+                        PodInputFrontEnds pods = channelBase as PodInputFrontEnds;
 
                         if (pods != null)
                         {
@@ -717,8 +717,8 @@ namespace cylaRia
 
         public bool FrontEnd_Zero_Device(HardwareClientChannelIndex hChan, UpdateStatusD callBack)
         {
-            FrontEndsDevicesI final = (FrontEndsDevicesI)GetRalvivoEngine();
-            return final.FrontEnd_Zero_Device(hChan, callBack);
+            FrontEndsDevicesI frontEnds = (FrontEndsDevicesI)GetRalvivoEngine();
+            return frontEnds.FrontEnd_Zero_Device(hChan, callBack);
         }
         /// <summary>
         /// A missing engine is reported as NoneAssigned instead of throwing.

@@ -123,9 +123,9 @@ namespace cylaRia.HardWare
       unData.AddInt16(OemId, ref indexer);
       unData.AddInt16((Int16)OemVers, ref indexer);
 
-      byte[] s = MessageBuffer.GetAcStr(OemName);
+      byte[] nameBytes = MessageBuffer.GetAcStr(OemName);
       int length = OemLength();
-      unData.AddByteArray(s, length, ref indexer);
+      unData.AddByteArray(nameBytes, length, ref indexer);
       // Pads to an even byte boundary after the odd-length name data.
       if ((indexer % 2) == 1)
       {
@@ -192,16 +192,16 @@ namespace cylaRia.HardWare
       // The buffer is sized from the caller's offset plus the fixed fields, the UTF-16 text and
       // the header, matching what is written below.
       int size = (2 + 32) + indexer;
-      byte[] s = Encoding.Unicode.GetBytes(UniString + "\0");
-      size += s.Length;
+      byte[] unicodeBytes = Encoding.Unicode.GetBytes(UniString + "\0");
+      size += unicodeBytes.Length;
       size += HeaderSize();
       UnmanagedMemory unData = new UnmanagedMemory(size);
       WritedHeader(ref unData, ref indexer);
       unData.AddInt16(UsbProductId, ref indexer);
-      byte[] a = MessageBuffer.GetAcStr(TypeString);
+      byte[] typeBytes = MessageBuffer.GetAcStr(TypeString);
       int length = 32;
-      unData.AddByteArray(a, length, ref indexer);
-      unData.AddByteArrayFromUnicode(s, s.Length, ref indexer);
+      unData.AddByteArray(typeBytes, length, ref indexer);
+      unData.AddByteArrayFromUnicode(unicodeBytes, unicodeBytes.Length, ref indexer);
 
       // Records are padded to an even byte count; the same padding is applied in OemInfo.
       if ((indexer % 2) == 1)

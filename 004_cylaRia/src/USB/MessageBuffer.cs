@@ -319,14 +319,14 @@ namespace cylaRia.USB
             for (; !embeddedZeroFound && i + 2 <= _mtotalLength - MessageHeader; i+=2)
             {
                 ushort data = GetUInt16(i);
-                char thisNibble = (char)data;
-                if (thisNibble == 0)
+                char codeUnit = (char)data;
+                if (codeUnit == 0)
                 {
                     embeddedZeroFound = true;
                 }
                 else
                 {
-                    values.Append(thisNibble);
+                    values.Append(codeUnit);
                 }
             }
 
@@ -351,23 +351,23 @@ namespace cylaRia.USB
         public static byte[] GetAPascalStr(string start)
         {
             // The result is always 255 bytes: a length byte, then the text, then zeros as padding.
-            byte[] oldStringBytes = new byte[255];
+            byte[] buffer = new byte[255];
             // Strings of 255 characters or more do not fit after the length byte and come back as
             // an empty Pascal string.
-            if (start.Length >= oldStringBytes.Length)
+            if (start.Length >= buffer.Length)
             {
                 DebugAssertError.Assert0("Assert0()");
-                oldStringBytes[0] = 0; // trunicate the string
-                return oldStringBytes;
+                buffer[0] = 0; // trunicate the string
+                return buffer;
             }
             // Characters outside ASCII become '?', so the byte count still equals start.Length.
-            byte[] thirdPartyBytes = Encoding.ASCII.GetBytes(start);
-            oldStringBytes[0] = (byte)start.Length;
-            for (int i = 0; i < thirdPartyBytes.Length; i++)
+            byte[] asciiBytes = Encoding.ASCII.GetBytes(start);
+            buffer[0] = (byte)start.Length;
+            for (int i = 0; i < asciiBytes.Length; i++)
             {
-                oldStringBytes[i + 1] = thirdPartyBytes[i];
+                buffer[i + 1] = asciiBytes[i];
             }
-            return oldStringBytes;
+            return buffer;
         }
 
         /// <summary>
@@ -377,27 +377,27 @@ namespace cylaRia.USB
         public static byte[] GetAcStr(string start)
         {
             char zero = (char)0;
-            byte[] oldStringBytes = new byte[255];
+            byte[] buffer = new byte[255];
 
-            if (start.Length >= oldStringBytes.Length)
+            if (start.Length >= buffer.Length)
             {
                 DebugAssertError.Assert0("Assert0()");
-                oldStringBytes[0] = (byte)(zero); // trunicate the string
-                return oldStringBytes;
+                buffer[0] = (byte)(zero); // trunicate the string
+                return buffer;
             }
-            byte[] thirdPartyBytes = Encoding.ASCII.GetBytes(start);
+            byte[] asciiBytes = Encoding.ASCII.GetBytes(start);
             // The first byte is written as the length, but the copy loop below begins at element 0
             // and overwrites it.
-            oldStringBytes[0] = (byte)start.Length;
-            for (int i = 0; i < thirdPartyBytes.Length; i++)
+            buffer[0] = (byte)start.Length;
+            for (int i = 0; i < asciiBytes.Length; i++)
             {
-                oldStringBytes[i] = thirdPartyBytes[i];
+                buffer[i] = asciiBytes[i];
             }
             // The terminator follows the text directly, so a 254-character string uses all 255
             // bytes.
-            oldStringBytes[thirdPartyBytes.Length] = (byte)(zero);
+            buffer[asciiBytes.Length] = (byte)(zero);
 
-            return oldStringBytes;
+            return buffer;
         }
 
         #endregion //Whole Messages manipulation code

@@ -89,18 +89,18 @@ namespace cylaRia.Windows
             ArgumentComboBox1.Items.Clear();
             ArgumentComboBox2.Items.Clear();
 
-            var Stuff = Enum.GetNames(typeof(ObjectClassId));
-            foreach (var ob in Stuff)
+            var names = Enum.GetNames(typeof(ObjectClassId));
+            foreach (var ob in names)
             {
                 ObjectClassComboBox.Items.Add(ob);
             }
-            Stuff = Enum.GetNames(typeof(MessageIdentifierType));
-            foreach (var ob in Stuff)
+            names = Enum.GetNames(typeof(MessageIdentifierType));
+            foreach (var ob in names)
             {
                 SenderMessageComboBox.Items.Add(ob);
             }
-            Stuff = Enum.GetNames(typeof(ActionType));
-            foreach (var ob in Stuff)
+            names = Enum.GetNames(typeof(ActionType));
+            foreach (var ob in names)
             {
                 ActionMessageTypeComboBox.Items.Add(ob);
             }
@@ -123,12 +123,12 @@ namespace cylaRia.Windows
             {
                 return;
             }
-            MessageIdentifierType SendAckFlag = (MessageIdentifierType)Enum.GetValues(typeof(MessageIdentifierType)).GetValue(MessageIndex);
+            MessageIdentifierType senderId = (MessageIdentifierType)Enum.GetValues(typeof(MessageIdentifierType)).GetValue(MessageIndex);
             ObjectClassId objectClassId = (ObjectClassId)Enum.GetValues(typeof(ObjectClassId)).GetValue(ObjectIndex);
             ActionType action = (ActionType)Enum.GetValues(typeof(ActionType)).GetValue(ActionIndex);
 
-            DataPairs Data1 = null;
-            // Only Int32 builds argument data. Every other type leaves Data1 null.
+            DataPairs data = null;
+            // Only Int32 builds argument data. Every other type leaves data null.
             switch ((DataTypeE)Argument1Index)
             {
                 case DataTypeE.Int32E:
@@ -137,7 +137,7 @@ namespace cylaRia.Windows
                     // Text that is not a valid Int32 returns without sending or logging.
                     if (!success)
                         return;
-                    Data1 = new DataPairs(inputData);
+                    data = new DataPairs(inputData);
                     break;
             }
             ObjectInstanceId instanceId = ECorderEngineServices.EngineFactory().ConvertObjectClass2TargetId(objectClassId);
@@ -147,10 +147,10 @@ namespace cylaRia.Windows
                 richTextBox1.Text += ("\nNo Object\n");
                 return;
             }
-            MessageDataBlock dataBlock = MessageArchive.Instance.CreateMessageBlock(objectClassId, action, Data1);
+            MessageDataBlock dataBlock = MessageArchive.Instance.CreateMessageBlock(objectClassId, action, data);
             if (dataBlock == null)
                 return;
-            MessageH messageH = new MessageH(instanceId, dataBlock, SendAckFlag);
+            MessageH messageH = new MessageH(instanceId, dataBlock, senderId);
             if (messageH == null)
                 return;
             MessageDataBlock retVal = ECorderEngineServices.EngineFactory().SendAndProcessMessage(messageH);
@@ -237,10 +237,10 @@ namespace cylaRia.Windows
             var data = result.GetDataPairs().GetRawData(DataPairs.ElementE.OneE);
             // The explicit cast throws if the raw data is some other type. A null or empty array
             // gives an empty string.
-            EcorderClassinfo[] data2 = (EcorderClassinfo[])data;
-            if (data2 != null && data2.Length > 0)
+            EcorderClassinfo[] classes = (EcorderClassinfo[])data;
+            if (classes != null && classes.Length > 0)
             {
-                foreach (var next in data2)
+                foreach (var next in classes)
                 {
                     sb.AppendLine(string.Format("Name: {0}, Count {1}, Version {2}", ConverInt2String(next.Name), next.Instances, next.Version));
                 }
