@@ -116,7 +116,7 @@ namespace cylaRia.Services.OutPutServices
 			/*******************************************************
 			 * Start time
 			 *******************************************************/
-			uint dStartTimeOffsetInSecs = (uint)(StimulatorSource.GetInitialDelaySeconds(settings) * samplingRate + 0.5);
+			uint startSamples = (uint)(StimulatorSource.GetInitialDelaySeconds(settings) * samplingRate + 0.5);
 
 			int iCycleSamples = GetCycleSamples(settings, samplingRate);
 			// Per-sample increment computed but never sent; a zero cycle count gives infinity or

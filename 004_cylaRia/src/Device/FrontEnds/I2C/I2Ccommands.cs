@@ -153,12 +153,12 @@ namespace cylaRia.Device.FrontEnds.I2C
       var rval = false;
       if (bytes > 0)
       {
-        var actions2 = new byte[2];
+        var addressBytes = new byte[2];
 
-        actions2[0] = (byte) ((dataAddress & 0xFF00) >> 8);
-        actions2[1] = (byte) (dataAddress & 0x00FF);
+        addressBytes[0] = (byte) ((dataAddress & 0xFF00) >> 8);
+        addressBytes[1] = (byte) (dataAddress & 0x00FF);
 
-        if (!Send_I2C_Bytes(device, chipAddress, actions2, 2))
+        if (!Send_I2C_Bytes(device, chipAddress, addressBytes, 2))
           return false;
 
         Thread.Sleep(10);
