@@ -123,9 +123,9 @@ namespace cylaRia.HardWare
       unData.AddInt16(OemId, ref indexer);
       unData.AddInt16((Int16)OemVers, ref indexer);
 
-      byte[] s = MessageBuffer.GetAcStr(OemName);
+      byte[] nameBytes = MessageBuffer.GetAcStr(OemName);
       int length = OemLength();
-      unData.AddByteArray(s, length, ref indexer);
+      unData.AddByteArray(nameBytes, length, ref indexer);
       // Pads to an even byte boundary after the odd-length name data.
       if ((indexer % 2) == 1)
       {
@@ -151,9 +151,8 @@ namespace cylaRia.HardWare
       UsbProductId = Convert.ToInt16(a);
       TypeString = Convert.ToString(b);
       UniString = Convert.ToString(c);
-      // The four characters are packed big-endian into one 32-bit tag, first character in the top
-      // byte; it must match OemiValue so ResourceData can dispatch on it.
-      RsrcType = 'O' * 256 * 256 * 256 + 'E' * 256 * 256 + 'M' * 256 + 'I';
+      // The type tag ResourceData dispatches on.
+      RsrcType = ResourceData.OemiValue;
       RsrcId = 1;
       // 34 is the two-byte product id plus the 32-byte type field; the text is UTF-16 with a
       // terminator, so "AB" adds 6 bytes for a size of 40.
@@ -193,16 +192,16 @@ namespace cylaRia.HardWare
       // The buffer is sized from the caller's offset plus the fixed fields, the UTF-16 text and
       // the header, matching what is written below.
       int size = (2 + 32) + indexer;
-      byte[] s = Encoding.Unicode.GetBytes(UniString + "\0");
-      size += s.Length;
+      byte[] unicodeBytes = Encoding.Unicode.GetBytes(UniString + "\0");
+      size += unicodeBytes.Length;
       size += HeaderSize();
       UnmanagedMemory unData = new UnmanagedMemory(size);
       WritedHeader(ref unData, ref indexer);
       unData.AddInt16(UsbProductId, ref indexer);
-      byte[] a = MessageBuffer.GetAcStr(TypeString);
+      byte[] typeBytes = MessageBuffer.GetAcStr(TypeString);
       int length = 32;
-      unData.AddByteArray(a, length, ref indexer);
-      unData.AddByteArrayFromUnicode(s, s.Length, ref indexer);
+      unData.AddByteArray(typeBytes, length, ref indexer);
+      unData.AddByteArrayFromUnicode(unicodeBytes, unicodeBytes.Length, ref indexer);
 
       // Records are padded to an even byte count; the same padding is applied in OemInfo.
       if ((indexer % 2) == 1)
@@ -230,7 +229,7 @@ namespace cylaRia.HardWare
     {
       Info = new OemInfo(a, b, c);
 
-      RsrcType = 'O' * 256 * 256 * 256 + 'E' * 256 * 256 + 'M' * 256 + 'H';
+      RsrcType = ResourceData.OemhValue;
       RsrcId = 1;
       RsrcSize = Info.MySize();
     }
@@ -370,7 +369,7 @@ namespace cylaRia.HardWare
 
       byte[] messageData = new byte[(int)data.DataSize];
       Marshal.Copy(data.DataPtr, messageData, 0, (int)data.DataSize);
-      MessageBuffer message = new MessageBuffer(messageData, (int)data.DataSize  - 2*4);
+      MessageBuffer message = new MessageBuffer(messageData, (int)data.DataSize - offset);
       Check(message);
     }
 

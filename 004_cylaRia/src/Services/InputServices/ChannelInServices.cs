@@ -46,11 +46,11 @@ namespace cylaRia.Services.InputServices
         /// Unregisters a stage from the engine factory; a null stage is skipped. The result is
         /// always null.
         /// </summary>
-        private Object FreeObject(ServicesBase obj2)
+        private Object FreeObject(ServicesBase service)
         {
-            if (null != obj2)
+            if (null != service)
             {
-                ECorderEngineServices.EngineFactory().RemoveService(obj2);
+                ECorderEngineServices.EngineFactory().RemoveService(service);
             }
             return null;
         }
@@ -90,8 +90,6 @@ namespace cylaRia.Services.InputServices
         /// <param name="newTargetId">DO NOT pass the ObjectInstanceId.KNoObject   unless you know what you are doing</param>
         public ObjectInstanceId GetObjectForChannel(ObjectClassId pick, ObjectInstanceId newTargetId = ObjectInstanceId.KNoObject)
         {
-            // Stays KNoObject unless a stage is found or created below.
-            ObjectInstanceId retVal = ObjectInstanceId.KNoObject;
             Boolean newAdded = false;
             ServicesBase foundObj = null;
 
@@ -197,8 +195,7 @@ namespace cylaRia.Services.InputServices
                 // up under that id.
                 ECorderEngineServices.EngineFactory().AddServiceAndSetUp(foundObj);
             }
-            retVal = foundObj.ServiceClassId;
-            return retVal;
+            return foundObj.ServiceClassId;
         }
         public CDiffAmp AnalogChannel()
         {
@@ -212,7 +209,7 @@ namespace cylaRia.Services.InputServices
             // Valid only after GetObjectForChannel has created a DigitalInput for this channel.
             DebugAssertError.Assert(_mOutPutType == OutPutTypeE.DigitalE, "Assert()");
             DebugAssertError.Assert(null != _cDigitalInput, "Assert()");
-            return _cDigitalInput as DigitalInput;
+            return _cDigitalInput;
         }
     }
 }

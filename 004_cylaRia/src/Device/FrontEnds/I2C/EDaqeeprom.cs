@@ -135,7 +135,7 @@ namespace cylaRia.Device.FrontEnds.I2C
 
 		public bool GetDeviceVersion(out byte ver)
 		{
-			ver = (byte) 0;
+			ver = 0;
 			int position = FindBlock(BlockType.KDeviceVersion);
 			if(position == -1)
 			{
@@ -259,7 +259,6 @@ namespace cylaRia.Device.FrontEnds.I2C
 			newdata[_mActualLength + 1] = dataLen;
 			Array.Copy(data, 0, newdata, _mActualLength + 2, dataLen);
 			_mActualLength += dataLen + 2;
-			_mEeprom = null;
 			_mEeprom = newdata;
 			UpdateLengthBytes();
 			FixChecksum();

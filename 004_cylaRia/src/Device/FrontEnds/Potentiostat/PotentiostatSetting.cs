@@ -86,8 +86,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 		{
 			// Returns null if no settings were created yet for this channel or the stored object
 			// is of another type.
-			var set = ObjectFactoryBank.GetInstance(GUID_ID.Guid_PotentiostatEndKeySettings, hwChannel.Value) as PotentiostatSetting;
-			return set;
+			return ObjectFactoryBank.GetInstance(GUID_ID.Guid_PotentiostatEndKeySettings, hwChannel.Value) as PotentiostatSetting;
 		}
 
 		/// <summary>
@@ -103,8 +102,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 			DebugAssertError.Assert(args.Length == 2, "Assert()");
 			var chanNum = (HardwareClientChannelIndex) args[0];
 			var version = (byte) args[1];
-			var newMem = new PotentiostatSetting(chanNum.Value, version);
-			return newMem;
+			return new PotentiostatSetting(chanNum.Value, version);
 		}
 
 		/// <summary>
@@ -151,9 +149,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 
 			GetUIGain();
 
-			IHardwareUnits units = new HardWareUnits();
-
-			return units;
+			return new HardWareUnits();
 		}
 
 		/// <summary>
@@ -207,13 +203,13 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 				// The 0.1 guards against a value such as 99.9999 truncating to 99. With val 500
 				// the bits become 0x40, with 50 they become 0x80, and with 5 they become 0xC0.
 				// Zero or anything over 1000 leaves both bits clear.
-				var instances = (int) (val + 0.1);
+				var filterValue = (int) (val + 0.1);
 
-				if (instances <= 1000 && instances != 0)
+				if (filterValue <= 1000 && filterValue != 0)
 				{
-					if (instances > 100)
+					if (filterValue > 100)
 						ctrl1Save = ctrl1Save | 0x40;
-					else if (instances > 10)
+					else if (filterValue > 10)
 						ctrl1Save = ctrl1Save | 0x80;
 					else
 						ctrl1Save = ctrl1Save | 0xC0;
@@ -221,7 +217,7 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 				;
 				// When the filter is 10, 100, 1000 or 10000 and above, the recorder filter is 0;
 				// for any other value it is passed on unchanged.
-				if (instances >= 10000 || instances == 10 || instances == 100 || instances == 1000 || instances == 10000)
+				if (filterValue >= 10000 || filterValue == 10 || filterValue == 100 || filterValue == 1000 || filterValue == 10000)
 				{
 					// POT hardware can not handle these, so set the E-corder filter to zero.
 					eCorderFilter = 0;
@@ -447,11 +443,9 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 			uint eGain = gainValue.IndexValue();
 			if (version == PotentiostatVersion.kZStat)
 			{
-				uint e = eGain;
-
 				// Only the first index of each three-step group is accepted. Any other index
 				// asserts and falls back to the 1 uA range.
-				switch (e)
+				switch (eGain)
 				{
 					case 8:
 						feCode = ChipStates.KGain100mA;
@@ -493,9 +487,8 @@ namespace cylaRia.Device.FrontEnds.Potentiostat
 					|| version == PotentiostatVersion.kHighSpeedPot2
 					|| version == PotentiostatVersion.kEA163v2				
 					|| version == PotentiostatVersion.kEA165, "Assert()");
-				uint eg = eGain;
 				// The same rule applies as above, but shifted one range up from the kZStat table.
-				switch (eg) // eGain found ok is used for error reporting
+				switch (eGain) // eGain found ok is used for error reporting
 				{
 					case 8:
 						feCode = ChipStates.kGain1A;
