@@ -1035,17 +1035,17 @@ namespace C4DProfilerV2
 
             // Example with minY 0.52 and maxY 0.87: the range 0.35 picks scale 100. 0.5148 floors
             // to 51, which is odd, so 50. 0.8787 ceils to 88. The axis becomes 0.50 to 0.88.
-            double rsx = System.Math.Abs(minY * 0.01);
-            double rsxx = System.Math.Abs(maxY * 0.01);
-            double cmsx = System.Math.Floor((minY - rsx) * scale);
+            double minYPad = System.Math.Abs(minY * 0.01);
+            double maxYPad = System.Math.Abs(maxY * 0.01);
+            double scaledMinY = System.Math.Floor((minY - minYPad) * scale);
 
-            double sssc = System.Math.Ceiling((maxY + rsxx) * scale);
+            double scaledMaxY = System.Math.Ceiling((maxY + maxYPad) * scale);
             // The odd adjustments always move the bound away from the data, for either sign: -51
             // becomes -52 at the bottom, and -51 becomes -50 at the top.
-            if (System.Math.Abs(cmsx) % 2 > 0) cmsx = cmsx - 1;
-            if (System.Math.Abs(sssc) % 2 > 0) sssc = sssc + 1;
-            double minY2 = cmsx / scale;
-            double maxY2 = sssc / scale;
+            if (System.Math.Abs(scaledMinY) % 2 > 0) scaledMinY = scaledMinY - 1;
+            if (System.Math.Abs(scaledMaxY) % 2 > 0) scaledMaxY = scaledMaxY + 1;
+            double minY2 = scaledMinY / scale;
+            double maxY2 = scaledMaxY / scale;
 
             minY = minY2;
             maxY = maxY2;
