@@ -1390,17 +1390,16 @@ namespace C4DProfilerV2
                 this.FreqStartComboBox.SelectedIndex >= 0 && this.FreqStartComboBox.SelectedIndex < (int)FreqList.Count())
             {
                 // Save into Case some other freq range is desired
-                var x = FreqList[this.FreqEndComboBox.SelectedIndex];
-                // x holds the end frequency and y the start. The X axis snaps outward to whole
-                // decades: list values 2000 and 200000 give log10 3.30 and 5.30, so the axis runs
-                // from 3 to 6.
-                var y = FreqList[this.FreqStartComboBox.SelectedIndex];
+                var endFreq = FreqList[this.FreqEndComboBox.SelectedIndex];
+                // The X axis snaps outward to whole decades: list values 2000 and 200000 give
+                // log10 3.30 and 5.30, so the axis runs from 3 to 6.
+                var startFreq = FreqList[this.FreqStartComboBox.SelectedIndex];
 
-                var freqLow = System.Math.Log10((double)y);
-                var freqHigh = System.Math.Log10((double)x);
+                var freqLow = System.Math.Log10((double)startFreq);
+                var freqHigh = System.Math.Log10((double)endFreq);
 
-                this.chart1.ChartAreas[0].AxisX.Minimum = System.Math.Floor(System.Math.Log10((double)y));
-                this.chart1.ChartAreas[0].AxisX.Maximum = System.Math.Ceiling(System.Math.Log10((double)x));
+                this.chart1.ChartAreas[0].AxisX.Minimum = System.Math.Floor(System.Math.Log10((double)startFreq));
+                this.chart1.ChartAreas[0].AxisX.Maximum = System.Math.Ceiling(System.Math.Log10((double)endFreq));
             }
 
             // This also zeroes the selected channel. SamplerNext sets its amplitude for the first
@@ -1638,14 +1637,14 @@ namespace C4DProfilerV2
         {
             // Only two-part names parse: "20 HG:On" gives amp 20 and hg true. A name with the SG
             // part splits into three pieces and returns false, with amp 0 and hg false.
-            var x = name.Split(' ');
+            var parts = name.Split(' ');
             hg = false;
             amp = 0;
-            if (x.Length != 2)
+            if (parts.Length != 2)
                 return false;
 
-            var parsed = Int32.TryParse(x[0], out amp);
-            hg = x[1].Contains("On");
+            var parsed = Int32.TryParse(parts[0], out amp);
+            hg = parts[1].Contains("On");
 
             return parsed;
         }
@@ -1653,9 +1652,9 @@ namespace C4DProfilerV2
         /// <summary>
         /// True unless the text contains "Off".
         /// </summary>
-        private bool HG_Bool(string amp)
+        private bool HG_Bool(string text)
         {
-            return amp.Contains("Off") == true ? false : true;
+            return text.Contains("Off") == true ? false : true;
         }
 
         private void SamplerTick(object sender, EventArgs e)
@@ -1841,7 +1840,7 @@ namespace C4DProfilerV2
 
             mC4D_Controler.ResetDrawPoint();
 
-            ProfilerSample firstSample = mC4D_Controler.GetNextGraphSample(C4dParameters);
+            ProfilerSample sample = mC4D_Controler.GetNextGraphSample(C4dParameters);
             ProfilerSample previousSample = null;
             int[] Voltage = C4D_Controler.Vstep5Options();
 
@@ -1852,20 +1851,20 @@ namespace C4DProfilerV2
             int freqStart = 0;
             int freqEnd = FreqList.Count() - 1;
 
-            while (firstSample != null)
+            while (sample != null)
             {
 
                 // plots of the point
-                if (firstSample.Settings.Amplitude >= voltStart && firstSample.Settings.Amplitude <= voltEnd
-                   && DoubleCheck_GTE(firstSample.Settings.Frequency, FreqList[freqStart])
-                   && DoubleCheck_GTE(FreqList[freqEnd], firstSample.Settings.Frequency))
+                if (sample.Settings.Amplitude >= voltStart && sample.Settings.Amplitude <= voltEnd
+                   && DoubleCheck_GTE(sample.Settings.Frequency, FreqList[freqStart])
+                   && DoubleCheck_GTE(FreqList[freqEnd], sample.Settings.Frequency))
                 {
-                    UpdateGraph(firstSample, previousSample);
+                    UpdateGraph(sample, previousSample);
                 }
                 // previousSample advances on every sample, plotted or not, so the slope always
                 // compares neighbours in stored order.
-                previousSample = firstSample;
-                firstSample = mC4D_Controler.GetNextGraphSample(C4dParameters);
+                previousSample = sample;
+                sample = mC4D_Controler.GetNextGraphSample(C4dParameters);
             }
             FindMinMaxPointsAndSet(chart1);
         }
@@ -2137,12 +2136,12 @@ namespace C4DProfilerV2
             if (!_CheckingFreq && C4dParameters.FreqStartComboBoxIndexUI > C4dParameters.FreqEndComboBoxIndexUI)
             {
                 _CheckingFreq = true;
-                var temp = C4dParameters.FreqEndComboBoxIndexUI;
+                var endIndex = C4dParameters.FreqEndComboBoxIndexUI;
 
-                var temp2 = C4dParameters.FreqStartComboBoxIndexUI;
+                var startIndex = C4dParameters.FreqStartComboBoxIndexUI;
                 // Example: start 12 and end 5 become start 5 and end 12.
-                FreqStartComboBox.SelectedIndex = temp;
-                FreqEndComboBox.SelectedIndex = temp2;
+                FreqStartComboBox.SelectedIndex = endIndex;
+                FreqEndComboBox.SelectedIndex = startIndex;
                 _CheckingFreq = false;
             }
         }
@@ -2170,11 +2169,11 @@ namespace C4DProfilerV2
                 if (VoltageEndComboBox.SelectedIndex < 0 || VoltageStartComboBox.SelectedIndex < 0)
                     return;
                 _CheckingVoltage = true;
-                var temp = VoltageEndComboBox.SelectedIndex;
+                var endIndex = VoltageEndComboBox.SelectedIndex;
 
-                var temp2 = VoltageStartComboBox.SelectedIndex;
-                VoltageStartComboBox.SelectedIndex = temp;
-                VoltageEndComboBox.SelectedIndex = temp2;
+                var startIndex = VoltageStartComboBox.SelectedIndex;
+                VoltageStartComboBox.SelectedIndex = endIndex;
+                VoltageEndComboBox.SelectedIndex = startIndex;
                 _CheckingVoltage = false;
             }
         }
@@ -2558,11 +2557,11 @@ namespace C4DProfilerV2
             {
                 string urlString = @"http://updatecheck.vendor.example/Updates.plist";
                 Icon iconForParameter = Properties.Resources.App;
-                var V = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                var version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
                 string productString = @"PRODUCT-ID-PLACEHOLDER";
                 CheckForUpDatesParameters thisCheckUpDatesPromt = new CheckForUpDatesParameters(Properties.Settings.Default.CheckForUpdates,
                                                            Properties.Settings.Default.LastCheckedDate, Properties.Settings.Default.FreqencyOfChecking);
-                SoftwareUpdateI = new SoftwareUpdate(productString, V, urlString, thisCheckUpDatesPromt, iconForParameter, "en");
+                SoftwareUpdateI = new SoftwareUpdate(productString, version, urlString, thisCheckUpDatesPromt, iconForParameter, "en");
             }
         }
 
@@ -2692,7 +2691,7 @@ namespace C4DProfilerV2
         private void CallC4DConfigurator(string args)
         {
             // Start the Configurator App
-            string runPath2 = "";
+            string configuratorPath = "";
             bool fileExist = false;
 
 
@@ -2707,19 +2706,19 @@ namespace C4DProfilerV2
 
             if (curuninstall != null)
             {
-                runPath2 = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(curuninstall), "C4D Configurator.exe");
-                fileExist = File.Exists(runPath2);
+                configuratorPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(curuninstall), "C4D Configurator.exe");
+                fileExist = File.Exists(configuratorPath);
             }
             if (!fileExist)
             {
-                runPath2 = "C:\\Program Files (x86)\\eDAQ\\C4D Configurator\\C4D Configurator.exe";
-                fileExist = File.Exists(runPath2);
+                configuratorPath = "C:\\Program Files (x86)\\eDAQ\\C4D Configurator\\C4D Configurator.exe";
+                fileExist = File.Exists(configuratorPath);
             }
 
             if (!fileExist)
             {
-                runPath2 = "C:\\Program Files\\eDAQ\\C4D Configurator\\C4D Configurator.exe";
-                fileExist = File.Exists(runPath2);
+                configuratorPath = "C:\\Program Files\\eDAQ\\C4D Configurator\\C4D Configurator.exe";
+                fileExist = File.Exists(configuratorPath);
             }
 
             if (fileExist)
@@ -2732,9 +2731,9 @@ namespace C4DProfilerV2
                     if (!mDidUserCancelTheQuit)
                     {
                         if (args == String.Empty)
-                            System.Diagnostics.Process.Start(runPath2);
+                            System.Diagnostics.Process.Start(configuratorPath);
                         else
-                            System.Diagnostics.Process.Start(runPath2, args);
+                            System.Diagnostics.Process.Start(configuratorPath, args);
                     }
                 }
                 catch
