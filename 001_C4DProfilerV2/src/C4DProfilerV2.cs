@@ -387,10 +387,10 @@ namespace C4DProfilerV2
         void Form1_DragDrop(object sender, DragEventArgs e)
         {
             string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);            
-            if (files.Count() == 1 && FileTest(files[0].ToString()))
+            if (files.Count() == 1 && FileTest(files[0]))
             {
                 // Set up the file to open after the UI is all setup
-                FileOpenC4D(files[0].ToString());               
+                FileOpenC4D(files[0]);               
             }                      
         }
         #endregion
@@ -547,14 +547,14 @@ namespace C4DProfilerV2
             for (var s = StepDecades.Five; s <= StepDecades.Twenty; s++)
             {
                 // A StepDecades value v is shown as (v + 1) * 5, so 0 shows "5".
-                StepDecadeComboBox.Items.Add(("" + ((int)s + 1) * 5).ToString());
+                StepDecadeComboBox.Items.Add("" + ((int)s + 1) * 5);
             }
             StepDecadeComboBox.SelectedIndex = (int)C4dParameters.stepDecades;
 
             VoltageComboBox.Items.Clear();
-            VoltageComboBox.Items.Add(("5%").ToString());
-            VoltageComboBox.Items.Add(("10%").ToString());
-            VoltageComboBox.Items.Add(("20%").ToString());
+            VoltageComboBox.Items.Add("5%");
+            VoltageComboBox.Items.Add("10%");
+            VoltageComboBox.Items.Add("20%");
             VoltageComboBox.SelectedIndex = (int)C4dParameters.voltageStep;
 
             HG_Off_CheckBox.Checked = C4dParameters.HG_OFF;
@@ -624,9 +624,9 @@ namespace C4DProfilerV2
             RunButton.Enabled = (C4dParameters.canSampling && mDeviceManager != null && mDeviceManager.C4DAttached());
 
             if (!C4dParameters.sampling)
-                RunButton.Image = (System.Drawing.Image)(Properties.Resources.Go);
+                RunButton.Image = Properties.Resources.Go;
             else
-                RunButton.Image = (System.Drawing.Image)(Properties.Resources.Stop);
+                RunButton.Image = Properties.Resources.Stop;
 
             channelComboBox.Enabled = ((!C4dParameters.sampling)
                                        && mDeviceManager != null
@@ -711,8 +711,8 @@ namespace C4DProfilerV2
                 
                 if (!open)
                 {
-                    VoltageStartComboBox.SelectedIndex = C4dParameters.VoltageStartComboBoxIndexUI = (int)0;
-                    VoltageEndComboBox.SelectedIndex = C4dParameters.VoltageEndComboBoxIndexUI = (int)C4D_Controler.Vstep5Options().Length - 1;
+                    VoltageStartComboBox.SelectedIndex = C4dParameters.VoltageStartComboBoxIndexUI = 0;
+                    VoltageEndComboBox.SelectedIndex = C4dParameters.VoltageEndComboBoxIndexUI = C4D_Controler.Vstep5Options().Length - 1;
                 }
                 else
                 {
@@ -799,8 +799,8 @@ namespace C4DProfilerV2
                 VoltageStartComboBox.Items.Add(VstepOptions[x].ToString() + " %");
                 VoltageEndComboBox.Items.Add(VstepOptions[x].ToString() + " %");
             }
-            VoltageStartComboBox.SelectedIndex = C4dParameters.VoltageStartComboBoxIndexUI = (int)0;
-            VoltageEndComboBox.SelectedIndex = C4dParameters.VoltageEndComboBoxIndexUI = (int)VoltageEndComboBox.Items.Count - 1;
+            VoltageStartComboBox.SelectedIndex = C4dParameters.VoltageStartComboBoxIndexUI = 0;
+            VoltageEndComboBox.SelectedIndex = C4dParameters.VoltageEndComboBoxIndexUI = VoltageEndComboBox.Items.Count - 1;
         }
 
 
@@ -1314,8 +1314,8 @@ namespace C4DProfilerV2
             // Example: on a chart 1000 px wide, a mouse at 500 is 50%. An area at X 10 with width
             // 80 gives (50 - 10) / 80 = 50%. The same inner plot gives 0.5, which on an axis of 3
             // to 6.5 is 4.75.
-            PointD posInPercent = new PointD((double)xMouse / (double)chart.Width * 100.0,
-                (double)yMouse / (double)chart.Height * 100.0);
+            PointD posInPercent = new PointD(xMouse / (double)chart.Width * 100.0,
+                yMouse / (double)chart.Height * 100.0);
             if (posInPercent.X < localCA.Position.X ||
                 posInPercent.X > localCA.Position.Right ||
                 posInPercent.Y < localCA.Position.Y ||
@@ -1386,8 +1386,8 @@ namespace C4DProfilerV2
 
             int[] FreqList = C4D_Controler.FreqList(C4dParameters);
 
-            if (this.FreqEndComboBox.SelectedIndex >= 0 && this.FreqEndComboBox.SelectedIndex < (int)FreqList.Count() &&
-                this.FreqStartComboBox.SelectedIndex >= 0 && this.FreqStartComboBox.SelectedIndex < (int)FreqList.Count())
+            if (this.FreqEndComboBox.SelectedIndex >= 0 && this.FreqEndComboBox.SelectedIndex < FreqList.Count() &&
+                this.FreqStartComboBox.SelectedIndex >= 0 && this.FreqStartComboBox.SelectedIndex < FreqList.Count())
             {
                 // Save into Case some other freq range is desired
                 var endFreq = FreqList[this.FreqEndComboBox.SelectedIndex];
@@ -2474,8 +2474,8 @@ namespace C4DProfilerV2
         {
             foreach (CustomLabel label in chart1.ChartAreas[0].AxisX.CustomLabels)
             {
-                var frequency = (System.Math.Pow((double)10, (double.Parse((string)label.Text)))) / (double)C4D_Controler.HZ_Convert;
-                label.Text = ((double)frequency).ToString(CultureInfo.InvariantCulture);
+                var frequency = (System.Math.Pow((double)10, (double.Parse(label.Text)))) / C4D_Controler.HZ_Convert;
+                label.Text = frequency.ToString(CultureInfo.InvariantCulture);
 
             }
         }
