@@ -131,12 +131,12 @@ namespace C4DProfilerV2
             }
             if (picked == null)
             {
-                if (dialog.SelectionPicked() == -1)
+                if (dialog.SelectionPicked() == Dialogs.DeviceSelector.QuitSelection)
                 {                    
                     return DeviceState.Quit;
                 }
                 // no Hardware Device found
-                if (picked == null && dialog.SelectionPicked() == -2)
+                if (picked == null && dialog.SelectionPicked() == Dialogs.DeviceSelector.AnalysisSelection)
                 {
                     mDeviceInterface = new AnalysisMode();
                     return DeviceState.AnalysisMode; 
@@ -741,7 +741,7 @@ namespace C4DProfilerV2
                 //Set the default index
                 if (!open)
                 {
-                    if(StepDecadeComboBox.SelectedIndex == 3)
+                    if(StepDecadeComboBox.SelectedIndex == (int)StepDecades.Twenty)
                     {
                         // Start is set to 0 before end, so the new end cannot fall below a start
                         // left over from a longer list and trigger a swap in CheckFreqIndex. Start
@@ -755,14 +755,14 @@ namespace C4DProfilerV2
                         FreqStartComboBox.SelectedIndex = C4dParameters.FreqStartComboBoxIndexUI = 34;
                     }
                     else
-                    if (StepDecadeComboBox.SelectedIndex == 1)
+                    if (StepDecadeComboBox.SelectedIndex == (int)StepDecades.Ten)
                     {
                         FreqStartComboBox.SelectedIndex = C4dParameters.FreqStartComboBoxIndexUI = 0;
                         FreqEndComboBox.SelectedIndex = C4dParameters.FreqEndComboBoxIndexUI = C4D_Controler.FreqOptionskHZ(C4dParameters).Length - 4;
                         FreqStartComboBox.SelectedIndex = C4dParameters.FreqStartComboBoxIndexUI = 17;
                     }
                     else
-                    if (StepDecadeComboBox.SelectedIndex == 2)
+                    if (StepDecadeComboBox.SelectedIndex == (int)StepDecades.Fifteen)
                     {
                         FreqStartComboBox.SelectedIndex = C4dParameters.FreqStartComboBoxIndexUI = 0;
                         FreqEndComboBox.SelectedIndex = C4dParameters.FreqEndComboBoxIndexUI = C4D_Controler.FreqOptionskHZ(C4dParameters).Length - 5;
@@ -2355,13 +2355,13 @@ namespace C4DProfilerV2
             {
                 switch (e.KeyValue)
                 {
-                    case 67: //C
+                    case (int)Keys.C:
                         copyToolStripButton_Click(sender, e);
                         break;
-                    case 83: //S
+                    case (int)Keys.S:
                         SaveTextButton_Click(sender, e);
                         break;
-                    case 79: //O
+                    case (int)Keys.O:
                         openToolStripButton_Click(sender, e);
                         break;
                     default:

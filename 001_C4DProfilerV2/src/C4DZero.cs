@@ -49,7 +49,7 @@ namespace C4DProfilerV2
             // A duration of 0 means the device samples until StopSampling is called.
             uint duration_ms = 0;  // Sample4Ever
             HardWareSamplingTools hwsampling = new HardWareSamplingTools(mDevice.MaxSamplePerSecondsIn());
-            ECorderSpeed c = hwsampling.SpeedRequested(new ECorderSpeed(12));
+            ECorderSpeed c = hwsampling.SpeedRequested(new ECorderSpeed(C4DProfilerV2.Default_ecorder_sampling_speed));
             mDevice.StartSampling(mChannel, (int)c.SpeedIndex(), Convert.ToInt32(duration_ms), null);
             return c;
         }
