@@ -1747,34 +1747,33 @@ namespace C4DProfilerV2
             cursorX.LineColor = Color.Red;
 
             // Log Axis
-            var x = chartArea1;
 
-            x.AxisX.IsLogarithmic = false;
-            x.AxisY.IntervalAutoMode = IntervalAutoMode.VariableCount;
+            chartArea1.AxisX.IsLogarithmic = false;
+            chartArea1.AxisY.IntervalAutoMode = IntervalAutoMode.VariableCount;
 
             //
             // Cursor / Mouse Pointer
             //
-            x.CursorX.IsUserEnabled = true;
-            x.CursorX.IsUserSelectionEnabled = false;
-            x.CursorY.IsUserEnabled = true;
-            x.CursorY.IsUserSelectionEnabled = false;
-            x.CursorX.LineColor = Color.Navy;
-            x.CursorX.LineWidth = 1;
-            x.CursorY.LineDashStyle = ChartDashStyle.Solid;
-            x.CursorX.Interval = 0;
-            x.CursorY.LineColor = Color.Navy;
-            x.CursorY.LineWidth = 1;
-            x.CursorY.LineDashStyle = ChartDashStyle.Solid;
-            x.CursorY.Interval = 0;
+            chartArea1.CursorX.IsUserEnabled = true;
+            chartArea1.CursorX.IsUserSelectionEnabled = false;
+            chartArea1.CursorY.IsUserEnabled = true;
+            chartArea1.CursorY.IsUserSelectionEnabled = false;
+            chartArea1.CursorX.LineColor = Color.Navy;
+            chartArea1.CursorX.LineWidth = 1;
+            chartArea1.CursorY.LineDashStyle = ChartDashStyle.Solid;
+            chartArea1.CursorX.Interval = 0;
+            chartArea1.CursorY.LineColor = Color.Navy;
+            chartArea1.CursorY.LineWidth = 1;
+            chartArea1.CursorY.LineDashStyle = ChartDashStyle.Solid;
+            chartArea1.CursorY.Interval = 0;
             // Axis Lines
-            x.AxisX.LineWidth = 2;
-            x.AxisY.LineWidth = 2;
+            chartArea1.AxisX.LineWidth = 2;
+            chartArea1.AxisY.LineWidth = 2;
             //
             // Remove Grid Line - To Make Window cleaner (i.e. try not to distract from actual lines)
 
-            x.AxisY.MajorGrid.LineColor = Color.Transparent;
-            x.AxisX.MajorGrid.LineColor = Color.Transparent;
+            chartArea1.AxisY.MajorGrid.LineColor = Color.Transparent;
+            chartArea1.AxisX.MajorGrid.LineColor = Color.Transparent;
 
             if (!slopecheckBox.Checked)
             {
@@ -2486,10 +2485,9 @@ namespace C4DProfilerV2
         private void ChangeScan(int newScan)
         {
             int total = mC4D_Controler.Profile.GetTotalRuns();
-            int dontChange = newScan;
-            if (dontChange >= 0 && dontChange < total)
+            if (newScan >= 0 && newScan < total)
             {
-                mC4D_Controler.Profile.currentSelection = dontChange;
+                mC4D_Controler.Profile.currentSelection = newScan;
             }
             else
             {
