@@ -49,9 +49,9 @@ namespace C4DProfilerV2
             // A duration of 0 means the device samples until StopSampling is called.
             uint duration_ms = 0;  // Sample4Ever
             HardWareSamplingTools hwsampling = new HardWareSamplingTools(mDevice.MaxSamplePerSecondsIn());
-            ECorderSpeed c = hwsampling.SpeedRequested(new ECorderSpeed(C4DProfilerV2.Default_ecorder_sampling_speed));
-            mDevice.StartSampling(mChannel, (int)c.SpeedIndex(), Convert.ToInt32(duration_ms), null);
-            return c;
+            ECorderSpeed speed = hwsampling.SpeedRequested(new ECorderSpeed(C4DProfilerV2.Default_ecorder_sampling_speed));
+            mDevice.StartSampling(mChannel, (int)speed.SpeedIndex(), Convert.ToInt32(duration_ms), null);
+            return speed;
         }
 
         public void StopPressed()
@@ -151,14 +151,14 @@ namespace C4DProfilerV2
             found = false;
 
            
-            ECorderSpeed aXYZspeed = StartSampling();
+            ECorderSpeed speed = StartSampling();
 
             // Zero's past to the power line frequency.
             int numSamples2Drop = mInput.Samples2Drop();
             // Wait long enough for 100 samples plus the dropped ones, with 10% margin. Example:
             // 100 + 20 dropped at 1000 samples/s gives 132 ms. If both operands are integers, the
             // division truncates.
-            int waitTime_ms = (int)(((100 + (int)numSamples2Drop) / aXYZspeed.SamplesPerSecond) * 1.1 * 1000.0);  // extra sure
+            int waitTime_ms = (int)(((100 + (int)numSamples2Drop) / speed.SamplesPerSecond) * 1.1 * 1000.0);  // extra sure
 
             // StopPressed can end the loop between steps; sampling is still stopped and the
             // handler still deregistered after the loop.
@@ -197,13 +197,13 @@ namespace C4DProfilerV2
                     SetOffsetDAC(mC4DHost.NumberOfOffsetSteps(mChannel));
 
                     {
-                        double a = 0.0;
-                        mInput.GetAverageConSampling(ref a, waitTime_ms);
+                        double signal = 0.0;
+                        mInput.GetAverageConSampling(ref signal, waitTime_ms);
 
-                        DebugAssertError.LogEvent(EventE.Adjust, "ZERO: signal is " + a.ToString(CultureInfo.InvariantCulture));
+                        DebugAssertError.LogEvent(EventE.Adjust, "ZERO: signal is " + signal.ToString(CultureInfo.InvariantCulture));
                         // A positive signal even at full DAC offset means no offset in range can
                         // bring it to zero.
-                        if (a > 0.0)  // minimal Error
+                        if (signal > 0.0)  // minimal Error
                         {
                             SetState(C4DZeroerState.ZeroDone);
                             DebugAssertError.LogEvent(EventE.Adjust, "ZERO: too much initial offset.. i quit.");
@@ -213,12 +213,12 @@ namespace C4DProfilerV2
                             SetOffsetDAC(0);
                             // now see if we're overcorrecting..
 
-                            mInput.GetAverageConSampling(ref a, waitTime_ms);
-                            DebugAssertError.LogEvent(EventE.Adjust, "ZERO: signal is " + a.ToString(CultureInfo.InvariantCulture));
+                            mInput.GetAverageConSampling(ref signal, waitTime_ms);
+                            DebugAssertError.LogEvent(EventE.Adjust, "ZERO: signal is " + signal.ToString(CultureInfo.InvariantCulture));
 
                             // A negative signal at DAC 0 means even the smallest offset already
                             // overshoots.
-                            if (a < 0.0)  // minimal Error
+                            if (signal < 0.0)  // minimal Error
                             {
                                 SetState(C4DZeroerState.ZeroDone);
                                 DebugAssertError.LogEvent(EventE.Adjust, "ZERO: can't apply enough offset.. i quit.");
@@ -226,7 +226,7 @@ namespace C4DProfilerV2
                             else
                             {
                                 DebugAssertError.LogEvent(EventE.Adjust, "ZERO: mFiltering is " + (mFiltering == 0 ? "off" : "on"));
-                                DebugAssertError.LogEvent(EventE.Adjust, "ZERO: signal " + a.ToString(CultureInfo.InvariantCulture));
+                                DebugAssertError.LogEvent(EventE.Adjust, "ZERO: signal " + signal.ToString(CultureInfo.InvariantCulture));
                             }
                         }
                     }
@@ -245,11 +245,11 @@ namespace C4DProfilerV2
                     DebugAssertError.LogEvent(EventE.Adjust, "ZERO: mCurrentDAC " + mCurrentDAC.ToString());
                     SetOffsetDAC(mCurrentDAC);
 
-                    double a = 0.0;
-                    mInput.GetAverageConSampling(ref a, waitTime_ms);
-                    DebugAssertError.LogEvent(EventE.Adjust, "ZERO: signal is " + a.ToString(CultureInfo.InvariantCulture));
+                    double signal = 0.0;
+                    mInput.GetAverageConSampling(ref signal, waitTime_ms);
+                    DebugAssertError.LogEvent(EventE.Adjust, "ZERO: signal is " + signal.ToString(CultureInfo.InvariantCulture));
 
-                    if (a < 0.0)
+                    if (signal < 0.0)
                     {
                         DebugAssertError.LogEvent(EventE.Adjust, "ZERO:   overcorrected!");
                         mLookingGood = true;
