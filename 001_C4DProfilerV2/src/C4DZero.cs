@@ -158,7 +158,7 @@ namespace C4DProfilerV2
             // Wait long enough for 100 samples plus the dropped ones, with 10% margin. Example:
             // 100 + 20 dropped at 1000 samples/s gives 132 ms. If both operands are integers, the
             // division truncates.
-            int waitTime_ms = (int)(((100 + (int)numSamples2Drop) / speed.SamplesPerSecond) * 1.1 * 1000.0);  // extra sure
+            int waitTime_ms = (int)(((100 + numSamples2Drop) / speed.SamplesPerSecond) * 1.1 * 1000.0);  // extra sure
 
             // StopPressed can end the loop between steps; sampling is still stopped and the
             // handler still deregistered after the loop.
