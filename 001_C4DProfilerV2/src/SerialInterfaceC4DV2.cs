@@ -36,7 +36,7 @@ namespace C4DProfilerV2
         protected C4DSharedStruct mDevice;
 
 
-        private static readonly object _object = new object();
+        private static readonly object mDataStoreLock = new object();
 
         public void DeviceSelected(C4DSharedStruct dev)
         {
@@ -45,14 +45,14 @@ namespace C4DProfilerV2
             // channels 0 to 7.
             settingsList = new object[8];
             // Need to update the settings.
-            var tmpD = new InterfaceFactoryNS.HardWare.HardWareDevicePortInfo(dev.MId, dev.MFriendlyName, "eDAQ", string.Empty, HardWareDevicePortInfo.HardWareE.USBDeviceE);
-            mUSBDriver.SelectDevice(tmpD);
+            var portInfo = new InterfaceFactoryNS.HardWare.HardWareDevicePortInfo(dev.MId, dev.MFriendlyName, "eDAQ", string.Empty, HardWareDevicePortInfo.HardWareE.USBDeviceE);
+            mUSBDriver.SelectDevice(portInfo);
         }
 
         private void ClearData()
         {
 
-            lock (_object)
+            lock (mDataStoreLock)
             {
                 // Clears nothing by itself; the average is computed and the result thrown away.
                 mDataStore.GetAverage(); // Does flush
@@ -63,7 +63,7 @@ namespace C4DProfilerV2
         {
             if (type == CallBackType.NewData)
             {
-                lock (_object)
+                lock (mDataStoreLock)
                 {
                     mDataStore.AddNewSamples(ref data);
                 }
@@ -82,7 +82,7 @@ namespace C4DProfilerV2
 
         public List<KeyValuePair<int, int>> SetUpC4DDevices()
         {
-            var h = new List<KeyValuePair<int, int>>();
+            var c4dChannels = new List<KeyValuePair<int, int>>();
 
             var numberAnalogChannels = mUSBDriver.HardwareCapabilitiesInterface.InputAnalogCount();
             for (int chan = 0; chan < numberAnalogChannels; chan++)
@@ -90,11 +90,11 @@ namespace C4DProfilerV2
                 if (IsThereAc4D(chan))
                 {
                     // Each entry pairs a detector channel with the fixed value 7.
-                    h.Add(new KeyValuePair<int, int>(chan, 7));
+                    c4dChannels.Add(new KeyValuePair<int, int>(chan, 7));
                 }
             }
 
-            return h;
+            return c4dChannels;
         }
 
         private HardWareSettings.HardWareChannelBaseSettings GetSettings(int chan)
@@ -153,14 +153,14 @@ namespace C4DProfilerV2
         public double GetAvgSampleValue(out bool okResult)
         {
             okResult = true;
-            double x = 0;
-            lock (_object)
+            double average = 0;
+            lock (mDataStoreLock)
             {
-                x = mDataStore.GetAverage();
+                average = mDataStore.GetAverage();
                 mDataStore.Reset();
             }
 
-            return x;
+            return average;
         }
 
         public int Samples2Drop()
@@ -171,7 +171,7 @@ namespace C4DProfilerV2
         public long GetCountSamples()
         {
             long Count = 0;
-            lock (_object)
+            lock (mDataStoreLock)
             {
                 Count = mDataStore.GetCount();
             }
@@ -181,7 +181,7 @@ namespace C4DProfilerV2
 
         public long GetAvgSampleValueAndRms(out bool okResult, out double v, out double rms)
         {
-            lock (_object)
+            lock (mDataStoreLock)
             {
                 v = mDataStore.GetAverage();
                 okResult = true;
@@ -347,10 +347,10 @@ namespace C4DProfilerV2
             c4dChanCollect = c4dChan;
 
             ECorderSpeed sampleSpeed = new ECorderSpeed(speedIndex);
-            var newData = Samples2Drop();
+            var samplesToDrop = Samples2Drop();
             // Time for 100 plus the dropped samples at the chosen rate. For example, 200 samples
             // at 100 per second gives 2 s, and with a 10% margin time_ms is 2200.
-            var secsPerSamples = (100 + newData) / sampleSpeed.SamplesPerSecond;
+            var secsPerSamples = (100 + samplesToDrop) / sampleSpeed.SamplesPerSecond;
             time_ms = (int)(secsPerSamples * 1.1 * 1000);
             // Runs on a background thread so that waiting does not block the UI; the callback also
             // fires on that thread.
@@ -464,13 +464,13 @@ namespace C4DProfilerV2
 
         public List<C4DSharedStruct> GetListOfDevices()
         {
-            var tmp = mUSBDriver.GetListOfAttachedDevices(true);
-            var r = new List<C4DSharedStruct>();
-            foreach (var i in tmp)
+            var attached = mUSBDriver.GetListOfAttachedDevices(true);
+            var devices = new List<C4DSharedStruct>();
+            foreach (var i in attached)
             {
-                r.Add(new C4DSharedStruct(i.mSerialNumber, i.mRalviVoName, true, i.USBDeivceAddress()));
+                devices.Add(new C4DSharedStruct(i.mSerialNumber, i.mRalviVoName, true, i.USBDeivceAddress()));
             }
-            return r;
+            return devices;
         }
 
 
