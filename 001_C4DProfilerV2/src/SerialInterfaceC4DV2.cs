@@ -445,8 +445,7 @@ namespace C4DProfilerV2
             }
 
             var hw = new HardwareClientChannelIndex(channel);
-            var tmp = Settings(channel).GetCurrentState();
-            settingsList[channel] = tmp;
+            settingsList[channel] = Settings(channel).GetCurrentState();
         }
 
         public void RestoreState(int channel)
