@@ -189,9 +189,9 @@ namespace C4DProfilerV2
         {
             try
             {
-                FileInfo tmp = new FileInfo(filenameZip);
-                DirectoryInfo D = tmp.Directory;
-                if (!D.Exists) D.Create();
+                FileInfo fileInfo = new FileInfo(filenameZip);
+                DirectoryInfo directory = fileInfo.Directory;
+                if (!directory.Exists) directory.Create();
                 // The device parameters are stored on the profile so they are written into the
                 // same file.
                 c4DSettingForSaving = c4DSettings;
