@@ -174,7 +174,7 @@ namespace C4DProfilerV2
                     textReaderSettings.IgnoreWhitespace = true;
 
                     XmlSerializer xmlSerializer = new XmlSerializer(typeof(C4DProfile));
-                    return (C4DProfile)xmlSerializer.Deserialize((Stream)compressionStream);
+                    return (C4DProfile)xmlSerializer.Deserialize(compressionStream);
 
 
                 }
