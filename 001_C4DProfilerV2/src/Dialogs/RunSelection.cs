@@ -128,25 +128,25 @@ namespace C4DProfilerV2.Dialogs
         /// </summary>
         public DataTable GetResultsTable()
         {
-            DataTable chart = new DataTable();
+            DataTable table = new DataTable();
 
             for (int i = 0; i < _names.Count; i++)
             {
                 string columnName = _names[i];
-                chart.Columns.Add(columnName);
+                table.Columns.Add(columnName);
                 // Rows are created only while the first column is added. Later columns fill the
                 // existing rows.
-                while (mTableData.Count > 0 && chart.Rows.Count < mTableData.Count)
-                    chart.Rows.Add();
+                while (mTableData.Count > 0 && table.Rows.Count < mTableData.Count)
+                    table.Rows.Add();
 
                 for (int j = 0; j < mTableData.Count; j++)
                 {
-                    chart.Rows[j][i] = mTableData[j][i];
+                    table.Rows[j][i] = mTableData[j][i];
 
                     
                 }
             }
-            return chart;
+            return table;
         }
 
 
@@ -342,18 +342,18 @@ namespace C4DProfilerV2.Dialogs
 
             if (mProfile.GetIndex(mCurrentSelection).c4dSettingsForRun != null && mProfile.GetIndex(mCurrentSelection).c4dSettingsForRun.fileVersion != 0)
             {
-                C4DParameters t = mProfile.GetIndex(mCurrentSelection).c4dSettingsForRun;
-                mC4d.stepDecades = t.stepDecades;
-                mC4d.voltageStep = t.voltageStep;
-                mC4d.HG_OFF = t.HG_OFF;
-                mC4d.HG_On = t.HG_On;
+                C4DParameters runSettings = mProfile.GetIndex(mCurrentSelection).c4dSettingsForRun;
+                mC4d.stepDecades = runSettings.stepDecades;
+                mC4d.voltageStep = runSettings.voltageStep;
+                mC4d.HG_OFF = runSettings.HG_OFF;
+                mC4d.HG_On = runSettings.HG_On;
                 mParent.UpdateStepControls();
-                mC4d.FreqStartComboBoxIndexUI = t.FreqStartComboBoxIndexUI;
-                mC4d.FreqEndComboBoxIndexUI = t.FreqEndComboBoxIndexUI;
-                mC4d.VoltageEndComboBoxIndexUI = t.VoltageEndComboBoxIndexUI;
-                mC4d.VoltageStartComboBoxIndexUI = t.VoltageStartComboBoxIndexUI;
-                mC4d.SG_OFF = t.SG_OFF;
-                mC4d.SG_On = t.SG_On;
+                mC4d.FreqStartComboBoxIndexUI = runSettings.FreqStartComboBoxIndexUI;
+                mC4d.FreqEndComboBoxIndexUI = runSettings.FreqEndComboBoxIndexUI;
+                mC4d.VoltageEndComboBoxIndexUI = runSettings.VoltageEndComboBoxIndexUI;
+                mC4d.VoltageStartComboBoxIndexUI = runSettings.VoltageStartComboBoxIndexUI;
+                mC4d.SG_OFF = runSettings.SG_OFF;
+                mC4d.SG_On = runSettings.SG_On;
                 mParent.SetUpAdvControls(true,C4DProfilerV2.UIChanged.Both);
 
             }
