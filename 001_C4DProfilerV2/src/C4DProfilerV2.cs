@@ -887,13 +887,13 @@ namespace C4DProfilerV2
             {
                 // Check the amount of data available
                 bool found = false;
-                double s = mDeviceInterface.GetAvgSampleValue(out found);
+                double average = mDeviceInterface.GetAvgSampleValue(out found);
                 if (found)
                 {
 
                     CurrentSample.SetValues(
                     CurrentSample.Settings.Frequency,
-                    s
+                    average
                     );
                     UpdateGraph(CurrentSample, previousSample);
                 }
