@@ -88,28 +88,28 @@ namespace C4DSerialLib
             // filter lines with size 0 - empty lines, caused by C4D
             if (!result) return false;
 
-            var resultTmp = new List<string>();
+            var channelTokens = new List<string>();
             foreach (var t in mResult)
             {
-                if (!t.Equals("")) resultTmp.Add(t);
+                if (!t.Equals("")) channelTokens.Add(t);
             }
 
-            // Token 0 is the label, so token ding+1 belongs to channel position ding. Example:
+            // Token 0 is the label, so token index+1 belongs to channel position index. Example:
             // "channel 1 2" gives channel 1 at order 0 and channel 2 at order 1.
-            for (int ding = 0, dong = Queryable.Count(resultTmp.AsQueryable()) - 1; ding < dong; ding++)
+            for (int index = 0, valueCount = Queryable.Count(channelTokens.AsQueryable()) - 1; index < valueCount; index++)
             {
-                var r = InValid;
+                var channel = InValid;
                 try
                 {
-                     r = Convert.ToInt32(resultTmp[ding + 1], cultureInfo);
+                     channel = Convert.ToInt32(channelTokens[index + 1], cultureInfo);
                 }
                 catch
                 {}
-                // Tokens that are not numbers are skipped, but ding still advances, so the order
+                // Tokens that are not numbers are skipped, but index still advances, so the order
                 // keeps its slot.
-                if (r != InValid)
+                if (channel != InValid)
                 {
-                    mChannelInfo.AddChan(new ChannelInfo(r, ding));
+                    mChannelInfo.AddChan(new ChannelInfo(channel, index));
                 }
             }
 
@@ -139,9 +139,9 @@ namespace C4DSerialLib
             DebugLogging.DebugWriteLine(EventE.ET129InstrControl, IssueLevelE.Debug, "Channel Info");
             // This is not very c# but it works
 
-            foreach (var t2 in mReceivedData)
+            foreach (var line in mReceivedData)
             {
-                DebugLogging.DebugWriteLine(EventE.ET129InstrControl, IssueLevelE.Debug, t2);
+                DebugLogging.DebugWriteLine(EventE.ET129InstrControl, IssueLevelE.Debug, line);
             }
             
             DebugLogging.DebugWriteLine(EventE.ET129InstrControl, IssueLevelE.Debug, "---------------");

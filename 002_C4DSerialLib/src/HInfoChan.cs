@@ -65,33 +65,33 @@ namespace C4DSerialLib
             // filter lines with size 0 - empty lines, caused by C4D
             if (!result) return false;
 
-            var resultTmp = new List<string>();
+            var channelTokens = new List<string>();
             foreach (var t in mResult)
             {
-                if (!t.Equals("")) resultTmp.Add(t);
+                if (!t.Equals("")) channelTokens.Add(t);
             }
 
             // Read the sysGain Line 3
             result = ProcessReplyBase(LineIndex.TypeGain.GetHashCode());
            
-            // Token 0 of each line is the label, so token ding+1 of one line pairs with token
-            // ding+1 of the other.
-            for (int ding = 0, dong = Queryable.Count(resultTmp.AsQueryable()) - 1; ding < dong; ding++)
+            // Token 0 of each line is the label, so token index+1 of one line pairs with token
+            // index+1 of the other.
+            for (int index = 0, valueCount = Queryable.Count(channelTokens.AsQueryable()) - 1; index < valueCount; index++)
             {
-                var r = InValid;
+                var channel = InValid;
                 try
                 {
-                    r = Convert.ToInt32(resultTmp[ding + 1], cultureInfo);
+                    channel = Convert.ToInt32(channelTokens[index + 1], cultureInfo);
                 }
                 catch
                 {
-                  r = InValid;
+                  channel = InValid;
                 }
-                if (r != InValid)
+                if (channel != InValid)
                 {
                    // Throws if the channel is not in chanInfo or if the type line has fewer tokens
                    // than the channel line.
-                   chanInfo.LookupChannel(r).DetectHeadType(mResult[ding + 1]);
+                   chanInfo.LookupChannel(channel).DetectHeadType(mResult[index + 1]);
                  }
             }
 
