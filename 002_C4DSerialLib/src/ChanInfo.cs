@@ -96,7 +96,7 @@ namespace C4DSerialLib
 
             // Token 0 is the label, so token index+1 belongs to channel position index. Example:
             // "channel 1 2" gives channel 1 at order 0 and channel 2 at order 1.
-            for (int index = 0, valueCount = Queryable.Count(channelTokens.AsQueryable()) - 1; index < valueCount; index++)
+            for (int index = 0, valueCount = channelTokens.Count - 1; index < valueCount; index++)
             {
                 var channel = InValid;
                 try

@@ -76,7 +76,7 @@ namespace C4DSerialLib
            
             // Token 0 of each line is the label, so token index+1 of one line pairs with token
             // index+1 of the other.
-            for (int index = 0, valueCount = Queryable.Count(channelTokens.AsQueryable()) - 1; index < valueCount; index++)
+            for (int index = 0, valueCount = channelTokens.Count - 1; index < valueCount; index++)
             {
                 var channel = InValid;
                 try
