@@ -120,12 +120,12 @@ namespace C4DSerialLib
                 try
                 {
                     mResult = new List<string>();
-                    string tt = mReceivedData[index];
-                    string[] tt2 = tt.Split(' ');
+                    string line = mReceivedData[index];
+                    string[] tokens = line.Split(' ');
 
-                    if (tt2.Any())
+                    if (tokens.Any())
                     {
-                        foreach (var s in tt2)
+                        foreach (var s in tokens)
                         {
                             if (s.Length > 0)
                             {
@@ -250,8 +250,8 @@ namespace C4DSerialLib
         /// </summary>
         public int ProcessReplyBool()
         {
-            var tt = ProcessReplyBase(0);
-            if (tt)
+            var parsed = ProcessReplyBase(0);
+            if (parsed)
                 return GetInt(mResultArgument);
 
             return InValid;
@@ -259,8 +259,8 @@ namespace C4DSerialLib
 
         public int ProcessReplyInt()
         {
-            var tt = ProcessReplyBase(0);
-            if (tt)
+            var parsed = ProcessReplyBase(0);
+            if (parsed)
 
                 return GetInt(mResultArgument);
 
@@ -271,8 +271,8 @@ namespace C4DSerialLib
         {
             // The float, double and array readers use the last expected line (LineCount() - 1),
             // not line 0.
-            var tt = ProcessReplyBase(LineCount() - 1);
-            if (tt)
+            var parsed = ProcessReplyBase(LineCount() - 1);
+            if (parsed)
 
                 return ((float) GetDouble(mResultArgument));
 
@@ -281,8 +281,8 @@ namespace C4DSerialLib
 
         public double ProcessReplyDouble()
         {
-            var tt = ProcessReplyBase(LineCount() - 1);
-            if (tt)
+            var parsed = ProcessReplyBase(LineCount() - 1);
+            if (parsed)
 
                 return GetDouble(mResultArgument);
 
@@ -291,8 +291,8 @@ namespace C4DSerialLib
 
         public double[] ProcessAllReplyDouble()
         {
-            var tt = ProcessReplyBase(LineCount() - 1);
-            if (tt)
+            var parsed = ProcessReplyBase(LineCount() - 1);
+            if (parsed)
 
                 return GetArrayDouble();
 
@@ -301,8 +301,8 @@ namespace C4DSerialLib
 
         public bool ProcessReplyBoolean()
         {
-            var tt = ProcessReplyBase(0);
-            if (tt)
+            var parsed = ProcessReplyBase(0);
+            if (parsed)
             {
                 return (GetBool(mResultArgument));
             }
@@ -312,9 +312,9 @@ namespace C4DSerialLib
 
         public string ProcessReplyString()
         {
-            var tt = ProcessReplyBase(0);
+            var parsed = ProcessReplyBase(0);
 
-            if (tt)
+            if (parsed)
                 return GetString(mResultArgument);
 
             return "";
@@ -325,19 +325,19 @@ namespace C4DSerialLib
         /// </summary>
         public string GetRawString()
         {
-            var tt = ProcessReplyBase(0);
-            var t3 = new StringBuilder();
+            var parsed = ProcessReplyBase(0);
+            var text = new StringBuilder();
 
             if (mResult != null)
             {
-                if (tt)
+                if (parsed)
                 {
-                    foreach (var t2 in mResult) {
-                        t3.AppendLine(t2); }
+                    foreach (var token in mResult) {
+                        text.AppendLine(token); }
                 }
             }
 
-            return t3.ToString();
+            return text.ToString();
         }
 
         public void SetValue()
