@@ -184,8 +184,7 @@ namespace C4DSerialLib
                 AssertError("GetDouble");
             }
 
-            // -9999.0 is the same number as InValid, as a double.
-            return (-9999.0);
+            return InValid;
         }
 
         protected double[] GetArrayDouble()
@@ -276,7 +275,7 @@ namespace C4DSerialLib
 
                 return ((float) GetDouble(mResultArgument));
 
-            return (-9999.0f);
+            return InValid;
         }
 
         public double ProcessReplyDouble()
@@ -286,7 +285,7 @@ namespace C4DSerialLib
 
                 return GetDouble(mResultArgument);
 
-            return (-9999.0);
+            return InValid;
         }
 
         public double[] ProcessAllReplyDouble()
