@@ -87,16 +87,16 @@ namespace C4DSerialLib
         /// The match ignores case. "ET128" maps to HeadType.ET126. Any text not recognised logs an
         /// error and falls back to Normal.
         /// </summary>
-        public void DetectHeadType(string sysGainHeadExist)
+        public void DetectHeadType(string headType)
         {
 
-            if (sysGainHeadExist.Equals(Head_ET128, StringComparison.CurrentCultureIgnoreCase))
+            if (headType.Equals(Head_ET128, StringComparison.CurrentCultureIgnoreCase))
                 ChannelType = HeadType.ET126;
-            else if (sysGainHeadExist.Equals(Head_EA010, StringComparison.CurrentCultureIgnoreCase))
+            else if (headType.Equals(Head_EA010, StringComparison.CurrentCultureIgnoreCase))
                 ChannelType = HeadType.EA010;
-            else if (sysGainHeadExist.Equals(Head_EA025, StringComparison.CurrentCultureIgnoreCase))
+            else if (headType.Equals(Head_EA025, StringComparison.CurrentCultureIgnoreCase))
                 ChannelType = HeadType.EA025;
-            else if (sysGainHeadExist.Equals(Head_Normal, StringComparison.CurrentCultureIgnoreCase))
+            else if (headType.Equals(Head_Normal, StringComparison.CurrentCultureIgnoreCase))
                 ChannelType = HeadType.Normal;
             else
             {

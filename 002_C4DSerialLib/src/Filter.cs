@@ -19,11 +19,11 @@ namespace C4DSerialLib
 
         private readonly FilterE mFilter;
 
-        public Filter(int chan, bool multipleChannels, FilterE range = FilterE.f1)
+        public Filter(int chan, bool multipleChannels, FilterE filter = FilterE.f1)
         {
             mResultArgument = 4;
             mCommand = "filter";
-            mFilter = range;
+            mFilter = filter;
 
             MoreThanOneChannel = multipleChannels;
             Channel = chan;
