@@ -41,8 +41,7 @@ namespace C4DSerialLib
             var result = ProcessReplyBase(0);
             if (result)
             {
-                var t2 = GetString(1);
-                return t2;
+                return GetString(1);
             }
 
             return ("");
