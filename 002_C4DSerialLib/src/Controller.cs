@@ -131,12 +131,12 @@ namespace C4DSerialLib
             // Number of waits on mWaitTillDone before a timeout is declared; ChanInfo gets 3,
             // C4DHeadInfo gets 1 and every other command gets 2.
             int timeOut = 2;
-            int setcount = 0;
+            int waitCount = 0;
             bool isSignaled = false;
             worked = true;
             // Seconds per wait. For a plain command: 2 s per wait, and the abort flag is set once
-            // setcount passes 2, so the caller gives up after the fourth empty wait (about 8 s).
-            double s = 2.0;
+            // waitCount passes 2, so the caller gives up after the fourth empty wait (about 8 s).
+            double waitSeconds = 2.0;
 
             if (newCommand.GetType() == typeof(ChanInfo))
             {
@@ -147,7 +147,7 @@ namespace C4DSerialLib
                 timeOut = 1;
                 // For C4DHeadInfo: 0.5 s per wait and a limit of 1, so the call fails after the
                 // third empty wait (about 1.5 s).
-                s = 0.5;
+                waitSeconds = 0.5;
             }
 
 
@@ -194,16 +194,16 @@ namespace C4DSerialLib
                 do
                 {
 
-                    setcount++;
+                    waitCount++;
                     AddToBuffer("Wait mWaitTillDone.WaitOne:" + (setCommand ? newCommand.SetCommand() : newCommand.GetCommand()), SerialThread.DebugLevel.Threading);
-                    isSignaled = mWaitTillDone.WaitOne(TimeSpan.FromSeconds(s));
+                    isSignaled = mWaitTillDone.WaitOne(TimeSpan.FromSeconds(waitSeconds));
                   
                     bool deviceOpen = mSerialThread.PortOpen();
                    
                    
                     // The first timeout only sets aborted and keeps waiting. The second one (or a
                     // closed port) sets worked to false and leaves the loop.
-                    if (!deviceOpen || (setcount > timeOut))
+                    if (!deviceOpen || (waitCount > timeOut))
                     {
 
                         DebugLogging.DebugWriteLine(IssueLevelE.Warning,
