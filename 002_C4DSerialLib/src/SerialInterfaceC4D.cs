@@ -33,7 +33,7 @@ namespace C4DSerialLib
         private int mRecordedChan = -1;
         private ChannelInfoController chanList;
 
-        private C4DCommands ver;
+        private C4DCommands mCommand;
         private double mResult;
         private bool mResultSet;
 
@@ -210,10 +210,10 @@ namespace C4DSerialLib
         {
             lock (mSerialBlocker)
             {
-                ver = new Version();
+                mCommand = new Version();
                 // Version replies are read as a double. For example, 20.3 comes back as 20.3, and
                 // SetUpComPort compares the value against 19.
-                double v = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyDouble();
+                double v = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
                 return v;
             }
         }
@@ -226,8 +226,8 @@ namespace C4DSerialLib
         {
             lock (mSerialBlocker)
             {
-                ver = new Version();
-                Version vr = controller.GetCommand(ref ver, out mCommandsWorking) as Version;
+                mCommand = new Version();
+                Version vr = controller.GetCommand(ref mCommand, out mCommandsWorking) as Version;
                 return vr.GetDeviceName();
             }
         }
@@ -263,28 +263,28 @@ namespace C4DSerialLib
                         controller.AddToBuffer("DEBUG: clear buffer\n", SerialThread.DebugLevel.Normal);
                         // The error buffer is cleared first, and a 50 ms pause follows before the
                         // prompt command is sent.
-                        ver = new ClearER_Buffer();
-                        controller.GetCommand(ref ver, out mCommandsWorking);
+                        mCommand = new ClearER_Buffer();
+                        controller.GetCommand(ref mCommand, out mCommandsWorking);
                         System.Threading.Thread.Sleep(50);
 
                         // reset to in "no-remote" mode.
                         controller.AddToBuffer("DEBUG:Prompt false\n", SerialThread.DebugLevel.Normal);
                         // Prompt(false) leaves remote mode. This must happen before ChanInfo, or
                         // the channel reply may be mixed with prompt text.
-                        ver = new Prompt(false);
-                        controller.SetCommand(ref ver, out mCommandsWorking);
+                        mCommand = new Prompt(false);
+                        controller.SetCommand(ref mCommand, out mCommandsWorking);
 
                         System.Threading.Thread.Sleep(50);
                         //For detection of our devices over and over again.
                         controller.AddToBuffer("DEBUG:Read ChanInfo\n", SerialThread.DebugLevel.Normal);
-                        ver = new ChanInfo();
-                        chanList = (controller.GetCommand(ref ver, out mCommandsWorking) as ChanInfo).ProcessReplyChannelInfo();
+                        mCommand = new ChanInfo();
+                        chanList = (controller.GetCommand(ref mCommand, out mCommandsWorking) as ChanInfo).ProcessReplyChannelInfo();
                         // An empty or missing channel list is read once more within the same pass,
                         // before the status is judged.
                         if (chanList == null || chanList.SerialChannelCount == 0)
                         {
                             // ok try again.
-                            chanList = (controller.GetCommand(ref ver, out mCommandsWorking) as ChanInfo).ProcessReplyChannelInfo();
+                            chanList = (controller.GetCommand(ref mCommand, out mCommandsWorking) as ChanInfo).ProcessReplyChannelInfo();
                         }
                         if ((CheckstatusOK() == true) && (mCommandsWorking == true))
                         {
@@ -312,8 +312,8 @@ namespace C4DSerialLib
                         if (ev >= 19) // first version to have heads.
                         {
                             // have chan list for GetCommand function.
-                            ver = new HInfoChan();
-                            HInfoChan hh = controller.GetCommand(ref ver, out mCommandsWorking) as HInfoChan;
+                            mCommand = new HInfoChan();
+                            HInfoChan hh = controller.GetCommand(ref mCommand, out mCommandsWorking) as HInfoChan;
                             hh.ProcessReplyChannelInfo(chanList);
                             // The mode is taken from channel index 0 only, so ET128Mode follows
                             // the first channel's head type.
@@ -389,8 +389,8 @@ namespace C4DSerialLib
                     // The 1-based channel is stored so that a later WorkThreadFunction samples the
                     // same channel.
                     mRecordedChan = chanPlus(channel);
-                    ver = new GetOneSample(chanList, mRecordedChan);
-                    double res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyDouble();
+                    mCommand = new GetOneSample(chanList, mRecordedChan);
+                    double res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
 
                     if (CheckstatusOK() == true)
                     {
@@ -427,8 +427,8 @@ namespace C4DSerialLib
                 if (CheckstatusOK() == false) return null;
                 try
                 {
-                    ver = new GetAllSamples(chanList);
-                    double[] res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessAllReplyDouble();
+                    mCommand = new GetAllSamples(chanList);
+                    double[] res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessAllReplyDouble();
                     return res;
                 }
                 catch
@@ -480,8 +480,8 @@ namespace C4DSerialLib
                 // The integer amplitude is sent as a double. The documented range is 0 to 255,
                 // where 255 means a 100% duty cycle.
                 double res = (double)amp;
-                ver = new Excite(chanPlus(channel), chanList.MoreThanOneChannel, res);
-                controller.SetCommand(ref ver, out mCommandsWorking);
+                mCommand = new Excite(chanPlus(channel), chanList.MoreThanOneChannel, res);
+                controller.SetCommand(ref mCommand, out mCommandsWorking);
                 CheckstatusOK();
             }
         }
@@ -501,8 +501,8 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 double res = 0;
-                ver = new Excite(chanPlus(channel), chanList.MoreThanOneChannel, 0);
-                res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyDouble();
+                mCommand = new Excite(chanPlus(channel), chanList.MoreThanOneChannel, 0);
+                res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
                 CheckstatusOK();
                 return res;
             }
@@ -513,8 +513,8 @@ namespace C4DSerialLib
         {
             lock (mSerialBlocker)
             {
-                ver = new Offset(chanPlus(channel), chanList.MoreThanOneChannel, offset);
-                float res = controller.SetCommand(ref ver, out mCommandsWorking).ProcessReplyFloat();
+                mCommand = new Offset(chanPlus(channel), chanList.MoreThanOneChannel, offset);
+                float res = controller.SetCommand(ref mCommand, out mCommandsWorking).ProcessReplyFloat();
                 if (CheckstatusOK() == true)
                 {
                     // The unit echoes the applied offset. A difference of 0.01 or more from the
@@ -528,8 +528,8 @@ namespace C4DSerialLib
         {
             lock (mSerialBlocker)
             {
-                ver = new Offset(chanPlus(channel), chanList.MoreThanOneChannel, 0);
-                float res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyFloat();
+                mCommand = new Offset(chanPlus(channel), chanList.MoreThanOneChannel, 0);
+                float res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyFloat();
                 return res;
             }
         }
@@ -540,8 +540,8 @@ namespace C4DSerialLib
             {
                 // Frequency is sent without a channel, so it applies to the whole unit, and the
                 // channel argument is unused.
-                ver = new Frequency(frequencyKHz);
-                controller.SetCommand(ref ver, out mCommandsWorking);
+                mCommand = new Frequency(frequencyKHz);
+                controller.SetCommand(ref mCommand, out mCommandsWorking);
                 CheckstatusOK();
             }
         }
@@ -551,8 +551,8 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 // -9999 is only a placeholder value for building the query command.
-                ver = new Frequency(-9999);
-                double res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyDouble();
+                mCommand = new Frequency(-9999);
+                double res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
                 return res;
             }
         }
@@ -566,8 +566,8 @@ namespace C4DSerialLib
             }
             lock (mSerialBlocker)
             {
-                ver = new ScaleAnalogOut(volatage);
-                controller.SetCommand(ref ver, out mCommandsWorking);
+                mCommand = new ScaleAnalogOut(volatage);
+                controller.SetCommand(ref mCommand, out mCommandsWorking);
                 CheckstatusOK();
             }
         }
@@ -581,8 +581,8 @@ namespace C4DSerialLib
             }
             lock (mSerialBlocker)
             {
-                ver = new ScaleAnalogOut(-9999);
-                double res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyDouble();
+                mCommand = new ScaleAnalogOut(-9999);
+                double res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
                 return res;
             }
         }
@@ -598,8 +598,8 @@ namespace C4DSerialLib
             {
                 // The ET128 reference channel is passed as given, without the +1 conversion used
                 // elsewhere.
-                ver = new ET128Reference(channel);
-                controller.SetCommand(ref ver, out mCommandsWorking);
+                mCommand = new ET128Reference(channel);
+                controller.SetCommand(ref mCommand, out mCommandsWorking);
                 CheckstatusOK();
             }
         }
@@ -613,8 +613,8 @@ namespace C4DSerialLib
             }
             lock (mSerialBlocker)
             {
-                ver = new ET128Reference(-1);
-                int res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyInt();
+                mCommand = new ET128Reference(-1);
+                int res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyInt();
                 return res;
             }
         }
@@ -628,8 +628,8 @@ namespace C4DSerialLib
             }
             lock (mSerialBlocker)
             {
-                ver = new HeadGain(chanPlus(channel), chanList.MoreThanOneChannel, gain);
-                controller.SetCommand(ref ver, out mCommandsWorking).ProcessReplyBoolean();
+                mCommand = new HeadGain(chanPlus(channel), chanList.MoreThanOneChannel, gain);
+                controller.SetCommand(ref mCommand, out mCommandsWorking).ProcessReplyBoolean();
                 CheckstatusOK();
             }
         }
@@ -643,8 +643,8 @@ namespace C4DSerialLib
             }
             lock (mSerialBlocker)
             {
-                ver = new HeadGain(chanPlus(channel), chanList.MoreThanOneChannel, false);
-                bool res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyBoolean();
+                mCommand = new HeadGain(chanPlus(channel), chanList.MoreThanOneChannel, false);
+                bool res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyBoolean();
                 return res;
             }
         }
@@ -670,8 +670,8 @@ namespace C4DSerialLib
             {
                 // The range command needs the head type of this channel, so the channel must exist
                 // in chanList.
-                ver = new Range(chanPlus(channel), chanList.MoreThanOneChannel, chanList.LookupChannel(chanPlus(channel)).ChannelType, r);
-                Range.RangeE rrr = (controller.SetCommand(ref ver, out mCommandsWorking) as Range).ProcessReplyRange();
+                mCommand = new Range(chanPlus(channel), chanList.MoreThanOneChannel, chanList.LookupChannel(chanPlus(channel)).ChannelType, r);
+                Range.RangeE rrr = (controller.SetCommand(ref mCommand, out mCommandsWorking) as Range).ProcessReplyRange();
                 if (CheckstatusOK() == true)
                 {
                     DebugAssertError.Assert(r == rrr, "Assert()");
@@ -685,8 +685,8 @@ namespace C4DSerialLib
             {
                 // An unrecognized range reply falls back to low gain.
                 GainValueE rr = GainValueE.low;
-                ver = new Range(chanPlus(channel), chanList.MoreThanOneChannel, chanList.LookupChannel(chanPlus(channel)).ChannelType, Range.RangeE.V5); //dummy to pass to GetCommand()
-                Range.RangeE r = (controller.GetCommand(ref ver, out mCommandsWorking) as Range).ProcessReplyRange();
+                mCommand = new Range(chanPlus(channel), chanList.MoreThanOneChannel, chanList.LookupChannel(chanPlus(channel)).ChannelType, Range.RangeE.V5); //dummy to pass to GetCommand()
+                Range.RangeE r = (controller.GetCommand(ref mCommand, out mCommandsWorking) as Range).ProcessReplyRange();
                 switch (r)
                 {
                     case Range.RangeE.V5:
@@ -717,8 +717,8 @@ namespace C4DSerialLib
                 else if (filterNum == (int)FilterOFF)
                     res = Filter.FilterE.fOFF;
 
-                ver = new Filter(chanPlus(channel), chanList.MoreThanOneChannel, res);
-                k = (controller.SetCommand(ref ver, out mCommandsWorking) as Filter).ProcessReplyFilter();
+                mCommand = new Filter(chanPlus(channel), chanList.MoreThanOneChannel, res);
+                k = (controller.SetCommand(ref mCommand, out mCommandsWorking) as Filter).ProcessReplyFilter();
                 if (CheckstatusOK() == true)
                 {
                     DebugAssertError.Assert(res == k, "Assert()");
@@ -731,8 +731,8 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 Filter.FilterE k;
-                ver = new Filter(chanPlus(channel), chanList.MoreThanOneChannel, Filter.FilterE.f1);
-                k = (controller.GetCommand(ref ver, out mCommandsWorking) as Filter).ProcessReplyFilter();
+                mCommand = new Filter(chanPlus(channel), chanList.MoreThanOneChannel, Filter.FilterE.f1);
+                k = (controller.GetCommand(ref mCommand, out mCommandsWorking) as Filter).ProcessReplyFilter();
                 if (k == Filter.FilterE.f1) return 1;
                 if (k == Filter.FilterE.f10) return 10;
                 // Any reply other than f1 or f10 is reported as FilterOFF, which is 10000.
@@ -759,8 +759,8 @@ namespace C4DSerialLib
                     // The short sleep gives other callers waiting on the lock a chance to run
                     // before this sample.
                     System.Threading.Thread.Sleep(5);
-                    ver = new GetOneSample(chanList, mRecordedChan);
-                    double res = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyDouble();
+                    mCommand = new GetOneSample(chanList, mRecordedChan);
+                    double res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
                     // The result is marked available only if the status is good after the read.
                     // GetAvgSampleValue then hands it out once.
                     mResultSet = CheckstatusOK();
@@ -805,8 +805,8 @@ namespace C4DSerialLib
             {
                 string res;
                 var info = new C4DHeadInfo(chanPlus(channel));
-                ver = info;
-                controller.GetCommand(ref ver, out mCommandsWorking);
+                mCommand = info;
+                controller.GetCommand(ref mCommand, out mCommandsWorking);
                 res = info.ProcessReplyLines();
                 return res;
             }
@@ -827,8 +827,8 @@ namespace C4DSerialLib
                 TraceString(debugString);
                 // The unit picks its own offset and replies with the resulting level. On a lost
                 // connection this returns 0.
-                ver = new OffsetAuto(chanPlus(chan), chanList.MoreThanOneChannel);
-                double res = controller.SetCommand(ref ver, out mCommandsWorking).ProcessReplyDouble();
+                mCommand = new OffsetAuto(chanPlus(chan), chanList.MoreThanOneChannel);
+                double res = controller.SetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
 
                 if (CheckstatusOK() == false)
                 {
@@ -869,22 +869,22 @@ namespace C4DSerialLib
             {
                 // Reading stops at the first failed status, so later saved fields keep their
                 // previous values.
-                ver = new Excite(chanPlus(channel), chanList.MoreThanOneChannel,0);
+                mCommand = new Excite(chanPlus(channel), chanList.MoreThanOneChannel,0);
                 // The amplitude reply is truncated to an int, because SetAmplitude takes an int on
                 // restore.
-                mAmp = (int) controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyDouble();
+                mAmp = (int) controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
                 if (CheckstatusOK() == false)
                 {
                     return;
                 }
-                ver = new Frequency(0);
-                mFreq = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyDouble();
-                ver = new HeadGain(chanPlus(channel), chanList.MoreThanOneChannel,false);
+                mCommand = new Frequency(0);
+                mFreq = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
+                mCommand = new HeadGain(chanPlus(channel), chanList.MoreThanOneChannel,false);
                 if (CheckstatusOK() == false)
                 {
                     return;
                 }
-                mSaveHeadGain = controller.GetCommand(ref ver, out mCommandsWorking).ProcessReplyBoolean();
+                mSaveHeadGain = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyBoolean();
                 if (CheckstatusOK() == false)
                 {
                     return;
@@ -922,8 +922,8 @@ namespace C4DSerialLib
         public void DisConnectUsb()        
         {
             // for when we come online after usbview has been use and may not have turned off remote mode.
-            ver = new Prompt(true);
-            controller.SetCommand(ref ver, out mCommandsWorking);
+            mCommand = new Prompt(true);
+            controller.SetCommand(ref mCommand, out mCommandsWorking);
 
             System.Threading.Thread.Sleep(50);
             controller.Disconnect();
