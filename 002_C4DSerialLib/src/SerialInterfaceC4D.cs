@@ -227,8 +227,8 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 mCommand = new Version();
-                Version vr = controller.GetCommand(ref mCommand, out mCommandsWorking) as Version;
-                return vr.GetDeviceName();
+                Version version = controller.GetCommand(ref mCommand, out mCommandsWorking) as Version;
+                return version.GetDeviceName();
             }
         }
 
@@ -305,16 +305,16 @@ namespace C4DSerialLib
                     // list falls through and returns false.
                     if (chanList != null && chanList.SerialChannelCount > 0)
                     {
-                        double ev = Version();
-                        DebugLogging.DebugWriteLine(EventE.DevicesSCANNED, IssueLevelE.WARNING, "Version:" + ev);
+                        double firmwareVersion = Version();
+                        DebugLogging.DebugWriteLine(EventE.DevicesSCANNED, IssueLevelE.WARNING, "Version:" + firmwareVersion);
                         // Head info is queried only on firmware 19 or later. Older units keep
                         // DeviceMode as ES010 from DeviceSelected.
-                        if (ev >= 19) // first version to have heads.
+                        if (firmwareVersion >= 19) // first version to have heads.
                         {
                             // have chan list for GetCommand function.
                             mCommand = new HInfoChan();
-                            HInfoChan hh = controller.GetCommand(ref mCommand, out mCommandsWorking) as HInfoChan;
-                            hh.ProcessReplyChannelInfo(chanList);
+                            HInfoChan headInfo = controller.GetCommand(ref mCommand, out mCommandsWorking) as HInfoChan;
+                            headInfo.ProcessReplyChannelInfo(chanList);
                             // The mode is taken from channel index 0 only, so ET128Mode follows
                             // the first channel's head type.
                             DeviceMode = chanList.GetChanViaIndex(0).ChannelType;
@@ -652,17 +652,17 @@ namespace C4DSerialLib
         public void SetGain(int channel, GainValueE gain, string debugString)
         {
             // Gain maps to an input range: low to V5, medium to V05, and any other value to V005.
-            Range.RangeE r;
+            Range.RangeE range;
             switch (gain)
             {
                 case GainValueE.low:
-                    r = Range.RangeE.V5;
+                    range = Range.RangeE.V5;
                     break;
                 case GainValueE.medium:
-                    r = Range.RangeE.V05;                  
+                    range = Range.RangeE.V05;                  
                     break;
                 default:
-                    r = Range.RangeE.V005;
+                    range = Range.RangeE.V005;
                     break;
             }
 
@@ -670,11 +670,11 @@ namespace C4DSerialLib
             {
                 // The range command needs the head type of this channel, so the channel must exist
                 // in chanList.
-                mCommand = new Range(chanPlus(channel), chanList.MoreThanOneChannel, chanList.LookupChannel(chanPlus(channel)).ChannelType, r);
-                Range.RangeE rrr = (controller.SetCommand(ref mCommand, out mCommandsWorking) as Range).ProcessReplyRange();
+                mCommand = new Range(chanPlus(channel), chanList.MoreThanOneChannel, chanList.LookupChannel(chanPlus(channel)).ChannelType, range);
+                Range.RangeE replyRange = (controller.SetCommand(ref mCommand, out mCommandsWorking) as Range).ProcessReplyRange();
                 if (CheckstatusOK() == true)
                 {
-                    DebugAssertError.Assert(r == rrr, "Assert()");
+                    DebugAssertError.Assert(range == replyRange, "Assert()");
                 }
             }
         }
@@ -684,44 +684,44 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 // An unrecognized range reply falls back to low gain.
-                GainValueE rr = GainValueE.low;
+                GainValueE gain = GainValueE.low;
                 mCommand = new Range(chanPlus(channel), chanList.MoreThanOneChannel, chanList.LookupChannel(chanPlus(channel)).ChannelType, Range.RangeE.V5); //dummy to pass to GetCommand()
-                Range.RangeE r = (controller.GetCommand(ref mCommand, out mCommandsWorking) as Range).ProcessReplyRange();
-                switch (r)
+                Range.RangeE range = (controller.GetCommand(ref mCommand, out mCommandsWorking) as Range).ProcessReplyRange();
+                switch (range)
                 {
                     case Range.RangeE.V5:
-                        rr = GainValueE.low;
+                        gain = GainValueE.low;
                         break;
                     case Range.RangeE.V05:
-                        rr = GainValueE.medium;
+                        gain = GainValueE.medium;
                         break;
                     case Range.RangeE.V005:
-                        rr = GainValueE.high;
+                        gain = GainValueE.high;
                         break;
                 }
-                return rr;
+                return gain;
             }
         }
 
         public void SetOptionFilter(int channel, int filterNum, string debugString)
         {
-            Filter.FilterE res, k;
+            Filter.FilterE filter, replyFilter;
             lock (mSerialBlocker)
             {
                 // Any filter number other than 1, 10 or FilterOFF becomes f1.
-                res = Filter.FilterE.f1;
+                filter = Filter.FilterE.f1;
                 if (filterNum == 1)
-                    res = Filter.FilterE.f1;
+                    filter = Filter.FilterE.f1;
                 else if (filterNum == 10)
-                    res = Filter.FilterE.f10;
+                    filter = Filter.FilterE.f10;
                 else if (filterNum == (int)FilterOFF)
-                    res = Filter.FilterE.fOFF;
+                    filter = Filter.FilterE.fOFF;
 
-                mCommand = new Filter(chanPlus(channel), chanList.MoreThanOneChannel, res);
-                k = (controller.SetCommand(ref mCommand, out mCommandsWorking) as Filter).ProcessReplyFilter();
+                mCommand = new Filter(chanPlus(channel), chanList.MoreThanOneChannel, filter);
+                replyFilter = (controller.SetCommand(ref mCommand, out mCommandsWorking) as Filter).ProcessReplyFilter();
                 if (CheckstatusOK() == true)
                 {
-                    DebugAssertError.Assert(res == k, "Assert()");
+                    DebugAssertError.Assert(filter == replyFilter, "Assert()");
                 }
             }
         }
@@ -730,11 +730,11 @@ namespace C4DSerialLib
         {
             lock (mSerialBlocker)
             {
-                Filter.FilterE k;
+                Filter.FilterE filter;
                 mCommand = new Filter(chanPlus(channel), chanList.MoreThanOneChannel, Filter.FilterE.f1);
-                k = (controller.GetCommand(ref mCommand, out mCommandsWorking) as Filter).ProcessReplyFilter();
-                if (k == Filter.FilterE.f1) return 1;
-                if (k == Filter.FilterE.f10) return 10;
+                filter = (controller.GetCommand(ref mCommand, out mCommandsWorking) as Filter).ProcessReplyFilter();
+                if (filter == Filter.FilterE.f1) return 1;
+                if (filter == Filter.FilterE.f10) return 10;
                 // Any reply other than f1 or f10 is reported as FilterOFF, which is 10000.
                 return (int)FilterOFF;
             }
