@@ -213,8 +213,7 @@ namespace C4DSerialLib
                 mCommand = new Version();
                 // Version replies are read as a double. For example, 20.3 comes back as 20.3, and
                 // SetUpComPort compares the value against 19.
-                double v = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
-                return v;
+                return controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
             }
         }
 
@@ -428,8 +427,7 @@ namespace C4DSerialLib
                 try
                 {
                     mCommand = new GetAllSamples(chanList);
-                    double[] res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessAllReplyDouble();
-                    return res;
+                    return controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessAllReplyDouble();
                 }
                 catch
                 {
@@ -529,8 +527,7 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 mCommand = new Offset(chanPlus(channel), chanList.MoreThanOneChannel, 0);
-                float res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyFloat();
-                return res;
+                return controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyFloat();
             }
         }
 
@@ -552,8 +549,7 @@ namespace C4DSerialLib
             {
                 // -9999 is only a placeholder value for building the query command.
                 mCommand = new Frequency(-9999);
-                double res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
-                return res;
+                return controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
             }
         }
 
@@ -582,8 +578,7 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 mCommand = new ScaleAnalogOut(-9999);
-                double res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
-                return res;
+                return controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyDouble();
             }
         }
 
@@ -614,8 +609,7 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 mCommand = new ET128Reference(-1);
-                int res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyInt();
-                return res;
+                return controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyInt();
             }
         }
 
@@ -644,8 +638,7 @@ namespace C4DSerialLib
             lock (mSerialBlocker)
             {
                 mCommand = new HeadGain(chanPlus(channel), chanList.MoreThanOneChannel, false);
-                bool res = controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyBoolean();
-                return res;
+                return controller.GetCommand(ref mCommand, out mCommandsWorking).ProcessReplyBoolean();
             }
         }
 
@@ -803,12 +796,10 @@ namespace C4DSerialLib
         {
             lock (mSerialBlocker)
             {
-                string res;
                 var info = new C4DHeadInfo(chanPlus(channel));
                 mCommand = info;
                 controller.GetCommand(ref mCommand, out mCommandsWorking);
-                res = info.ProcessReplyLines();
-                return res;
+                return info.ProcessReplyLines();
             }
         }
 
