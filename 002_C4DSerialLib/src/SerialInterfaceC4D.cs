@@ -831,7 +831,7 @@ namespace C4DSerialLib
 
         public UInt64 NumberOfOffsetSteps(int channel)
         {
-            return (UInt64)0;
+            return 0;
         }
 
 
