@@ -20,7 +20,7 @@ namespace C4DProfilerV2
         public bool NoErrorsDetected() { return true; }
 
         public int MaxSamplePerSecondsIn() { return -1; }
-        public void SetMonitorMode(bool modeMode) { }
+        public void SetMonitorMode(bool monitorMode) { }
         public void StartSampling(int c4dChan, int speedIndex, int numSam, CallBackWhenDone callBack) { }
         public void CollectSamples(int c4dChan, short speedIndex, int numSam, CallBackWhenDone callBack) { }
         public void StopSampling() { }

@@ -116,12 +116,12 @@ namespace C4DProfilerV2
             mUSBDriver = new UsbDeviceInterface("");
         }
 
-        public void SetMonitorMode(bool modeMode)
+        public void SetMonitorMode(bool monitorMode)
         {
 
             if ((mDataStore != null))
             {
-                mDataStore.SetMonitorMode(modeMode);
+                mDataStore.SetMonitorMode(monitorMode);
             }
         }
 

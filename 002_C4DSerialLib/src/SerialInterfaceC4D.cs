@@ -102,7 +102,7 @@ namespace C4DSerialLib
             return -1;
         }
 
-		public void SetMonitorMode(bool modeMode)
+		public void SetMonitorMode(bool monitorMode)
 		{
 			
 		}

@@ -25,7 +25,7 @@ namespace C4DInterface
         bool NoErrorsDetected();
 
         int MaxSamplePerSecondsIn();
-        void SetMonitorMode(bool modeMode);
+        void SetMonitorMode(bool monitorMode);
         void StartSampling(int c4dChan, int speedIndex, int numSam, CallBackWhenDone callBack);
         void CollectSamples(int c4dChan, short speedIndex, int numSam, CallBackWhenDone callBack);
         void StopSampling();
