@@ -58,7 +58,7 @@ namespace ER8x5_Converter
             Icon = global::ER8x5_Converter.Properties.Resources.app;
             NotificationCenterV2.CreateNotificationCenter(this);
             // For example, "ER8x5 Converter and Updater 1.55/55".
-            Text = Text + " 1.55" + "/" + SerialVersion;
+            Text = Text + " " + ECVersion + "/" + SerialVersion;
 
         }
 
