@@ -156,7 +156,7 @@ namespace ER8x5_Converter
                 //Read the contents of the selected file
                 using (var reader = new StreamReader(fileSelectorDlg.OpenFile()))
                 {                     
-                    fileContent = reader.ReadToEnd().ToString();
+                    fileContent = reader.ReadToEnd();
                 }
 
                 MessageBox.Show(fileContent.Length.ToString(), "File Content at path: " + filePath, MessageBoxButtons.OK);
