@@ -692,10 +692,10 @@ namespace ER8x5_Converter
         {
             if (e.Item.Tag is InfoTagSerial && e.Item.Checked)
             {
-                ListViewItem ot = (e.Item.Tag as InfoTagSerial).ExclusiveTo;
-                if (ot != null)
+                ListViewItem other = (e.Item.Tag as InfoTagSerial).ExclusiveTo;
+                if (other != null)
                 {
-                    ot.Checked = false;
+                    other.Checked = false;
                 }
             }
 
