@@ -44,29 +44,25 @@ namespace HexAndEnablersLib
             }
 
             UInt32 serial;
-            string result;
             // Plain hex digits only, as "1A2B"; a "0x" prefix fails. Any parse failure returns
             // before a file is created.
             if (!UInt32.TryParse(serialText, System.Globalization.NumberStyles.AllowHexSpecifier, null, out serial))
             {
-                result = "Bad serial";
-                Say(result);
+                Say("Bad serial");
                 return;
             }
 
             UInt32 board;
             if (!UInt32.TryParse(boardText, System.Globalization.NumberStyles.AllowHexSpecifier, null, out board))
             {
-                result = "Bad board";
-                Say(result);
+                Say("Bad board");
                 return;
             }
 
             UInt32 version;
             if (!UInt32.TryParse(versionCodeText, System.Globalization.NumberStyles.AllowHexSpecifier, null, out version))
             {
-                result = "Bad ver code";
-                Say(result);
+                Say("Bad ver code");
                 return;
             }
 
