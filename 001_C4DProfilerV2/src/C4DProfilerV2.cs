@@ -1193,12 +1193,12 @@ namespace C4DProfilerV2
 
                         if (Math.Abs(y_pixel - mouse.Y) > bestDistance)
                             continue;
-                        PointD Y1 = new PointD(x_pixel, y_pixel);
-                        double distance = PointD.GetDistanceBetweenPoints(mouse, Y1);
+                        PointD pixelPoint = new PointD(x_pixel, y_pixel);
+                        double distance = PointD.GetDistanceBetweenPoints(mouse, pixelPoint);
                         if (distance < bestDistance)
                         {
                             bestDistance = distance;
-                            result.SetResult(i, x, y, Y1, new PointD(current_x, Y));
+                            result.SetResult(i, x, y, pixelPoint, new PointD(current_x, Y));
                         }
                     }
                 }
@@ -2693,12 +2693,12 @@ namespace C4DProfilerV2
             bool fileExist = false;
 
 
-            Microsoft.Win32.RegistryKey r = Microsoft.Win32.Registry.LocalMachine;
+            Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine;
             string curuninstall = null;
-            r = r.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\eDAQ_C4DConfigurator");
-            if (r != null)
+            key = key.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\eDAQ_C4DConfigurator");
+            if (key != null)
             {
-                curuninstall = (string)r.GetValue("UninstallString");
+                curuninstall = (string)key.GetValue("UninstallString");
 
             }
 

@@ -186,9 +186,9 @@ namespace C4DProfilerV2
                 v = mDataStore.GetAverage();
                 okResult = true;
                 rms = mDataStore.GetRMS();
-                var c = mDataStore.GetCount();
+                var count = mDataStore.GetCount();
                 mDataStore.Reset();
-                return c;
+                return count;
             }
 
         }
