@@ -131,12 +131,12 @@ namespace C4DProfilerV2
             }
             if (picked == null)
             {
-                if (dialog.SelectionPicked() == -1)
+                if (dialog.SelectionPicked() == Dialogs.DeviceSelector.QuitSelection)
                 {                    
                     return DeviceState.Quit;
                 }
                 // no Hardware Device found
-                if (picked == null && dialog.SelectionPicked() == -2)
+                if (picked == null && dialog.SelectionPicked() == Dialogs.DeviceSelector.AnalysisSelection)
                 {
                     mDeviceInterface = new AnalysisMode();
                     return DeviceState.AnalysisMode; 
@@ -387,10 +387,10 @@ namespace C4DProfilerV2
         void Form1_DragDrop(object sender, DragEventArgs e)
         {
             string[] files = (string[])e.Data.GetData(DataFormats.FileDrop);            
-            if (files.Count() == 1 && FileTest(files[0].ToString()))
+            if (files.Count() == 1 && FileTest(files[0]))
             {
                 // Set up the file to open after the UI is all setup
-                FileOpenC4D(files[0].ToString());               
+                FileOpenC4D(files[0]);               
             }                      
         }
         #endregion
@@ -547,14 +547,14 @@ namespace C4DProfilerV2
             for (var s = StepDecades.Five; s <= StepDecades.Twenty; s++)
             {
                 // A StepDecades value v is shown as (v + 1) * 5, so 0 shows "5".
-                StepDecadeComboBox.Items.Add(("" + ((int)s + 1) * 5).ToString());
+                StepDecadeComboBox.Items.Add("" + ((int)s + 1) * 5);
             }
             StepDecadeComboBox.SelectedIndex = (int)C4dParameters.stepDecades;
 
             VoltageComboBox.Items.Clear();
-            VoltageComboBox.Items.Add(("5%").ToString());
-            VoltageComboBox.Items.Add(("10%").ToString());
-            VoltageComboBox.Items.Add(("20%").ToString());
+            VoltageComboBox.Items.Add("5%");
+            VoltageComboBox.Items.Add("10%");
+            VoltageComboBox.Items.Add("20%");
             VoltageComboBox.SelectedIndex = (int)C4dParameters.voltageStep;
 
             HG_Off_CheckBox.Checked = C4dParameters.HG_OFF;
@@ -624,9 +624,9 @@ namespace C4DProfilerV2
             RunButton.Enabled = (C4dParameters.canSampling && mDeviceManager != null && mDeviceManager.C4DAttached());
 
             if (!C4dParameters.sampling)
-                RunButton.Image = (System.Drawing.Image)(Properties.Resources.Go);
+                RunButton.Image = Properties.Resources.Go;
             else
-                RunButton.Image = (System.Drawing.Image)(Properties.Resources.Stop);
+                RunButton.Image = Properties.Resources.Stop;
 
             channelComboBox.Enabled = ((!C4dParameters.sampling)
                                        && mDeviceManager != null
@@ -711,8 +711,8 @@ namespace C4DProfilerV2
                 
                 if (!open)
                 {
-                    VoltageStartComboBox.SelectedIndex = C4dParameters.VoltageStartComboBoxIndexUI = (int)0;
-                    VoltageEndComboBox.SelectedIndex = C4dParameters.VoltageEndComboBoxIndexUI = (int)C4D_Controler.Vstep5Options().Length - 1;
+                    VoltageStartComboBox.SelectedIndex = C4dParameters.VoltageStartComboBoxIndexUI = 0;
+                    VoltageEndComboBox.SelectedIndex = C4dParameters.VoltageEndComboBoxIndexUI = C4D_Controler.Vstep5Options().Length - 1;
                 }
                 else
                 {
@@ -741,7 +741,7 @@ namespace C4DProfilerV2
                 //Set the default index
                 if (!open)
                 {
-                    if(StepDecadeComboBox.SelectedIndex == 3)
+                    if(StepDecadeComboBox.SelectedIndex == (int)StepDecades.Twenty)
                     {
                         // Start is set to 0 before end, so the new end cannot fall below a start
                         // left over from a longer list and trigger a swap in CheckFreqIndex. Start
@@ -755,14 +755,14 @@ namespace C4DProfilerV2
                         FreqStartComboBox.SelectedIndex = C4dParameters.FreqStartComboBoxIndexUI = 34;
                     }
                     else
-                    if (StepDecadeComboBox.SelectedIndex == 1)
+                    if (StepDecadeComboBox.SelectedIndex == (int)StepDecades.Ten)
                     {
                         FreqStartComboBox.SelectedIndex = C4dParameters.FreqStartComboBoxIndexUI = 0;
                         FreqEndComboBox.SelectedIndex = C4dParameters.FreqEndComboBoxIndexUI = C4D_Controler.FreqOptionskHZ(C4dParameters).Length - 4;
                         FreqStartComboBox.SelectedIndex = C4dParameters.FreqStartComboBoxIndexUI = 17;
                     }
                     else
-                    if (StepDecadeComboBox.SelectedIndex == 2)
+                    if (StepDecadeComboBox.SelectedIndex == (int)StepDecades.Fifteen)
                     {
                         FreqStartComboBox.SelectedIndex = C4dParameters.FreqStartComboBoxIndexUI = 0;
                         FreqEndComboBox.SelectedIndex = C4dParameters.FreqEndComboBoxIndexUI = C4D_Controler.FreqOptionskHZ(C4dParameters).Length - 5;
@@ -799,8 +799,8 @@ namespace C4DProfilerV2
                 VoltageStartComboBox.Items.Add(VstepOptions[x].ToString() + " %");
                 VoltageEndComboBox.Items.Add(VstepOptions[x].ToString() + " %");
             }
-            VoltageStartComboBox.SelectedIndex = C4dParameters.VoltageStartComboBoxIndexUI = (int)0;
-            VoltageEndComboBox.SelectedIndex = C4dParameters.VoltageEndComboBoxIndexUI = (int)VoltageEndComboBox.Items.Count - 1;
+            VoltageStartComboBox.SelectedIndex = C4dParameters.VoltageStartComboBoxIndexUI = 0;
+            VoltageEndComboBox.SelectedIndex = C4dParameters.VoltageEndComboBoxIndexUI = VoltageEndComboBox.Items.Count - 1;
         }
 
 
@@ -887,13 +887,13 @@ namespace C4DProfilerV2
             {
                 // Check the amount of data available
                 bool found = false;
-                double s = mDeviceInterface.GetAvgSampleValue(out found);
+                double average = mDeviceInterface.GetAvgSampleValue(out found);
                 if (found)
                 {
 
                     CurrentSample.SetValues(
                     CurrentSample.Settings.Frequency,
-                    s
+                    average
                     );
                     UpdateGraph(CurrentSample, previousSample);
                 }
@@ -1035,17 +1035,17 @@ namespace C4DProfilerV2
 
             // Example with minY 0.52 and maxY 0.87: the range 0.35 picks scale 100. 0.5148 floors
             // to 51, which is odd, so 50. 0.8787 ceils to 88. The axis becomes 0.50 to 0.88.
-            double rsx = System.Math.Abs(minY * 0.01);
-            double rsxx = System.Math.Abs(maxY * 0.01);
-            double cmsx = System.Math.Floor((minY - rsx) * scale);
+            double minYPad = System.Math.Abs(minY * 0.01);
+            double maxYPad = System.Math.Abs(maxY * 0.01);
+            double scaledMinY = System.Math.Floor((minY - minYPad) * scale);
 
-            double sssc = System.Math.Ceiling((maxY + rsxx) * scale);
+            double scaledMaxY = System.Math.Ceiling((maxY + maxYPad) * scale);
             // The odd adjustments always move the bound away from the data, for either sign: -51
             // becomes -52 at the bottom, and -51 becomes -50 at the top.
-            if (System.Math.Abs(cmsx) % 2 > 0) cmsx = cmsx - 1;
-            if (System.Math.Abs(sssc) % 2 > 0) sssc = sssc + 1;
-            double minY2 = cmsx / scale;
-            double maxY2 = sssc / scale;
+            if (System.Math.Abs(scaledMinY) % 2 > 0) scaledMinY = scaledMinY - 1;
+            if (System.Math.Abs(scaledMaxY) % 2 > 0) scaledMaxY = scaledMaxY + 1;
+            double minY2 = scaledMinY / scale;
+            double maxY2 = scaledMaxY / scale;
 
             minY = minY2;
             maxY = maxY2;
@@ -1193,12 +1193,12 @@ namespace C4DProfilerV2
 
                         if (Math.Abs(y_pixel - mouse.Y) > bestDistance)
                             continue;
-                        PointD Y1 = new PointD(x_pixel, y_pixel);
-                        double distance = PointD.GetDistanceBetweenPoints(mouse, Y1);
+                        PointD pixelPoint = new PointD(x_pixel, y_pixel);
+                        double distance = PointD.GetDistanceBetweenPoints(mouse, pixelPoint);
                         if (distance < bestDistance)
                         {
                             bestDistance = distance;
-                            result.SetResult(i, x, y, Y1, new PointD(current_x, Y));
+                            result.SetResult(i, x, y, pixelPoint, new PointD(current_x, Y));
                         }
                     }
                 }
@@ -1314,8 +1314,8 @@ namespace C4DProfilerV2
             // Example: on a chart 1000 px wide, a mouse at 500 is 50%. An area at X 10 with width
             // 80 gives (50 - 10) / 80 = 50%. The same inner plot gives 0.5, which on an axis of 3
             // to 6.5 is 4.75.
-            PointD posInPercent = new PointD((double)xMouse / (double)chart.Width * 100.0,
-                (double)yMouse / (double)chart.Height * 100.0);
+            PointD posInPercent = new PointD(xMouse / (double)chart.Width * 100.0,
+                yMouse / (double)chart.Height * 100.0);
             if (posInPercent.X < localCA.Position.X ||
                 posInPercent.X > localCA.Position.Right ||
                 posInPercent.Y < localCA.Position.Y ||
@@ -1386,21 +1386,20 @@ namespace C4DProfilerV2
 
             int[] FreqList = C4D_Controler.FreqList(C4dParameters);
 
-            if (this.FreqEndComboBox.SelectedIndex >= 0 && this.FreqEndComboBox.SelectedIndex < (int)FreqList.Count() &&
-                this.FreqStartComboBox.SelectedIndex >= 0 && this.FreqStartComboBox.SelectedIndex < (int)FreqList.Count())
+            if (this.FreqEndComboBox.SelectedIndex >= 0 && this.FreqEndComboBox.SelectedIndex < FreqList.Count() &&
+                this.FreqStartComboBox.SelectedIndex >= 0 && this.FreqStartComboBox.SelectedIndex < FreqList.Count())
             {
                 // Save into Case some other freq range is desired
-                var x = FreqList[this.FreqEndComboBox.SelectedIndex];
-                // x holds the end frequency and y the start. The X axis snaps outward to whole
-                // decades: list values 2000 and 200000 give log10 3.30 and 5.30, so the axis runs
-                // from 3 to 6.
-                var y = FreqList[this.FreqStartComboBox.SelectedIndex];
+                var endFreq = FreqList[this.FreqEndComboBox.SelectedIndex];
+                // The X axis snaps outward to whole decades: list values 2000 and 200000 give
+                // log10 3.30 and 5.30, so the axis runs from 3 to 6.
+                var startFreq = FreqList[this.FreqStartComboBox.SelectedIndex];
 
-                var freqLow = System.Math.Log10((double)y);
-                var freqHigh = System.Math.Log10((double)x);
+                var freqLow = System.Math.Log10((double)startFreq);
+                var freqHigh = System.Math.Log10((double)endFreq);
 
-                this.chart1.ChartAreas[0].AxisX.Minimum = System.Math.Floor(System.Math.Log10((double)y));
-                this.chart1.ChartAreas[0].AxisX.Maximum = System.Math.Ceiling(System.Math.Log10((double)x));
+                this.chart1.ChartAreas[0].AxisX.Minimum = System.Math.Floor(System.Math.Log10((double)startFreq));
+                this.chart1.ChartAreas[0].AxisX.Maximum = System.Math.Ceiling(System.Math.Log10((double)endFreq));
             }
 
             // This also zeroes the selected channel. SamplerNext sets its amplitude for the first
@@ -1638,14 +1637,14 @@ namespace C4DProfilerV2
         {
             // Only two-part names parse: "20 HG:On" gives amp 20 and hg true. A name with the SG
             // part splits into three pieces and returns false, with amp 0 and hg false.
-            var x = name.Split(' ');
+            var parts = name.Split(' ');
             hg = false;
             amp = 0;
-            if (x.Length != 2)
+            if (parts.Length != 2)
                 return false;
 
-            var parsed = Int32.TryParse(x[0], out amp);
-            hg = x[1].Contains("On");
+            var parsed = Int32.TryParse(parts[0], out amp);
+            hg = parts[1].Contains("On");
 
             return parsed;
         }
@@ -1653,9 +1652,9 @@ namespace C4DProfilerV2
         /// <summary>
         /// True unless the text contains "Off".
         /// </summary>
-        private bool HG_Bool(string amp)
+        private bool HG_Bool(string text)
         {
-            return amp.Contains("Off") == true ? false : true;
+            return text.Contains("Off") == true ? false : true;
         }
 
         private void SamplerTick(object sender, EventArgs e)
@@ -1748,34 +1747,33 @@ namespace C4DProfilerV2
             cursorX.LineColor = Color.Red;
 
             // Log Axis
-            var x = chartArea1;
 
-            x.AxisX.IsLogarithmic = false;
-            x.AxisY.IntervalAutoMode = IntervalAutoMode.VariableCount;
+            chartArea1.AxisX.IsLogarithmic = false;
+            chartArea1.AxisY.IntervalAutoMode = IntervalAutoMode.VariableCount;
 
             //
             // Cursor / Mouse Pointer
             //
-            x.CursorX.IsUserEnabled = true;
-            x.CursorX.IsUserSelectionEnabled = false;
-            x.CursorY.IsUserEnabled = true;
-            x.CursorY.IsUserSelectionEnabled = false;
-            x.CursorX.LineColor = Color.Navy;
-            x.CursorX.LineWidth = 1;
-            x.CursorY.LineDashStyle = ChartDashStyle.Solid;
-            x.CursorX.Interval = 0;
-            x.CursorY.LineColor = Color.Navy;
-            x.CursorY.LineWidth = 1;
-            x.CursorY.LineDashStyle = ChartDashStyle.Solid;
-            x.CursorY.Interval = 0;
+            chartArea1.CursorX.IsUserEnabled = true;
+            chartArea1.CursorX.IsUserSelectionEnabled = false;
+            chartArea1.CursorY.IsUserEnabled = true;
+            chartArea1.CursorY.IsUserSelectionEnabled = false;
+            chartArea1.CursorX.LineColor = Color.Navy;
+            chartArea1.CursorX.LineWidth = 1;
+            chartArea1.CursorY.LineDashStyle = ChartDashStyle.Solid;
+            chartArea1.CursorX.Interval = 0;
+            chartArea1.CursorY.LineColor = Color.Navy;
+            chartArea1.CursorY.LineWidth = 1;
+            chartArea1.CursorY.LineDashStyle = ChartDashStyle.Solid;
+            chartArea1.CursorY.Interval = 0;
             // Axis Lines
-            x.AxisX.LineWidth = 2;
-            x.AxisY.LineWidth = 2;
+            chartArea1.AxisX.LineWidth = 2;
+            chartArea1.AxisY.LineWidth = 2;
             //
             // Remove Grid Line - To Make Window cleaner (i.e. try not to distract from actual lines)
 
-            x.AxisY.MajorGrid.LineColor = Color.Transparent;
-            x.AxisX.MajorGrid.LineColor = Color.Transparent;
+            chartArea1.AxisY.MajorGrid.LineColor = Color.Transparent;
+            chartArea1.AxisX.MajorGrid.LineColor = Color.Transparent;
 
             if (!slopecheckBox.Checked)
             {
@@ -1841,7 +1839,7 @@ namespace C4DProfilerV2
 
             mC4D_Controler.ResetDrawPoint();
 
-            ProfilerSample firstSample = mC4D_Controler.GetNextGraphSample(C4dParameters);
+            ProfilerSample sample = mC4D_Controler.GetNextGraphSample(C4dParameters);
             ProfilerSample previousSample = null;
             int[] Voltage = C4D_Controler.Vstep5Options();
 
@@ -1852,20 +1850,20 @@ namespace C4DProfilerV2
             int freqStart = 0;
             int freqEnd = FreqList.Count() - 1;
 
-            while (firstSample != null)
+            while (sample != null)
             {
 
                 // plots of the point
-                if (firstSample.Settings.Amplitude >= voltStart && firstSample.Settings.Amplitude <= voltEnd
-                   && DoubleCheck_GTE(firstSample.Settings.Frequency, FreqList[freqStart])
-                   && DoubleCheck_GTE(FreqList[freqEnd], firstSample.Settings.Frequency))
+                if (sample.Settings.Amplitude >= voltStart && sample.Settings.Amplitude <= voltEnd
+                   && DoubleCheck_GTE(sample.Settings.Frequency, FreqList[freqStart])
+                   && DoubleCheck_GTE(FreqList[freqEnd], sample.Settings.Frequency))
                 {
-                    UpdateGraph(firstSample, previousSample);
+                    UpdateGraph(sample, previousSample);
                 }
                 // previousSample advances on every sample, plotted or not, so the slope always
                 // compares neighbours in stored order.
-                previousSample = firstSample;
-                firstSample = mC4D_Controler.GetNextGraphSample(C4dParameters);
+                previousSample = sample;
+                sample = mC4D_Controler.GetNextGraphSample(C4dParameters);
             }
             FindMinMaxPointsAndSet(chart1);
         }
@@ -2137,12 +2135,12 @@ namespace C4DProfilerV2
             if (!_CheckingFreq && C4dParameters.FreqStartComboBoxIndexUI > C4dParameters.FreqEndComboBoxIndexUI)
             {
                 _CheckingFreq = true;
-                var temp = C4dParameters.FreqEndComboBoxIndexUI;
+                var endIndex = C4dParameters.FreqEndComboBoxIndexUI;
 
-                var temp2 = C4dParameters.FreqStartComboBoxIndexUI;
+                var startIndex = C4dParameters.FreqStartComboBoxIndexUI;
                 // Example: start 12 and end 5 become start 5 and end 12.
-                FreqStartComboBox.SelectedIndex = temp;
-                FreqEndComboBox.SelectedIndex = temp2;
+                FreqStartComboBox.SelectedIndex = endIndex;
+                FreqEndComboBox.SelectedIndex = startIndex;
                 _CheckingFreq = false;
             }
         }
@@ -2170,11 +2168,11 @@ namespace C4DProfilerV2
                 if (VoltageEndComboBox.SelectedIndex < 0 || VoltageStartComboBox.SelectedIndex < 0)
                     return;
                 _CheckingVoltage = true;
-                var temp = VoltageEndComboBox.SelectedIndex;
+                var endIndex = VoltageEndComboBox.SelectedIndex;
 
-                var temp2 = VoltageStartComboBox.SelectedIndex;
-                VoltageStartComboBox.SelectedIndex = temp;
-                VoltageEndComboBox.SelectedIndex = temp2;
+                var startIndex = VoltageStartComboBox.SelectedIndex;
+                VoltageStartComboBox.SelectedIndex = endIndex;
+                VoltageEndComboBox.SelectedIndex = startIndex;
                 _CheckingVoltage = false;
             }
         }
@@ -2356,13 +2354,13 @@ namespace C4DProfilerV2
             {
                 switch (e.KeyValue)
                 {
-                    case 67: //C
+                    case (int)Keys.C:
                         copyToolStripButton_Click(sender, e);
                         break;
-                    case 83: //S
+                    case (int)Keys.S:
                         SaveTextButton_Click(sender, e);
                         break;
-                    case 79: //O
+                    case (int)Keys.O:
                         openToolStripButton_Click(sender, e);
                         break;
                     default:
@@ -2475,8 +2473,8 @@ namespace C4DProfilerV2
         {
             foreach (CustomLabel label in chart1.ChartAreas[0].AxisX.CustomLabels)
             {
-                var frequency = (System.Math.Pow((double)10, (double.Parse((string)label.Text)))) / (double)C4D_Controler.HZ_Convert;
-                label.Text = ((double)frequency).ToString(CultureInfo.InvariantCulture);
+                var frequency = (System.Math.Pow((double)10, (double.Parse(label.Text)))) / C4D_Controler.HZ_Convert;
+                label.Text = frequency.ToString(CultureInfo.InvariantCulture);
 
             }
         }
@@ -2487,10 +2485,9 @@ namespace C4DProfilerV2
         private void ChangeScan(int newScan)
         {
             int total = mC4D_Controler.Profile.GetTotalRuns();
-            int dontChange = newScan;
-            if (dontChange >= 0 && dontChange < total)
+            if (newScan >= 0 && newScan < total)
             {
-                mC4D_Controler.Profile.currentSelection = dontChange;
+                mC4D_Controler.Profile.currentSelection = newScan;
             }
             else
             {
@@ -2558,11 +2555,11 @@ namespace C4DProfilerV2
             {
                 string urlString = @"http://updatecheck.vendor.example/Updates.plist";
                 Icon iconForParameter = Properties.Resources.App;
-                var V = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                var version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
                 string productString = @"PRODUCT-ID-PLACEHOLDER";
                 CheckForUpDatesParameters thisCheckUpDatesPromt = new CheckForUpDatesParameters(Properties.Settings.Default.CheckForUpdates,
                                                            Properties.Settings.Default.LastCheckedDate, Properties.Settings.Default.FreqencyOfChecking);
-                SoftwareUpdateI = new SoftwareUpdate(productString, V, urlString, thisCheckUpDatesPromt, iconForParameter, "en");
+                SoftwareUpdateI = new SoftwareUpdate(productString, version, urlString, thisCheckUpDatesPromt, iconForParameter, "en");
             }
         }
 
@@ -2692,34 +2689,34 @@ namespace C4DProfilerV2
         private void CallC4DConfigurator(string args)
         {
             // Start the Configurator App
-            string runPath2 = "";
+            string configuratorPath = "";
             bool fileExist = false;
 
 
-            Microsoft.Win32.RegistryKey r = Microsoft.Win32.Registry.LocalMachine;
+            Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine;
             string curuninstall = null;
-            r = r.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\eDAQ_C4DConfigurator");
-            if (r != null)
+            key = key.OpenSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Uninstall\\eDAQ_C4DConfigurator");
+            if (key != null)
             {
-                curuninstall = (string)r.GetValue("UninstallString");
+                curuninstall = (string)key.GetValue("UninstallString");
 
             }
 
             if (curuninstall != null)
             {
-                runPath2 = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(curuninstall), "C4D Configurator.exe");
-                fileExist = File.Exists(runPath2);
+                configuratorPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(curuninstall), "C4D Configurator.exe");
+                fileExist = File.Exists(configuratorPath);
             }
             if (!fileExist)
             {
-                runPath2 = "C:\\Program Files (x86)\\eDAQ\\C4D Configurator\\C4D Configurator.exe";
-                fileExist = File.Exists(runPath2);
+                configuratorPath = "C:\\Program Files (x86)\\eDAQ\\C4D Configurator\\C4D Configurator.exe";
+                fileExist = File.Exists(configuratorPath);
             }
 
             if (!fileExist)
             {
-                runPath2 = "C:\\Program Files\\eDAQ\\C4D Configurator\\C4D Configurator.exe";
-                fileExist = File.Exists(runPath2);
+                configuratorPath = "C:\\Program Files\\eDAQ\\C4D Configurator\\C4D Configurator.exe";
+                fileExist = File.Exists(configuratorPath);
             }
 
             if (fileExist)
@@ -2732,9 +2729,9 @@ namespace C4DProfilerV2
                     if (!mDidUserCancelTheQuit)
                     {
                         if (args == String.Empty)
-                            System.Diagnostics.Process.Start(runPath2);
+                            System.Diagnostics.Process.Start(configuratorPath);
                         else
-                            System.Diagnostics.Process.Start(runPath2, args);
+                            System.Diagnostics.Process.Start(configuratorPath, args);
                     }
                 }
                 catch

@@ -58,7 +58,7 @@ namespace ER8x5_Converter
             Icon = global::ER8x5_Converter.Properties.Resources.app;
             NotificationCenterV2.CreateNotificationCenter(this);
             // For example, "ER8x5 Converter and Updater 1.55/55".
-            Text = Text + " 1.55" + "/" + SerialVersion;
+            Text = Text + " " + ECVersion + "/" + SerialVersion;
 
         }
 
@@ -156,7 +156,7 @@ namespace ER8x5_Converter
                 //Read the contents of the selected file
                 using (var reader = new StreamReader(fileSelectorDlg.OpenFile()))
                 {                     
-                    fileContent = reader.ReadToEnd().ToString();
+                    fileContent = reader.ReadToEnd();
                 }
 
                 MessageBox.Show(fileContent.Length.ToString(), "File Content at path: " + filePath, MessageBoxButtons.OK);
@@ -692,10 +692,10 @@ namespace ER8x5_Converter
         {
             if (e.Item.Tag is InfoTagSerial && e.Item.Checked)
             {
-                ListViewItem ot = (e.Item.Tag as InfoTagSerial).ExclusiveTo;
-                if (ot != null)
+                ListViewItem other = (e.Item.Tag as InfoTagSerial).ExclusiveTo;
+                if (other != null)
                 {
-                    ot.Checked = false;
+                    other.Checked = false;
                 }
             }
 
