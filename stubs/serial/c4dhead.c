@@ -1,4 +1,4 @@
-/* Stand-in for a C4D serial head (the unit 002_C4DSerialLib drives): reads the text commands of
+/* Stand-in for a C4D serial head (the unit C4DSerialLib drives): reads the text commands of
  * 002's C4DCommands on stdin, one a line, and answers on stdout as the head does. It keeps the
  * unit's frequency and, per channel, excitation, head gain, offset, filter and range, and computes
  * each reading from them: a band-pass response over frequency, scaled by excitation and head gain,
