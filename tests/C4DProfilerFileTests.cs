@@ -40,7 +40,8 @@ public class C4DProfilerFileTests : IDisposable
 
     /// <summary>
     /// Runs job while a timer answers each window it opens: the device selector with Analysis
-    /// Mode, a message box with OK (its caption and text go to seen), the scan list with scanList.
+    /// Mode, a message box with OK or Yes (its caption and text go to seen), a file dialog with
+    /// Save, the scan list with scanList.
     /// </summary>
     T Answering<T>(Func<T> job, Action<RunSelection> scanList = null)
     {
@@ -60,7 +61,7 @@ public class C4DProfilerFileTests : IDisposable
                     FieldInfo text = f.GetType().GetField("msgbox_text", Private);
                     if (text != null)
                         seen.Add(f.Text + ": " + text.GetValue(f));
-                    f.Controls.OfType<Button>().First(b => b.Text == "Analysis Mode" || b.Text == "OK").PerformClick();
+                    f.Controls.OfType<Button>().First(b => b.Text == "Analysis Mode" || b.Text == "OK" || b.Text == "Yes" || b.Text == "Save").PerformClick();
                 }
             };
             timer.Start();
@@ -218,6 +219,31 @@ public class C4DProfilerFileTests : IDisposable
 
         Assert.Equal(new[] { "Cannot save.: No data available to save." }, seen);
         Assert.False(File.Exists(Parameters.fileName));
+    }
+
+    [Fact]
+    public void SavesThatFail_SayWhy_AndLeaveTheScansUnsaved_CopyWithNoScanCopiesNothing()
+    {
+        Call("copyToolStripMenuItem_Click", null, EventArgs.Empty);
+        Scans(10);
+        C4DProfile scans = Profile;
+        Parameters.fileName = Parameters.fullFilePath = "/proc/scans.c4d2prof";
+        Parameters.savedFileUpToDate = false;
+        Answering(() => Call("newFileClicked", null, EventArgs.Empty));
+        Assert.Same(scans, Profile);
+        Assert.False(Parameters.savedFileUpToDate);
+
+        Parameters.fileName = Parameters.fullFilePath = dir;
+        Answering(() => Call("SaveFile", Save));
+        Field<SaveFileDialog>("saveTextFileDialog").InitialDirectory = "/proc";
+        Answering(() => Call("SaveTextButton_Click", null, EventArgs.Empty));
+        Field<SaveFileDialog>("profilerImageSaveFileDialog").InitialDirectory = "/proc";
+        Answering(() => Call("SaveImageToolStripButton_Click", null, EventArgs.Empty));
+
+        Assert.Equal(new[] { " C4D Profiler V2: Do you want to save changes?", ": Could not find file \"/proc/scans.c4d2prof\"",
+            "C4D App: Error saving file:\nAccess to the path '" + dir + "' is denied.", "C4D App: Error saving file:\nCould not find file \"/proc/" + Path.GetFileName(dir) + ".txt\"",
+            "C4D App: Error saving file:\nGeneric Error [GDI+ status: GenericError]" }, seen);
+        Assert.False(Parameters.savedFileUpToDate);
     }
 
     [Fact]

@@ -183,9 +183,10 @@ namespace C4DProfilerV2
         }
 
         /// <summary>
-        /// Only IOException is caught and shown to the user; serialization errors propagate.
+        /// Only IOException is caught and shown to the user, and then false is returned;
+        /// serialization errors propagate.
         /// </summary>
-        public void SaveToFile(String filenameZip, C4DParameters c4DSettings)
+        public bool SaveToFile(String filenameZip, C4DParameters c4DSettings)
         {
             try
             {
@@ -214,10 +215,12 @@ namespace C4DProfilerV2
 
                     }
                 }
+                return true;
             }
             catch (System.IO.IOException exp)
             {
                 MessageBox.Show(exp.Message);
+                return false;
             }
         }
 

@@ -99,8 +99,8 @@ namespace C4DProfilerV2
                         return false;
                     case DialogResult.Yes:
                         this.SaveFile(SaveTypeE.saveE);
-                        C4dParameters.savedFileUpToDate = true;
-                        return true;
+                        // Goes on only when the save went through.
+                        return C4dParameters.savedFileUpToDate;
                 }
                 C4dParameters.savedFileUpToDate = true;
             }
@@ -173,9 +173,8 @@ namespace C4DProfilerV2
                 }
 
                 C4dParameters.fileName = forSaving;
-                mC4D_Controler.Profile.SaveToFile(forSaving, C4dParameters);
-                // So to is not say to save
-                C4dParameters.savedFileUpToDate = true;
+                // So to is not say to save, once the file is written
+                C4dParameters.savedFileUpToDate = mC4D_Controler.Profile.SaveToFile(forSaving, C4dParameters);
             }
             catch (ArgumentNullException amex)
             {
@@ -184,6 +183,14 @@ namespace C4DProfilerV2
             catch (InvalidOperationException iopex)
             {
                 SaveError(iopex.Message);
+            }
+            catch (IOException ioex)
+            {
+                SaveError(ioex.Message);
+            }
+            catch (UnauthorizedAccessException uaex)
+            {
+                SaveError(uaex.Message);
             }
 
             RecentsToolStripMenuItem.AddRecentItem(C4dParameters.fullFilePath);
@@ -217,6 +224,14 @@ namespace C4DProfilerV2
             catch (InvalidOperationException iopex)
             {
                 SaveError(iopex.Message);
+            }
+            catch (IOException ioex)
+            {
+                SaveError(ioex.Message);
+            }
+            catch (UnauthorizedAccessException uaex)
+            {
+                SaveError(uaex.Message);
             }
 
         }
@@ -385,7 +400,14 @@ namespace C4DProfilerV2
             {
                 chart1.Titles[0].Text = "Filename:" + Path.GetFileName(profilerImageSaveFileDialog.FileName) + "  Date recorded: " + mC4D_Controler.Profile.GetA().StartTime.ToString();
             }
-            chart1.SaveImage(profilerImageSaveFileDialog.FileName, ImageFormat.Png);
+            try
+            {
+                chart1.SaveImage(profilerImageSaveFileDialog.FileName, ImageFormat.Png);
+            }
+            catch (Exception exex)  // GDI+ gives a failed write as a generic error
+            {
+                SaveError(exex.Message);
+            }
             chart1.Titles[0].Text = value;
         }
         #region Menu Stip
@@ -435,7 +457,10 @@ namespace C4DProfilerV2
 
         private void copyToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
-            Clipboard.SetText(GetInformationAsText().ToString());
+            string text = GetInformationAsText().ToString();
+            // With no scan there is no text, which the clipboard refuses.
+            if (text.Length > 0)
+                Clipboard.SetText(text);
         }
 
         private void copyImageToolStripMenuItem_Click(object sender, System.EventArgs e)

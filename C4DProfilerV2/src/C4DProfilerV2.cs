@@ -430,7 +430,12 @@ namespace C4DProfilerV2
                 {
                     case DialogResult.Yes:
                         SaveFile(SaveTypeE.saveE);
-                        break;
+                        if (C4dParameters.savedFileUpToDate)
+                            break;
+                        // Not saved (Save As cancelled or failed): stay open.
+                        e.Cancel = true;
+                        mDidUserCancelTheQuit = true;
+                        return;
                     case DialogResult.No:
                         break;
                     case DialogResult.Cancel:
