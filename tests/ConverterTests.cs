@@ -24,9 +24,9 @@ public class ConverterTests : IDisposable
     /// <summary>Titles of the modal windows (message boxes, wait dialog), each closed as it opens.</summary>
     readonly List<string> mDialogs = new List<string>();
 
-    static void Unit(string args)
+    static void Unit(string args, string starter = "ER8x5/unit.sh")
     {
-        string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/ER8x5/unit.sh");
+        string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/" + starter);
         Process.Start(new ProcessStartInfo("bash", script + " " + args) { UseShellExecute = false }).WaitForExit();
     }
 
@@ -101,6 +101,15 @@ public class ConverterTests : IDisposable
         port.Close();
         Assert.Equal(new[] { "Firmware Update" }, mDialogs);
         Assert.StartsWith("Failed: Error message: image CRC does not match", Field<string>("WFError"));
+
+        // A unit that acks the upload but never gives its block size.
+        string mute = Path.GetTempFileName();
+        File.WriteAllText(mute, "read l; printf '^'; sleep 60\n");
+        Unit("start 42 exec sh " + mute, "serial/head.sh");
+        Call("SendViaSerial", Field<byte[]>("ES018Ser_Hex"), Port, new ProgressBar());
+        File.Delete(mute);
+        Assert.Equal(new[] { "Firmware Update", "Firmware Update" }, mDialogs);
+        Assert.False(port.IsOpen);
     }
 
     [Fact]

@@ -520,7 +520,14 @@ namespace ER8x5_Converter
             HF.Prog.CreateImage_B();
             HF.DumpBlocks();
 
-            DoSerialSend(pb);
+            try
+            {
+                DoSerialSend(pb);
+            }
+            catch (Exception ex)    // a read that timed out, or a port that failed
+            {
+                MessageBox.Show("Failed: " + ex.Message, "Firmware Update", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             serialPort1.Close();
         }
 
