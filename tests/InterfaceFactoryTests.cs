@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using InterfaceFactoryNS;
+using InterfaceFactoryNS.CommonTypes;
 using InterfaceFactoryNS.HardWare;
 using InterfaceFactoryNS.QuickSetSettings;
 using Xunit;
@@ -42,6 +43,17 @@ namespace Tests
             var file = new FileAccessEQ(stream, FileBaseC.Mode.ReadModeE);
             Assert.False(trigger.ImportOrExportDataWithVersion(file));
             Assert.True(file.Errors());
+
+            file = new FileAccessEQ(Save(new HardWareUnits()), FileBaseC.Mode.ReadModeE);
+            Assert.False(new CommentsSettings().ImportOrExportDataWithVersion(file));
+        }
+
+        [Fact]
+        public void SkippingABlockOnAWriteStream_LeavesItPastTheSizeSlot()
+        {
+            var stream = new MemoryStream();
+            new CommentsSettings().SkipSettings(new FileAccessEQ(stream, FileBaseC.Mode.WriteModeE));
+            Assert.Equal(sizeof(long), stream.Position);
         }
 
         [Fact]
@@ -60,6 +72,12 @@ namespace Tests
                     RalvivoThreadsV2.MainRalvivoThreadE, MessageId.SaveFileNow));
                 Assert.True(received.WaitOne(5000));
                 Assert.False(other);
+
+                received.Reset();
+                center.RegisterEvent(new EventMessageV2(ClassId.SignalController, ClassId.ClassIdAll,
+                    RalvivoThreadsV2.MainRalvivoThreadE, MessageId.SaveFileNow));
+                Assert.True(received.WaitOne(5000));
+                Assert.True(SpinWait.SpinUntil(() => other, 5000));
             }
             finally
             {

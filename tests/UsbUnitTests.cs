@@ -33,7 +33,7 @@ namespace Tests
         class Mute : IUsbUnit
         {
             readonly IUsbUnit _unit;
-            readonly cylaRia.USB.ActionType _action;
+            public cylaRia.USB.ActionType _action;
             public Mute(IUsbUnit unit, cylaRia.USB.ActionType action) { _unit = unit; _action = action; }
             public UsbUnitInfo Info => _unit.Info;
             public void Open(Action<byte[]> toHost) { _unit.Open(toHost); }
@@ -114,6 +114,29 @@ namespace Tests
             {
                 _usb.SelectDevice(Listed());
                 Assert.True(_usb.DeviceInitializeNoDocument().Error());
+            }
+            finally
+            {
+                UsbDriver.Units.Remove(mute);
+                UsbDriver.Units.Add(_unit);
+            }
+        }
+
+        [Fact]
+        public void ASampleThatGetsNoReplyReadsAsNaN()
+        {
+            var mute = new Mute(_unit, (cylaRia.USB.ActionType)(-1));
+            UsbDriver.Units.Remove(_unit);
+            UsbDriver.Units.Add(mute);
+            try
+            {
+                Initialize();
+                mute._action = cylaRia.USB.ActionType.SGetOneSample;
+                Assert.True(float.IsNaN(cylaRia.Factory.ECorderEngineServices.EngineFactory().GetASample(new HardwareServerChannelIndex(1))));
+                // The health polls held up behind the unanswered sample end before the unit closes
+                // (Mono's Timer.Dispose does not wait for them).
+                mute._action = (cylaRia.USB.ActionType)(-1);
+                Thread.Sleep(1000);
             }
             finally
             {

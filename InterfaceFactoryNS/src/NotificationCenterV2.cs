@@ -272,9 +272,17 @@ namespace InterfaceFactoryNS
                     return; // Terminating
                 }
 
-                // Messages addressed to ClassIdAll have no broadcast on this path and go only to
-                // that enum's own slot.
                 var index = (int)msg.Receiver;
+
+                // Notify all of message, as the main thread's path does
+                if (index == (int)ClassId.ClassIdAll)
+                {
+                    foreach (var eventHandler in _mEventHandlers)
+                    {
+                        eventHandler?.EvHandler?.Invoke(this, msg);
+                    }
+                    continue;
+                }
                 if (_mEventHandlers[index] == null)
                 {       
                     continue;

@@ -17,12 +17,12 @@ namespace InterfaceFactoryNS.CommonTypes
         private const int CommentVersionConst = 1;
 
         /// <summary>
-        /// Returns the same id as HardWareUnits, so a units block and a comment block pass each
+        /// Its own id, not that of HardWareUnits, so a units block and a comment block fail each
         /// other's id check.
         /// </summary>
         public override MyGuid GUIDForClass()
         {
-            return (Guid_Block_Units);
+            return (Guid_Block_CommentsSettings);
         }
 
         readonly DataSType<string> commentsDV;

@@ -227,7 +227,8 @@ namespace InterfaceFactoryNS.HardWare
 
         /// <summary>
         /// Reads the stored size, then on read rewinds and returns the whole block, header
-        /// included, as raw bytes. In both modes it leaves the stream positioned after the block.
+        /// included, as raw bytes, and leaves the stream positioned after the block. On write
+        /// the stream stays after the size slot, which holds -1.
         /// </summary>
         public byte[] SkipSettings(IFileAccessEQ file)
         {
@@ -240,8 +241,8 @@ namespace InterfaceFactoryNS.HardWare
             {
                 file.MoveToFileLocation(currentLocation);
                 buff = file.ReadBlockOfData(size);
+                file.MoveToFileLocation(movePastSettings);
             }
-            file.MoveToFileLocation(movePastSettings);
             return buff;
         }
 

@@ -591,8 +591,10 @@ namespace cylaRia.Factory
 
         public float GetASample(HardwareServerChannelIndex index)
         {
-            // The reply is assumed to be non-null. A failed send throws when the sample is read.
+            // No reply gives NaN, which falls in no range that a caller looks for.
             MessageDataBlock block = CreateAndSendMessageV2Local(ObjectClassId.CInSampler, ActionType.SGetOneSample, new DataPairs(index.Value));
+            if (block == null)
+                return float.NaN;
 
             double inputValue = block.GetDataPairs().GetElementDouble(DataPairs.ElementE.OneE);
             return (float)inputValue;
